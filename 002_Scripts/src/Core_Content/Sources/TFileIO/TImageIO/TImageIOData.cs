@@ -1,0 +1,9 @@
+namespace NordaVan.TCoreContent.TFileIO.TImageIO
+{
+	public enum EOutputImageFormat
+	{
+		PNG,
+		EXR,
+		JPG
+	}
+}

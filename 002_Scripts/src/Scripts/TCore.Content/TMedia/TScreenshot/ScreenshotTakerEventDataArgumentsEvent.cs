@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace NordaVan.TCoreContent.TMedia.TScreenshot
+{
+    [System.Serializable]
+    public class ScreenshotTakerEventDataArgumentsEvent : UnityEvent<ScreenshotTakerEventData>
+    {
+    }
+}

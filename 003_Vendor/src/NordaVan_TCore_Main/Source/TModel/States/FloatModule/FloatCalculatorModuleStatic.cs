@@ -1,0 +1,13 @@
+namespace NordaVan.TCore.TModel.States {
+	public class FloatCalculatorModuleStatic : FloatCalculatorModule {
+		///////////////// INTERFACE ///////////////// INTERFACE /////////////////
+
+		public float Value { get; set; }
+
+		///////////////// METHODS ///////////////// METHODS /////////////////
+
+		public override float GetValue() {
+			return Value;
+		}
+	}
+}

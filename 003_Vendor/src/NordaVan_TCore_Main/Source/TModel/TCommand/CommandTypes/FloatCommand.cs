@@ -1,0 +1,3 @@
+namespace NordaVan.TCore.TModel.TCommand {
+	public class FloatCommand : GenericCommand<float> { }
+}

@@ -1,0 +1,9 @@
+ using NordaVan.TCore.TInput; 
+
+ namespace NordaVan.TCore.TInput { 
+	public enum EKeyState {
+		KeyStateDown,
+		KeyStateUp,
+		KeyStatePress
+	}
+ } 

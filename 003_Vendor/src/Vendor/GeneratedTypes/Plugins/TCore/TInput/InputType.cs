@@ -1,0 +1,10 @@
+ using NordaVan.TCore.TInput; 
+
+ namespace NordaVan.TCore.TInput { 
+	public enum InputType {
+		Pointer,
+		Key,
+		Axis,
+		Button
+	}
+ } 

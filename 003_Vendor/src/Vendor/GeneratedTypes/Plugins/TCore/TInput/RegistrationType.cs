@@ -1,0 +1,8 @@
+ using NordaVan.TCore.TInput; 
+
+ namespace NordaVan.TCore.TInput { 
+	public enum RegistrationType {
+		Registered,
+		Unregistered		
+	}
+ } 

@@ -1,0 +1,12 @@
+namespace NordaVan.CoreOne4All.GUI
+{
+    public enum EContentType
+    {
+        Unknown,
+        Text,
+        Image,
+        Video,        
+        PDF,
+        Link,
+    };
+}

@@ -1,0 +1,6 @@
+namespace NordaVan.SceneManagement
+{
+    public class SceneStartState
+    {
+    }
+}

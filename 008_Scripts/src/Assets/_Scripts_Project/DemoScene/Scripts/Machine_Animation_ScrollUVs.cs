@@ -1,0 +1,109 @@
+using NordaVan.TCore.TUtilities.TTypes.TDotNetExtended;
+using UnityEngine;
+
+public class Machine_Animation_ScrollUVs : MonoBehaviour
+{
+	[SerializeField]
+	private Material _materialOn;
+
+	[SerializeField]
+	private Material _materialOff;
+
+	[SerializeField]
+	private int materialIndex;
+
+	[SerializeField]
+	private Vector2 uvAnimationRate = new Vector2(1f, 0f);
+
+	[SerializeField]
+	private string textureName = "_MainTex";
+
+	private int _shaderProperty = int.MaxValue;
+
+	private Vector2 _uvOffset = Vector2.zero;
+
+	private Renderer _renderer;
+
+	private BoolEnum _active = BoolEnum.NONE;
+
+	private Material _materialOnInstance;
+
+	public BoolEnum Active
+	{
+		get
+		{
+			return _active;
+		}
+		set
+		{
+			if (value == _active)
+			{
+				return;
+			}
+			_active = value;
+			switch (_active)
+			{
+			case BoolEnum.FALSE:
+				MaterialRenderer = _materialOff;
+				break;
+			case BoolEnum.TRUE:
+				MaterialRenderer = MaterialOnInstance;
+				break;
+			}
+			base.enabled = _active == BoolEnum.TRUE;
+		}
+	}
+
+	private Material MaterialOnInstance
+	{
+		get
+		{
+			if ((Object)(object)_materialOnInstance == (Object)null && (Object)(object)_materialOn != (Object)null)
+			{
+				_materialOnInstance = new Material(_materialOn);
+				_shaderProperty = Shader.PropertyToID(textureName);
+				if ((Object)(object)_materialOnInstance != (Object)null)
+				{
+					_uvOffset = _materialOnInstance.GetTextureOffset(_shaderProperty);
+				}
+			}
+			return _materialOnInstance;
+		}
+	}
+
+	private Material MaterialRenderer
+	{
+		set
+		{
+			if ((Object)(object)_renderer == (Object)null)
+			{
+				_renderer = GetComponent<Renderer>();
+			}
+			if ((Object)(object)_renderer == (Object)null || materialIndex < 0 || materialIndex >= _renderer.sharedMaterials.Length)
+			{
+				Debug.LogWarning((object)("[Machine_Animation_ScrollUVs.MaterialRenderer] Invalid. name: " + ((Object)this).name));
+				return;
+			}
+			Material[] sharedMaterials = _renderer.sharedMaterials;
+			sharedMaterials[materialIndex] = value;
+			_renderer.sharedMaterials = sharedMaterials;
+		}
+	}
+
+	private void Start()
+	{
+		if ((int)Active == -1)
+		{
+			Active = BoolEnum.TRUE;
+		}
+	}
+
+	private void LateUpdate()
+	{
+		if (Active == BoolEnum.TRUE && !((Object)(object)_materialOnInstance == (Object)null))
+		{
+			_uvOffset += uvAnimationRate * Mathf.Min(Time.deltaTime, 0.03f);
+			_materialOnInstance.SetTextureOffset(_shaderProperty, _uvOffset);
+		}
+	}
+}

@@ -1,0 +1,4 @@
+public class SceneDataProduct : SceneData
+{
+    public EProductType ProductType { get; set; }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ChapterUpdate : MonoBehaviour
+{
+    // editor only
+    public void SetSceneStackInEditor()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public class SceneData24h : SceneDataHouse
+{
+    public int TimeFrom { get; set; }
+    public int TimeTo { get; set; }
+}

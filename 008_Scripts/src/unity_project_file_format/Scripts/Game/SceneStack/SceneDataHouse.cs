@@ -1,0 +1,4 @@
+public class SceneDataHouse : SceneData
+{
+    public SceneDataHouseType Type { get; set; }
+}
