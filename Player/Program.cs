@@ -1,24 +1,19 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Player
 {
-    // The Player's start: `Player.exe [script]` reads commands, one a line, from the file or from standard input.
+    // The Player's start: `Player.exe [script] [app arguments]` reads commands, one a line, from the script file or from
+    // standard input, and runs the player loop between them. Arguments starting with '-' are the app's own.
     public static class Program
     {
         public static int Main(string[] args)
         {
-            TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
-            string line;
-            while ((line = input.ReadLine()) != null)
-            {
-                line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#"))
-                    continue;
-                if (line == "quit")
-                    break;
-                Console.WriteLine("[Error] unknown command: " + line);
-            }
+            string script = args.FirstOrDefault(a => !a.StartsWith("-"));
+            Console.Out.Flush();
+            using (TextReader input = script != null ? new StreamReader(script) : Console.In)
+                new Interpreter(Console.Out).RunScript(input);
             return 0;
         }
     }

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+
+namespace Tests
+{
+    // Runs Player command lines in-process through the Player's own interpreter, from a fresh engine state with its
+    // own persistent data folder, and keeps what it printed.
+    public sealed class PlayerRun : IDisposable
+    {
+        readonly StringWriter _output = new StringWriter();
+
+        public PlayerRun()
+        {
+            PersistentDataPath = Path.Combine(Path.GetTempPath(), "albevex-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(PersistentDataPath);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentDataPath);
+            Interpreter = new Interpreter(_output);
+        }
+
+        public Interpreter Interpreter { get; }
+        public string PersistentDataPath { get; }
+        public string Output { get { return _output.ToString(); } }
+
+        // Runs the lines and returns what they printed.
+        public string Run(params string[] lines)
+        {
+            int start = _output.GetStringBuilder().Length;
+            foreach (string line in lines)
+                Interpreter.Execute(line);
+            return _output.ToString().Substring(start);
+        }
+
+        public T Get<T>(string path) where T : Component
+        {
+            return Interpreter.Find(path).GetComponent<T>();
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(PersistentDataPath, true); } catch (IOException) { }
+        }
+    }
+}
