@@ -96,8 +96,12 @@ namespace Player
                     if (words.Length > 0)
                         Dump(Find(words[0]).transform, 0);
                     else
+                    {
                         foreach (GameObject root in EngineHost.RootObjects.ToList())
                             Dump(root.transform, 0);
+                        if (GuiRecord.Labels.Count > 0)
+                            _output.WriteLine("GUI: " + string.Join(" | ", GuiRecord.Labels));
+                    }
                     break;
                 case "click":
                     Click(Find(words[0]));
@@ -325,11 +329,29 @@ namespace Player
             object target = Target(reference.Substring(0, dot), null);
             string methodName = reference.Substring(dot + 1);
             string[] args = SplitArguments(arguments);
-            MethodInfo method = Methods(target.GetType(), methodName).FirstOrDefault(m => m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
-                ?? throw new CommandException(target.GetType().Name + " has no method " + methodName + " taking " + args.Length + " arguments");
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] values = parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-            method.Invoke(target, values);
+            // the first overload whose parameters read the arguments, as the Inspector binds an event by its argument type
+            foreach (MethodInfo method in Methods(target.GetType(), methodName).Where(m => m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length))
+            {
+                object[] values = ReadArguments(method.GetParameters(), args);
+                if (values != null)
+                {
+                    method.Invoke(target, values);
+                    return;
+                }
+            }
+            throw new CommandException(target.GetType().Name + " has no method " + methodName + " taking " + arguments);
+        }
+
+        static object[] ReadArguments(ParameterInfo[] parameters, string[] args)
+        {
+            try
+            {
+                return parameters.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            }
+            catch (FormatException) { return null; }
+            catch (ArgumentException) { return null; }
+            catch (OverflowException) { return null; }
+            catch (InvalidCastException) { return null; }
         }
 
         static IEnumerable<MethodInfo> Methods(Type type, string name)
@@ -379,6 +401,9 @@ namespace Player
             text = text.Trim();
             if (text == "null")
                 return null;
+            bool quoted = text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"';
+            if (quoted && type != typeof(string) && type != typeof(object))
+                throw new FormatException("text given for " + type.Name);
             if (type == typeof(string))
                 return text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"' ? text.Substring(1, text.Length - 2) : text;
             if (Nullable.GetUnderlyingType(type) != null)

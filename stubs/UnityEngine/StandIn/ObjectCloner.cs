@@ -325,6 +325,31 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // As Unity's serializer does for a new component: null serialized fields get an empty string, array or list, or a
+        // new instance of their [Serializable] class (UnityEvents among them); Object references stay null.
+        internal static void FillNullSerializedFields(object obj, int depth)
+        {
+            if (depth > MaxDepth)
+            {
+                return;
+            }
+            foreach (FieldInfo f in GetSerializedFields(obj.GetType()))
+            {
+                if (f.FieldType.IsValueType || typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(obj) != null)
+                {
+                    continue;
+                }
+                object value = CloneValue(null, f.FieldType, s_NoMap, depth + 1);
+                f.SetValue(obj, value);
+                if (value != null && !(value is string) && !(value is IList))
+                {
+                    FillNullSerializedFields(value, depth + 1);
+                }
+            }
+        }
+
+        static readonly Dictionary<Object, Object> s_NoMap = new Dictionary<Object, Object>();
+
         static object CloneValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
         {
             if (typeof(Object).IsAssignableFrom(declared))

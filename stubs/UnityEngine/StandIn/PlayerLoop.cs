@@ -212,7 +212,9 @@ namespace UnityEngine.StandIn
         {
             try
             {
-                return (Component)Activator.CreateInstance(type, true);
+                Component c = (Component)Activator.CreateInstance(type, true);
+                ObjectCloner.FillNullSerializedFields(c, 0);
+                return c;
             }
             catch (TargetInvocationException e)
             {

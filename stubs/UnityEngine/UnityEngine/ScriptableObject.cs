@@ -19,6 +19,7 @@ namespace UnityEngine
                 return null;
             }
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            ObjectCloner.FillNullSerializedFields(so, 0);
             PlayerLoop.AwakeScriptableObject(so);
             return so;
         }

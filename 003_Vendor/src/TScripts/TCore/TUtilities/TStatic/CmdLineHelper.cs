@@ -5,7 +5,7 @@ namespace NordaVan.TCore.TUtilities.TStatic
     public class CmdLineHelper
     {
 
-        public static bool HasArgument(string arg, int parameterCount)
+        public static bool HasArgument(string arg, int parameterCount = 0)
         {
             string[] args = Environment.GetCommandLineArgs();
             for (int i = 0; i < args.Length; ++i)

@@ -5,6 +5,9 @@ namespace NordaVan.TCore.TUtilities.TStatic
 {
     public class MathHelper
     {
+        public const float RadianToDegree = (float)(180.0 / Math.PI);
+        public const float DegreeToRadian = (float)(Math.PI / 180.0);
+
         public static float ClampAngle(float angle, float min, float max)
         {
             angle = ModAngle(angle);

@@ -10,7 +10,7 @@ namespace NordaVan.TCore.TDebug.TLog
     {
         // ---------------------------------------------
         // UNITY
-        static Thread _threadUnity;
+        static Thread _threadUnity = Thread.CurrentThread;
         // LOG ITEMS
         static List<LogItem> __items;
         static DelegateLogItemArgument __onLogItemAdded;

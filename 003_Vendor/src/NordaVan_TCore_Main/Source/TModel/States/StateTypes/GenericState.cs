@@ -1,5 +1,5 @@
 using UnityEngine;
-using NordaVan.TCore.TEditor.TUtility;
+using TPropertyAttribute = NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 
 namespace NordaVan.TCore.TModel.States {
 	public abstract class GenericState<T> : MonoBehaviour {

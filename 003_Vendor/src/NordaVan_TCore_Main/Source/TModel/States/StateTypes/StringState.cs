@@ -1,5 +1,5 @@
 using UnityEngine;
-using NordaVan.TCore.TEditor.TUtility;
+using TPropertyAttribute = NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 
 namespace NordaVan.TCore.TModel.States {

@@ -4,6 +4,7 @@ using System;
  namespace NordaVan.TCore.TFileIO.Json { 
 	[Flags]
 	public enum JsonSerializeFlags {
+		None        = 0,
 		PrettyPrint = 1
 	}
  } 
