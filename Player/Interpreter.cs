@@ -281,7 +281,7 @@ namespace Player
         {
             object value = Owner(reference, out string[] chain);
             foreach (string name in chain)
-                value = Read(value, Member(value.GetType(), name));
+                value = int.TryParse(name, out int index) ? ((IList)value)[index] : Read(value, Member(value.GetType(), name));
             return value;
         }
 
@@ -294,6 +294,12 @@ namespace Player
         // Sets owner.chain[index...] and writes value types back up the chain.
         static object SetChain(object owner, string[] chain, int index, string text)
         {
+            if (owner is IList list && int.TryParse(chain[index], out int element))
+            {
+                Type elementType = list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0];
+                list[element] = index == chain.Length - 1 ? Parse(text, elementType) : SetChain(list[element] ?? Activator.CreateInstance(elementType), chain, index + 1, text);
+                return owner;
+            }
             MemberInfo member = Member(owner.GetType(), chain[index]);
             if (index == chain.Length - 1)
                 Write(owner, member, Parse(text, TypeOf(member)));
@@ -488,19 +494,35 @@ namespace Player
                 Dump(transform.GetChild(i), depth + 1);
         }
 
-        // A click on an object as the pointer gives it: Unity's mouse messages to its behaviours, then a frame.
+        // A click on an object as the pointer gives it. A UI object: through the EventSystem (or straight to its
+        // handlers without one). Another object: the mouse pressed and released over it as an enabled camera sees it,
+        // with Unity's mouse messages to its behaviours.
         void Click(GameObject target)
         {
-            foreach (string message in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
-                foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
-                    foreach (MethodInfo method in Methods(behaviour.GetType(), message).Where(m => m.GetParameters().Length == 0).Take(1))
-                        method.Invoke(behaviour, null);
-            Frames(1);
+            if (target.transform is RectTransform)
+            {
+                UiInput.Click(target, FrameTime);
+                return;
+            }
+            Camera camera = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled);
+            if (camera != null)
+                InputState.SetMousePosition(camera.WorldToScreenPoint(target.transform.position));
+            foreach (bool down in new[] { true, false })
+            {
+                InputState.SetMouseButton(0, down);
+                Frames(1);
+                foreach (string message in down ? new[] { "OnMouseDown" } : new[] { "OnMouseUp", "OnMouseUpAsButton" })
+                    foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
+                        foreach (MethodInfo method in Methods(behaviour.GetType(), message).Where(m => m.GetParameters().Length == 0).Take(1))
+                            method.Invoke(behaviour, null);
+            }
         }
 
         void Type(GameObject target, string text)
         {
-            throw new CommandException(target.name + " takes no text");
+            if (!UiInput.Type(target, text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"' ? text.Substring(1, text.Length - 2) : text))
+                throw new CommandException(target.name + " takes no text");
+            Frames(1);
         }
 
         #endregion

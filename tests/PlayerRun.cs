@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Player;
 using UnityEngine;
 
@@ -16,7 +17,19 @@ namespace Tests
             PersistentDataPath = Path.Combine(Path.GetTempPath(), "albevex-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PersistentDataPath);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentDataPath);
+            ResetSingletons();
             Interpreter = new Interpreter(_output);
+        }
+
+        // The project's singletons outlive the engine's reset: a fresh run starts without them, as a new process does.
+        static void ResetSingletons()
+        {
+            foreach (Type type in Assembly.Load("Assembly-CSharp").GetTypes())
+                for (Type t = type.BaseType; t != null; t = t.BaseType)
+                    if (t.IsGenericType && !t.ContainsGenericParameters && t.Name.StartsWith("Singleton"))
+                        foreach (FieldInfo field in t.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                            if (field.Name == "__instance" || field.Name == "__bIgnoreRequests")
+                                field.SetValue(null, field.FieldType == typeof(bool) ? (object)false : null);
         }
 
         public Interpreter Interpreter { get; }

@@ -3,6 +3,7 @@ using NordaVan.TCoreContent.TUtilities.TLocalisation;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 using NordaVan.Albevex.SalesApp;
+using LocalisationHelper = NordaVan.Albevex.SalesApp.LocalisationHelper;
 using UnityEngine;
 
 

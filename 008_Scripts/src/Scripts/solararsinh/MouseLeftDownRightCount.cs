@@ -34,7 +34,7 @@ public class MouseLeftDownRightCount : MonoBehaviour
     {
         if (InputProcessor.Instance != null)
         {
-            InputProcessor.Instance.RegisterPointerUp(HandlePointerUp, _inputRegisterOrder, EEventReceive.CloseAfterModal, "MouseLeftDownRightCount");
+            InputProcessor.Instance.RegisterPointerUp(HandlePointerUp, _inputRegisterOrder, EEventReceive.Default, "MouseLeftDownRightCount");
         }
     }
 
@@ -49,7 +49,7 @@ public class MouseLeftDownRightCount : MonoBehaviour
 
     private void HandlePointerUp(object sender, PointerUpEventArgs arg)
     {
-        if (arg.Source != EPointerSource.Edit || arg.IDActive != _idTrigger || ((arg.IDs & _idsHold) != _idsHold))
+        if (arg.Source != EPointerSource.PointerSourceMouse || arg.IDActive != _idTrigger || ((arg.IDs & _idsHold) != _idsHold))
         {
             _currentCount = 0;
             return;

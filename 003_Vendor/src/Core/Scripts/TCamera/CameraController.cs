@@ -9,6 +9,7 @@ using NordaVan.TCore.TUtilities.TStatic;
 using NordaVan.TCore.TUtilities.TTypes;
 
 using TTypes = NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using TUnityEvents = NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 
 
 namespace NordaVan.TCore.TCamera
@@ -266,6 +267,8 @@ namespace NordaVan.TCore.TCamera
 		private void Awake()
 		{
 			if (!IsActive) SetEnable(false);
+			CameraManager.Instance.AddCameraController(this);
+			if (CameraManager.MainCameraController == null) CameraManager.Instance.SetMainCameraController(this);
 		}
 
 		private void OnDestroy()
@@ -633,7 +636,7 @@ namespace NordaVan.TCore.TCamera
 			return Position;
 		}
 
-		public virtual Vector3 GetTargetPosition(bool fromTransition)
+		public virtual Vector3 GetTargetPosition(bool fromTransition = false)
 		{
 			return Target;
 		}
@@ -648,7 +651,7 @@ namespace NordaVan.TCore.TCamera
 			return ViewAngles;
 		}
 
-		public virtual float GetDistance(bool fromTransition)
+		public virtual float GetDistance(bool fromTransition = false)
 		{
 			return Distance;
 		}
@@ -709,12 +712,12 @@ namespace NordaVan.TCore.TCamera
 			Camera.renderingPath			= cs.renderingPath;
 			Camera.useOcclusionCulling		= cs.useOcclusionCulling;
 			
-			if (CameraInterpolationHelper.AddPropertyInterpolation(this, interpolation, this, nameof(FieldOfView), typeof(float), FieldOfView, cs.fieldOfView) == false)
+			if (CameraInterpolationHelper.AddPropertyInterpolation(this, interpolation, this, nameof(FieldOfView), typeof(float), FieldOfView, cs.fieldOfView, InterpolationInterpolator.InterpolationValueType.Default) == false)
 			{
 				FieldOfView = cs.fieldOfView;
 			}
 
-			if (CameraInterpolationHelper.AddPropertyInterpolation(this, interpolation, this, nameof(PerspectiveOffset), typeof(Vector2), PerspectiveOffset, cs._v2PerspectiveOffset) == false)
+			if (CameraInterpolationHelper.AddPropertyInterpolation(this, interpolation, this, nameof(PerspectiveOffset), typeof(Vector2), PerspectiveOffset, cs._v2PerspectiveOffset, InterpolationInterpolator.InterpolationValueType.Default) == false)
 			{
 				PerspectiveOffset = cs._v2PerspectiveOffset;
 			}

@@ -181,7 +181,7 @@ namespace NordaVan.TCoreUI.TUI
 
 				if (canChangeResolutions)
 				{
-					Resolution[] resolutions = GraphicsHelper.GetResolutions(maximumRefreshRateOnly: false, descending: true);
+					Resolution[] resolutions = GraphicsHelper.GetResolutions(sortAscending: false, ignoreHz: false);
 					List<string> resolutionFormattedList = new List<string>();
 					foreach (Resolution resolution in resolutions)
 					{

@@ -1,5 +1,6 @@
 using NxMMatrixConfigurator;
 using NordaVan.Albevex.SalesApp;
+using LocalisationHelper = NordaVan.Albevex.SalesApp.LocalisationHelper;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCoreContent.TUtilities.TLocalisation;
 using UnityEngine;

@@ -38,13 +38,13 @@ public class CinemachineCameraOrbit : MonoBehaviour
             {
                 switch(this._findMode)
                 {
-                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.CameraManager:
+                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.CurrentCameraController:
                         this._co = SingletonCSharp<CameraManager>.Instance != null ? CameraManager.CurrentCameraController as CameraOrbit : null;
                         break;
-                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.ByComponent:
+                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.FindObjectOfType:
                         this._co = FindObjectOfType<CameraOrbit>();
                         break;
-                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.ByTag:
+                    case SetCameraOrbitPresetTransitioned.ECameraOrbitFind.FindObjectByTag:
                         GameObject go = GameObject.FindGameObjectWithTag("CameraOrbit");
                         if(go != null)
                         {

@@ -23,7 +23,7 @@ namespace NordaVan.TCoreContent.TUtilities
         foreach( var d in list )
         {
           var v = GraphicsHelper.GraphicsDeviceVendor( d._sDescription );
-          multipleGraphicDevicesActive |= v == GraphicsHelper.EGraphicsDeviceVendor.nVidia || v == GraphicsHelper.EGraphicsDeviceVendor.AMD;
+          multipleGraphicDevicesActive |= v == GraphicsHelper.EGraphicsDeviceVendor.NVidia || v == GraphicsHelper.EGraphicsDeviceVendor.AMD;
           str += "Name: " + d._sDescription + " Active: " + d._bActive.ToString() + " Vendor: " + v.ToString() + "\n";
         }
         Debug.Log( str );

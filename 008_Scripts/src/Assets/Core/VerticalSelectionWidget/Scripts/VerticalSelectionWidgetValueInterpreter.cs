@@ -89,13 +89,13 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
                 SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.RegisterPointerUp(
                     HandlePointerUp,
                     1,
-                    EEventReceive.Parent,
+                    EEventReceive.Default,
                     "VerticalSelectionWidgetValueInterpreter"
                 );
                 SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.RegisterPointerDown(
                     HandlePointerDown,
                     1,
-                    EEventReceive.Parent,
+                    EEventReceive.Default,
                     "VerticalSelectionWidgetValueInterpreter"
                 );
             }
@@ -118,8 +118,8 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
             if (!gameObject.activeInHierarchy || _scrollRect == null)
                 return;
 
-            if ((e.Source == EPointerSource.Mouse && e.IDActive != EPointerID.LeftMouseButton) ||
-                (e.Source == EPointerSource.Touch && Input.touchCount > 1))
+            if ((e.Source == EPointerSource.PointerSourceMouse && e.IDActive != EPointerID.PointerID0) ||
+                (e.Source == EPointerSource.PointerSourceTouch && Input.touchCount > 1))
                 return;
 
             if (UIRaycaster.PointerOverGameObject(_scrollRect.gameObject, e.PositionPointer))
@@ -135,13 +135,13 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
         }
         private void HandlePointerUp(object sender, PointerUpEventArgs e)
         {
-            if (e.Source == EPointerSource.Touch && _pointerDown != EPointerID.None && Input.touchCount == 0)
+            if (e.Source == EPointerSource.PointerSourceTouch && _pointerDown != EPointerID.PointerIDNone && Input.touchCount == 0)
                 _pointerDown = e.IDActive;
 
             if (e.IDActive != _pointerDown)
                 return;
 
-            _pointerDown = EPointerID.None;
+            _pointerDown = EPointerID.PointerIDNone;
 
             float val = GetScrollbarValue(ScrollValue);
 

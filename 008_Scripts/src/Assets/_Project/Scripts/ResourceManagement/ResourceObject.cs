@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using NordaVan.Albevex.SalesApp;
+using LocalisationHelper = NordaVan.Albevex.SalesApp.LocalisationHelper;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
 using NordaVan.TCoreContent.TUtilities.TLocalisation;

@@ -1,4 +1,5 @@
 using NordaVan.Albevex.SalesApp;
+using LocalisationHelper = NordaVan.Albevex.SalesApp.LocalisationHelper;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCoreContent.TUtilities.TLocalisation;
 using UnityEngine;

@@ -91,8 +91,8 @@ namespace NordaVan.TCoreContent.TTools
 				foreach (ClickActionHook clickActionHook in _clickActionHooks)
 				{
 					if (
-						((e.Source == EPointerSource.MOUSE && InputHelper.PointerIDsContainID(clickActionHook._epidMouse, e.IDActive) ||
-							e.Source == EPointerSource.TOUCH && clickActionHook._bTouch) &&
+						((e.Source == EPointerSource.PointerSourceMouse && InputHelper.PointerIDsContainID(clickActionHook._epidMouse, e.IDActive) ||
+							e.Source == EPointerSource.PointerSourceTouch && clickActionHook._bTouch) &&
 						 (clickActionHook._bEnabled)) && 
 						clickActionHook._clickAction.CheckConsume(_cameraController, e.PositionPointer) && clickActionHook._bBlocking)
 						break;
@@ -125,8 +125,8 @@ namespace NordaVan.TCoreContent.TTools
 				foreach (ClickAndHoldActionHook clickAndHoldActionHook in _clickAndHoldActionHooks)
 				{
 					if (
-						((e.Source == EPointerSource.MOUSE && InputHelper.PointerIDsContainID(clickAndHoldActionHook._epidMouse, e.IDActive) ||
-							e.Source == EPointerSource.TOUCH && clickAndHoldActionHook._bTouch) &&
+						((e.Source == EPointerSource.PointerSourceMouse && InputHelper.PointerIDsContainID(clickAndHoldActionHook._epidMouse, e.IDActive) ||
+							e.Source == EPointerSource.PointerSourceTouch && clickAndHoldActionHook._bTouch) &&
 						!clickAndHoldActionHook.Used &&
 						e.TimeHold > clickAndHoldActionHook._fTimeHolding &&
 						clickAndHoldActionHook._bEnabled))

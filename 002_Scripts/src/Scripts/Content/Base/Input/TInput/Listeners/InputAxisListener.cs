@@ -103,25 +103,25 @@ namespace NordaVan.TCoreContent.TInput
 
             switch (source)
             {
-                case EPointerSource.Mouse:
+                case EPointerSource.PointerSourceMouse:
                 {
                     if (_onPointerMouse != null)
                         _onPointerMouse.Invoke();
                 }
                 break;
-                case EPointerSource.Touch:
+                case EPointerSource.PointerSourceTouch:
                 {
                     if (_onPointerTouch != null)
                         _onPointerTouch.Invoke();
                 }
                 break;
-                case EPointerSource.Key:
+                case EPointerSource.PointerSourceKey:
                 {
                     if (_onPointerKey != null)
                         _onPointerKey.Invoke();
                 }
                 break;
-                case EPointerSource.Axis:
+                case EPointerSource.PointerSourceAxis:
                 {
                     if (_onPointerAxis != null)
                         _onPointerAxis.Invoke();

@@ -539,7 +539,7 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
             break;
         } /* end of switch ( setPreset.Mode ) */
 
-        co.AddValueInterpolation( interpolation, executeOnEnd: true );
+        co.AddValueInterpolation( interpolation, replaceExisting: true );
       } /* end if ( (setValues & EOrbitPresetValues.FieldOfView) != 0 ) */
 
       if ( (setValues & EOrbitPresetValues.OrbitPreset) != 0 )

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using NordaVan.TCore.TCamera.TCameraFunctions;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TInput;
 using NordaVan.TCore.TShader.TImageEffects.TDepth;
@@ -416,7 +415,7 @@ namespace NordaVan.TCore.TCamera.TCameraOrbit
             }
         }
 
-        public void SetOrbitPreset(CameraOrbitPreset orbitPresetNew, NullInterpolation interpolation)
+        public void SetOrbitPreset(CameraOrbitPreset orbitPresetNew, NullInterpolation interpolation = null)
         {
             _cameraOrbitPreset = null; // temporarily deactivate orbit function
 

@@ -1,9 +1,9 @@
 namespace NordaVan.TCore.TInput
 {
-    using NordaVan.TCore.TEditor.TUtility;
+    using TPropertyAttribute = NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
     using NordaVan.TCore.TUtilities;
     using NordaVan.TCore.TUtilities.TTypes.TUnityExtended;
-    using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+    using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
     using UnityEngine;
     using UnityEngine.Events;
     using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 
-using NordaVan.TCore.TUtilities.TExtends;
 using NordaVan.TCore.TUtilities.TTypes;
 using NordaVan.TCore.TUtilities.TTypes.TUnityExtended;
 

@@ -13,7 +13,7 @@ namespace NordaVan.TCoreUI.TUI
 	{
 		[SerializeField] private int _iEventReceiveOrder;
 		
-		[SerializeField] private EEventReceive _eventReceiveMode = EEventReceive.Everyone;
+		[SerializeField] private EEventReceive _eventReceiveMode = EEventReceive.Always;
 		
 		[SerializeField] private List<GameObject> _gos;
 		

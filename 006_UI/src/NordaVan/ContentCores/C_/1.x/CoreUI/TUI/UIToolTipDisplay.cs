@@ -34,7 +34,7 @@ namespace NordaVan.TCoreUI.TUI
 		// (might happen if it is shown after the mouse does not move anymore
 		private void Update()
 		{
-			Position = InputHelper.GetPointerPosition(EPointerSource.Mouse);
+			Position = InputHelper.GetPointerPosition(EPointerSource.PointerSourceMouse);
 		}
 	}
 }

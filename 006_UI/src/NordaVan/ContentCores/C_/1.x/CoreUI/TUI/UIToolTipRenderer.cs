@@ -73,7 +73,7 @@ namespace NordaVan.TCoreUI.TUI
 				_inputMode = value;
 				
 				if (Tooltip != default(UIToolTipDisplay))
-					Tooltip.Offset = (value == EPointerSource.Touch) ? _toolTipPositionOffsetTouch : _toolTipPositionOffsetMouse;
+					Tooltip.Offset = (value == EPointerSource.PointerSourceTouch) ? _toolTipPositionOffsetTouch : _toolTipPositionOffsetMouse;
 			}
 		}
 		

@@ -600,9 +600,9 @@ namespace NordaVan.TCore.TCamera.TCameraFly
         {
             base.RegisterInput();
             // Pointer
-            InputProcessor.Instance.RegisterPointerUp(new PointerUpEvent(HandlePointerUp), EPointerID.PointerID0);
+            InputProcessor.Instance.RegisterPointerUp(new PointerUpEvent(HandlePointerUp), (int)EPointerID.PointerID0);
             InputProcessor.Instance.RegisterPointerDown(new PointerDownEvent(HandlePointerDown));
-            InputProcessor.Instance.RegisterPointerDrag(new PointerDragEvent(HandlePointerDrag), EPointerID.PointerID0);
+            InputProcessor.Instance.RegisterPointerDrag(new PointerDragEvent(HandlePointerDrag), (int)EPointerID.PointerID0);
             // Axis
             InputProcessor.Instance.RegisterAxis("Mouse ScrollWheel", new AxisEvent(HandleWheel));
             InputProcessor.Instance.RegisterAxis("Horizontal", new AxisEvent(HandleHorizontalAxis));
@@ -614,9 +614,9 @@ namespace NordaVan.TCore.TCamera.TCameraFly
         public override void UnregisterInput()
         {
             base.UnregisterInput();
-            InputProcessor.Instance.UnregisterPointerUp(new PointerUpEvent(HandlePointerUp), EPointerID.AnyOrNone);
-            InputProcessor.Instance.UnregisterPointerDown(new PointerDownEvent(HandlePointerDown), EPointerID.AnyOrNone);
-            InputProcessor.Instance.UnregisterPointerDrag(new PointerDragEvent(HandlePointerDrag), EPointerID.AnyOrNone);
+            InputProcessor.Instance.UnregisterPointerUp(new PointerUpEvent(HandlePointerUp));
+            InputProcessor.Instance.UnregisterPointerDown(new PointerDownEvent(HandlePointerDown));
+            InputProcessor.Instance.UnregisterPointerDrag(new PointerDragEvent(HandlePointerDrag));
             InputProcessor.Instance.UnregisterAxis("Mouse ScrollWheel", new AxisEvent(HandleWheel));
             InputProcessor.Instance.UnregisterAxis("Horizontal", new AxisEvent(HandleHorizontalAxis));
             InputProcessor.Instance.UnregisterAxis("HorizontalZ", new AxisEvent(HandleHorizontalZAxis));
