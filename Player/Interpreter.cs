@@ -94,7 +94,7 @@ namespace Player
                     break;
                 case "dump":
                     if (words.Length > 0)
-                        Dump(Find(words[0]).transform, 0);
+                        Dump(Find(rest).transform, 0);
                     else
                     {
                         foreach (GameObject root in EngineHost.RootObjects.ToList())
@@ -104,7 +104,7 @@ namespace Player
                     }
                     break;
                 case "click":
-                    Click(Find(words[0]));
+                    Click(Find(rest));
                     break;
                 case "type":
                     Type(Find(words[0]), rest.Substring(words[0].Length).Trim());
@@ -237,6 +237,13 @@ namespace Player
             return owner.GetComponent(type) ?? throw new CommandException(reference + " not found");
         }
 
+        // "<path>[:<Component>[.<member>...]]" → the object, the component, or a value it holds (an asset it refers to)
+        static object Reference(string reference, Type wanted)
+        {
+            int colon = reference.LastIndexOf(':');
+            return colon >= 0 && reference.IndexOf('.', colon) > 0 ? GetMember(reference) : Target(reference, wanted);
+        }
+
         // "<path>:<Component>.<member>[.<sub>]" → the component and the member chain
         static object Owner(string reference, out string[] chain)
         {
@@ -297,7 +304,7 @@ namespace Player
             if (owner is IList list && int.TryParse(chain[index], out int element))
             {
                 Type elementType = list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0];
-                list[element] = index == chain.Length - 1 ? Parse(text, elementType) : SetChain(list[element] ?? Activator.CreateInstance(elementType), chain, index + 1, text);
+                list[element] = index == chain.Length - 1 ? Parse(text, elementType) : SetChain(list[element] ?? EngineHost.CreateSerialized(elementType), chain, index + 1, text);
                 return owner;
             }
             MemberInfo member = Member(owner.GetType(), chain[index]);
@@ -305,7 +312,7 @@ namespace Player
                 Write(owner, member, Parse(text, TypeOf(member)));
             else
             {
-                object inner = Read(owner, member) ?? Activator.CreateInstance(TypeOf(member));
+                object inner = Read(owner, member) ?? EngineHost.CreateSerialized(TypeOf(member));
                 Write(owner, member, SetChain(inner, chain, index + 1, text));
             }
             return owner;
@@ -415,7 +422,9 @@ namespace Player
             if (Nullable.GetUnderlyingType(type) != null)
                 return Parse(text, Nullable.GetUnderlyingType(type));
             if (text.StartsWith("@"))
-                return Target(text.Substring(1), type);
+                return Reference(text.Substring(1), type);
+            if (text.StartsWith("new "))
+                return EngineHost.CreateSerialized(FindType(text.Substring(4).Trim(), type));
             if (type.IsEnum)
                 return Enum.Parse(type, text.Replace('|', ','), true);
             if (type == typeof(bool))
@@ -442,6 +451,7 @@ namespace Player
             if (type == typeof(Vector4)) return new Vector4(N(0), N(1), N(2), N(3));
             if (type == typeof(Quaternion)) return numbers.Length == 3 ? Quaternion.Euler(N(0), N(1), N(2)) : new Quaternion(N(0), N(1), N(2), N(3));
             if (type == typeof(Color)) return new Color(N(0), N(1), N(2), numbers.Length > 3 ? N(3) : 1f);
+            if (type == typeof(Color32)) return new Color32((byte)N(0), (byte)N(1), (byte)N(2), numbers.Length > 3 ? (byte)N(3) : (byte)255);
             if (type == typeof(Vector2Int)) return new Vector2Int((int)N(0), (int)N(1));
             if (type == typeof(Rect)) return new Rect(N(0), N(1), N(2), N(3));
             throw new CommandException("cannot read " + text + " as " + type.Name);

@@ -25,6 +25,7 @@ namespace UnityEngine.StandIn
         // Fresh engine state: every object destroyed and forgotten (no messages sent), time, input, scenes and settings reset.
         public static void Reset()
         {
+            GuiRecord.Clear();
             PlayerLoop.ResetState();
             Object.s_Generation++;
             ObjectRegistry.ResetState();
@@ -75,6 +76,22 @@ namespace UnityEngine.StandIn
         }
 
         // "a/b/c" from a root, inactive objects included.
+        // A new value of a serialized field's type as the Inspector makes it: a ScriptableObject asset, or an instance whose
+        // serialized fields are filled (empty strings, arrays and lists, new UnityEvents).
+        public static object CreateSerialized(Type type)
+        {
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return ScriptableObject.CreateInstance(type);
+            }
+            object value = type == typeof(string) ? "" : Activator.CreateInstance(type, true);
+            if (!type.IsPrimitive && type != typeof(string))
+            {
+                ObjectCloner.FillNullSerializedFields(value, 0);
+            }
+            return value;
+        }
+
         public static GameObject FindByPath(string path)
         {
             if (string.IsNullOrEmpty(path))

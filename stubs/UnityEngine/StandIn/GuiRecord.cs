@@ -20,6 +20,15 @@ namespace UnityEngine.StandIn
             }
         }
 
+        internal static void Clear()
+        {
+            lock (s_Labels)
+            {
+                s_Labels.Clear();
+                s_Frame = -1;
+            }
+        }
+
         internal static void Record(string text)
         {
             if (string.IsNullOrEmpty(text))

@@ -195,11 +195,7 @@ namespace UnityEngine
             far = inv.MultiplyPoint(new Vector3(x, y, 1f));
         }
 
-        // ---- rendering (plain) ----
-
-        public void Render()
-        {
-        }
+        // ---- rendering (plain; Render and RenderToCubemap are in Camera.RenderMessages.cs) ----
 
         // Takes over the other camera's settings and its transform's pose and layer.
         public void CopyFrom(Camera other)

@@ -6,8 +6,7 @@ using NordaVan.TCore.TShader.TImageEffects.TDepth;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TCamera;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
-using NordaVan.TCore.TTypes;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 
 #region Namespace
 namespace NordaVan.TCoreUI.TUI

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using NordaVan.TCore.TUtilities;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 
 #region Namespace
 namespace NordaVan.TCoreUI.TUI

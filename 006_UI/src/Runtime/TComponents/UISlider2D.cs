@@ -7,7 +7,7 @@ namespace NordaVan.TCoreUI.TUI.TComponents
 	using TCore.TCamera;
 	using TCore.TUtilities.TStatic;
 	using TCore.TUtilities.TTypes.TUnityExtended;
-	using TCore.TUtilities.TTypes.DelegatesBasicTypes;
+	using static TCore.TUtilities.TTypes.DelegatesBasicTypes;
 
 	/// <summary>
 	/// Slider in two dimensions

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using NordaVan.TCore.TCamera;
-using NordaVan.TCore.TExtensions.TUnity;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TUtilities.TStatic;
 
@@ -35,7 +34,7 @@ namespace NordaVan.TCoreUI.TUI
 
         [SerializeField]
         [HelpAttribute("This component does not automatically handle new children.\nYou need to call HandleItemAdd/Remove methods to add or remove children.\nThe methods require a 2D panel transform and a 3D anchor transform.",
-            HelpAttribute.EHelpAttributeColor.Info)]
+            HelpAttribute.EHelpAttributeColor.Default)]
         int _iRecalculateIntervall = 4;
 
         List<UIDepthSortItem> _uiDepthSortItems = new List<UIDepthSortItem>();

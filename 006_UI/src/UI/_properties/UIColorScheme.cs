@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using NordaVan.TCore.TAttribute;
 using NordaVan.TCoreUI.TUI.TComponents;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 

@@ -1,5 +1,5 @@
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 using NordaVan.TCoreUI.TUI.TComponents;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@
 
 using UnityEngine;
 
-using NordaVan.TCore.TTypes;
 using NordaVan.TCore;
 
 #endregion

@@ -1,8 +1,6 @@
 using System;
-using NordaVan.TCore.TAttribute;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.TUnity;
 using NordaVan.TCore.TUtilities.TTypes.TUnityExtended;
 using NordaVan.TCoreUI.TUI.TComponents;
 using UnityEngine;
@@ -12,7 +10,7 @@ using UnityEngine.UI;
 namespace NordaVan.TCoreUI.TUI
 {
 	[RequireComponent(typeof(UIButtonExtendTransition))]
-	public class ColorSchemedMultiStateTransition : ColorSchemedObjects<ColorSchemedMultiStateTransition.Item>
+	public partial class ColorSchemedMultiStateTransition : ColorSchemedObjects<ColorSchemedMultiStateTransition.Item>
 	{
 		[Serializable]
 		public class Item : ColorSchemedObjectsItem

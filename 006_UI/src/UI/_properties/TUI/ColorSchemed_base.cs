@@ -1,4 +1,3 @@
-using NordaVan.TCore.TAttribute;
 using NordaVan.TCoreUI.TUI.TComponents;
 using NordaVan.TCore.TUtilities.TStatic;
 using UnityEngine;

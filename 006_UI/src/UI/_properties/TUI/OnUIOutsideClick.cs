@@ -29,9 +29,9 @@ namespace NordaVan.TCoreUI.TUI
 			if (InputProcessor.Instance != null)
 			{
 				InputProcessor.Instance.UnregisterPointerUp(HandlePointerUp);
-				InputProcessor.Instance.RegisterPointerUp(HandlePointerUp, priorityBelow: 0);
+				InputProcessor.Instance.RegisterPointerUp(HandlePointerUp, order: 0);
 
-				InputProcessor.Instance.RegisterPointerDown(HandlePointerDown, priorityBelow: 0);
+				InputProcessor.Instance.RegisterPointerDown(HandlePointerDown, order: 0);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using NordaVan.TCore.TModel;
-using NordaVan.TCore.TTools;
 using NordaVan.TCore.TUtilities.TStatic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -55,13 +55,13 @@ namespace NordaVan.TCoreUI.TUI
 			Unregister();
 			
 			if (InputProcessor.Instance != default(InputProcessor))
-				_ = InputProcessor.Instance.RegisterPointerDown(HandlePointerDownEvent, _iEventReceiveOrder, _eventReceiveMode);
+				InputProcessor.Instance.RegisterPointerDown(HandlePointerDownEvent, _iEventReceiveOrder, _eventReceiveMode, null);
 		}
 		
 		private void Unregister()
 		{
 			if (InputProcessor.Instance != default(InputProcessor))
-				_ = InputProcessor.Instance.UnregisterPointerDown(HandlePointerDownEvent, 65535);
+				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDownEvent, 65535);
 		}
 		
 		private void HandlePointerDownEvent(object sender, PointerDownEventArgs e)

@@ -12,7 +12,7 @@ namespace NordaVan.TCoreUI.TUI
 	{
 		[SerializeField] private string _sText;
 		
-		[Help("Requires LocaiisationManager", HelpAttribute.EHelpAttributeColor.Attention)]
+		[Help("Requires LocaiisationManager", HelpAttribute.EHelpAttributeColor.Yellow)]
 		[SerializeField] private string _sTextID;
 		
 		[SerializeField] private float _fDelay = -1f;

@@ -92,7 +92,7 @@ namespace NordaVan.TCoreUI.TUI
             SpawnCanvas();
 			
 			if (InputProcessor.Instance != default(InputProcessor))
-				_ = InputProcessor.Instance.RegisterPointerDown(HandlePointerDown);
+				InputProcessor.Instance.RegisterPointerDown(HandlePointerDown);
             
             HideToolTip();
 		}
@@ -102,7 +102,7 @@ namespace NordaVan.TCoreUI.TUI
 			HideToolTip();
 			
 			if (InputProcessor.InstanceQuery != default(InputProcessor))
-				_ = InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, 65535);
+				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, 65535);
 			
 			if (_tooltipCanvas != default(Canvas))
 				Destroy(_tooltipCanvas);

@@ -1,6 +1,6 @@
 using System;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 using UnityEngine;
 using UnityEngine.Events;

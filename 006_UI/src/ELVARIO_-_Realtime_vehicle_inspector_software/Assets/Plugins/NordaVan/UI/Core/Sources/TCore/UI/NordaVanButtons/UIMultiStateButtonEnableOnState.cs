@@ -1,5 +1,5 @@
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 using UnityEngine;
 
 namespace NordaVan.TCoreUI.TUI

@@ -1,6 +1,6 @@
 using UnityEngine;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 
 namespace NordaVan.TCoreUI.TUI
 {

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.Rendering.TextureDimension (Unity engine): the shape of a texture (a render texture may be a cube map).
+namespace UnityEngine.Rendering
+{
+    public enum TextureDimension
+    {
+        Unknown = -1,
+        None = 0,
+        Any = 1,
+        Tex2D = 2,
+        Tex3D = 3,
+        Cube = 4,
+        Tex2DArray = 5,
+        CubeArray = 6
+    }
+}
