@@ -209,12 +209,15 @@ namespace Player
             return created;
         }
 
+        static ILookup<string, Type> s_types;
+
         static Type FindType(string name, Type baseType)
         {
-            Type[] matches = AppDomain.CurrentDomain.GetAssemblies()
+            s_types = s_types ?? AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => (t.Name == name || t.FullName == name) && baseType.IsAssignableFrom(t) && !t.IsAbstract)
-                .ToArray();
+                .SelectMany(t => new[] { new KeyValuePair<string, Type>(t.Name, t), new KeyValuePair<string, Type>(t.FullName, t) })
+                .ToLookup(p => p.Key, p => p.Value);
+            Type[] matches = s_types[name].Distinct().Where(t => baseType.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
             if (matches.Length == 0)
                 throw new CommandException("no type " + name);
             Type project = matches.FirstOrDefault(t => t.Assembly.GetName().Name == "Assembly-CSharp");

@@ -116,12 +116,12 @@ namespace Tests
         {
             using (PlayerRun run = new PlayerRun())
             {
-                run.Run("new Screens ScreenManager", "frames 1");
+                run.Run("frames 1");
                 List<string> events = new List<string>();
                 DelegatesBasicTypes.DelegateIntArgument quality = (sender, level) => events.Add("quality " + level);
                 DelegatesBasicTypes.DelegateResolutionExtendedArgument resolution =
                     (sender, r) => events.Add("resolution " + r.Width + "x" + r.Height + " " + r.Fullscreen);
-                run.Get<ScreenManager>("Screens").ResolutionChanged += (sender, r) => events.Add("screen " + r.Width + "x" + r.Height + " " + r.Fullscreen);
+                ScreenManager.Instance.ResolutionChanged += (sender, r) => events.Add("screen " + r.Width + "x" + r.Height + " " + r.Fullscreen);
                 GraphicsHelper.__onQualityLevelChanged += quality;
                 GraphicsHelper.__onResolutionChanged += resolution;
                 try

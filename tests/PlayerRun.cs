@@ -12,9 +12,10 @@ namespace Tests
     {
         readonly StringWriter _output = new StringWriter();
 
-        public PlayerRun()
+        // persistentDataPath: another run's folder, to go on with what it saved (as the app's next start does)
+        public PlayerRun(string persistentDataPath = null)
         {
-            PersistentDataPath = Path.Combine(Path.GetTempPath(), "albevex-tests", Guid.NewGuid().ToString("N"));
+            PersistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "albevex-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PersistentDataPath);
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentDataPath);
             ResetSingletons();

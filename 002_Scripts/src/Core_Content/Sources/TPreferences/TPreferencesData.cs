@@ -5,9 +5,11 @@ namespace NordaVan.TCoreContent.TPreferences
 	[Flags]
 	public enum PreferenceOp
 	{
+		None		= 0x0,
 		Load		= 0x1,
 		Store		= 0x2,
-		Clear		= 0x4
+		Clear		= 0x4,
+		All			= Load | Store | Clear
 	}
 
 	public enum ValueType
@@ -20,8 +22,10 @@ namespace NordaVan.TCoreContent.TPreferences
 	[Flags]
 	public enum PreferenceClear
 	{
+		None			= 0x0,
 		Modules			= 0x1,
 		PlayerPrefs		= 0x2,
-		DownloadCache	= 0x4
+		DownloadCache	= 0x4,
+		All				= Modules | PlayerPrefs | DownloadCache
 	}
 }

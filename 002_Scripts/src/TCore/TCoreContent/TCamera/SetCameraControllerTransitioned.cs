@@ -168,7 +168,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , "Azimut"
                         , preset.Duration
                         , cameraController.Azimut, value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
                 case ETransitionMode.LinearCurve:
@@ -178,7 +178,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , preset.Duration
                         , preset.Curve
                         , cameraController.Azimut, value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
                 case ETransitionMode.SmoothDamp:
@@ -188,7 +188,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , preset.SmoothTime
                         , preset.MaxSpeed
                         , value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
             }
@@ -232,7 +232,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , "Elevation"
                         , preset.Duration
                         , cameraController.Elevation, value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
                 case ETransitionMode.LinearCurve:
@@ -242,7 +242,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , preset.Duration
                         , preset.Curve
                         , cameraController.Elevation, value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
                 case ETransitionMode.SmoothDamp:
@@ -252,7 +252,7 @@ namespace NordaVan.TCoreContent.TCamera
                         , preset.SmoothTime
                         , preset.MaxSpeed
                         , value
-                        , InterpolationInterpolator.InterpolationValueType.Loop360Degree
+                        , InterpolationInterpolator.InterpolationValueType.Angle
                     );
                     break;
             }

@@ -1,4 +1,3 @@
-using NordaVan.TCore.TContent;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.Video;

@@ -13,7 +13,7 @@ namespace NordaVan.TCoreContent.TCamera {
 	public class CameraBackgroundQuad : MonoBehaviour {
 		[SerializeField]
 		[FormerlySerializedAs("_fDistanceFarClipMultiplier")]
-		[Help("Distance at which the quad is placed. Linear interpolation between camera near and far plane.", HelpAttribute.EHelpAttributeColor.ImportantAdjustableValue)]
+		[Help("Distance at which the quad is placed. Linear interpolation between camera near and far plane.", HelpAttribute.EHelpAttributeColor.LightGreen)]
 		private float _distanceFarClipMultiplier = 0.98f;
 
 		[SerializeField]
@@ -21,11 +21,11 @@ namespace NordaVan.TCoreContent.TCamera {
 
 		[SerializeField]
 		[FormerlySerializedAs("_transformBackgroundQuad")]
-		[Help("<b>Quad</b> that will be placed in the camera view cone", HelpAttribute.EHelpAttributeColor.ImportantRuntimeConstant)]
+		[Help("<b>Quad</b> that will be placed in the camera view cone", HelpAttribute.EHelpAttributeColor.Yellow)]
 		private Transform _transformBackgroundQuad;
 
 		[SerializeField]
-		[Help("If active, the compontent will check for clip changes and adjust the quad at runtime.\nElse the quad will be placed at startup.", HelpAttribute.EHelpAttributeColor.ImportantAdjustableValue)]
+		[Help("If active, the compontent will check for clip changes and adjust the quad at runtime.\nElse the quad will be placed at startup.", HelpAttribute.EHelpAttributeColor.LightGreen)]
 		[FormerlySerializedAs("_bCheckFarClipChange")]
 		private bool _monitorFarClipChange = false;
 

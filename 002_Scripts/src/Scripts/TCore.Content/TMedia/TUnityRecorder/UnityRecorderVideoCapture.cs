@@ -29,8 +29,8 @@ namespace NordaVan.TCoreContent.TMedia.TUnityRecorder
 
         [SerializeField] private URIBuilder _outputFilePathBuilder = new URIBuilder()
         {
-            Protocol = URIBuilder.EURIProtocol.file,
-            Path = URIBuilder.EPath.PersistenDataPath,
+            Protocol = URIBuilder.EURIProtocol.File,
+            Path = URIBuilder.EPath.PersistentDataPath,
             PathAppendix = "capture_{0}.mp4"
         };
 

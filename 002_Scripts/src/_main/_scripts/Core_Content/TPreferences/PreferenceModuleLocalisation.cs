@@ -14,7 +14,7 @@ namespace NordaVan.TCoreContent.TPreferences
     public string LanguageID { get; private set; }
 
     private List<MonoBehaviour> _listener = new List<MonoBehaviour>();
-    private BoolEnum _alwaysListen = BoolEnum.UNKNOWN;
+    private BoolEnum _alwaysListen = BoolEnum.Unset;
 
     public BoolEnum AlwaysListen
     {
@@ -27,7 +27,7 @@ namespace NordaVan.TCoreContent.TPreferences
 
         _alwaysListen = value;
         UnregisterLanguageChanged();
-        if( _alwaysListen == BoolEnum.TRUE )
+        if( _alwaysListen == BoolEnum.True )
         {
           RegisterLanguageChanged();
         }
@@ -62,7 +62,7 @@ namespace NordaVan.TCoreContent.TPreferences
       _listener.Add( listener );
       _listener.RemoveAll( x => x == null );
 
-      if ( _alwaysListen != BoolEnum.TRUE && _listener.Count == 1 )
+      if ( _alwaysListen != BoolEnum.True && _listener.Count == 1 )
       {
         RegisterLanguageChanged();
       }
@@ -78,7 +78,7 @@ namespace NordaVan.TCoreContent.TPreferences
       _listener.Remove( listener );
       _listener.RemoveAll( x => x == null );
 
-      if ( _alwaysListen != BoolEnum.TRUE && _listener.Count == 0 )
+      if ( _alwaysListen != BoolEnum.True && _listener.Count == 0 )
       {
         UnregisterLanguageChanged();
       }

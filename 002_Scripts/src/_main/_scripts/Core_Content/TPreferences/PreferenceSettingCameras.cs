@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using NordaVan.TCore.TCamera;
-using NordaVan.TCore.TEditor.TUtility;
+using TPropertyAttribute = NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
 using UnityEngine;
@@ -18,6 +18,7 @@ namespace NordaVan.TCoreContent.TPreferences
 
     private Coroutine _coroutine;
     private PreferenceModuleCamera _module;
+    private bool _bApplyingModuleValues; // loaded values applied to the controllers raise their change events: no user change to store
 
     private void OnDestroy()
     {
@@ -125,6 +126,7 @@ namespace NordaVan.TCoreContent.TPreferences
         return;
       }
 
+      _bApplyingModuleValues = true;
       foreach( var d in m.Data )
       {
         if( d.Controller == null )
@@ -160,11 +162,12 @@ namespace NordaVan.TCoreContent.TPreferences
           t.InputSensitivityProfileTouch.ZoomModify = d.ZoomTouch;
         }
       }
+      _bApplyingModuleValues = false;
     }
 
     private void HandleCameraInputSensitivityChanged( object sender, CameraInputSensitivity cameraInputSensitivity )
     {
-      if( sender == null )
+      if( sender == null || _bApplyingModuleValues )
       {
         return;
       }

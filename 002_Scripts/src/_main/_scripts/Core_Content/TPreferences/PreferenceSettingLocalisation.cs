@@ -14,7 +14,7 @@ namespace NordaVan.TCoreContent.TPreferences
 
     [Header( "Listener registration" )]
     [SerializeField]
-    private BoolEnum _alwaysListen = BoolEnum.TRUE;
+    private BoolEnum _alwaysListen = BoolEnum.True;
 
     private PreferenceModuleLocalisation _module;
 
@@ -40,7 +40,7 @@ namespace NordaVan.TCoreContent.TPreferences
         return;
       }
 
-      if( _alwaysListen != BoolEnum.UNKNOWN )
+      if( _alwaysListen != BoolEnum.Unset )
       {
         _module.AlwaysListen = _alwaysListen;
       }

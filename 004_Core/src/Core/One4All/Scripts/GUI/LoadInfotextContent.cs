@@ -13,12 +13,12 @@ namespace NordaVan.CoreOne4All.GUI {
 
 		[SerializeField] private InfoTextManager _infoTextManager;
 		[SerializeField] private URIBuilder _uriConfig = new URIBuilder {
-			Protocol = URIBuilder.EURIProtocol.StreamingAssets,
-			Path = URIBuilder.EPath.Path
+			Protocol = URIBuilder.EURIProtocol.None,
+			Path = URIBuilder.EPath.StreamingAssetsPath
 		};
 		[SerializeField] private URIBuilder _uriContent = new URIBuilder {
-			Protocol = URIBuilder.EURIProtocol.StreamingAssets,
-			Path = URIBuilder.EPath.Path
+			Protocol = URIBuilder.EURIProtocol.None,
+			Path = URIBuilder.EPath.StreamingAssetsPath
 		};
 
 		InfoboxCollection _content = null;

@@ -1,12 +1,9 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
-using NordaVan.TCore.TEditor.TCustomInspector;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.TUnity;
-using NordaVan.TCore.TUtilities.TTypes.TUnityAction;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 using NordaVan.TCore.TUtilities.TTypes.TUnityExtended;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Serialization;
-using NordaVan.TCore.TUtilities.TTypes.TUnityAction;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 
 namespace NordaVan.TCoreContent.TTime

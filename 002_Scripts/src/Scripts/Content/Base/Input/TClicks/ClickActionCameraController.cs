@@ -22,7 +22,7 @@ namespace NordaVan.TCoreContent.TInput
         private void SetTarget(CameraController cc, Vector2 positionScreen)
         {
             Vector3 pos3D = DepthCamera.GetDepthWorldPointStatic(cc.Camera, positionScreen);
-            PropertyInterpolation inter = PropertyInterpolationHelper.GetSmoothDampInterpolation(cc, "LookAt", 0.25f, 100, pos3D, InterpolationInterpolator.InterpolationValueType.Linear);
+            PropertyInterpolation inter = PropertyInterpolationHelper.GetSmoothDampInterpolation(cc, "LookAt", 0.25f, 100, pos3D, InterpolationInterpolator.InterpolationValueType.Default);
             cc.SetLookAt(pos3D, inter);
         }
 

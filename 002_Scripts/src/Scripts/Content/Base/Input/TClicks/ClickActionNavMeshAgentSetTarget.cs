@@ -19,7 +19,7 @@ namespace NordaVan.TCoreContent.TInput
             RaycastHit hit = ClickAction.DoRaycast(cc, positionScreen, _layerMask, _fRaycastDistance);
             if (hit.transform != null)
             {
-                cc.SetDestination(hit.point, NullInterpolationHelper.GetSmoothDampInterpolation(0.25f, 100, Vector3.zero, InterpolationInterpolator.InterpolationValueType.Linear));
+                cc.SetDestination(hit.point, NullInterpolationHelper.GetSmoothDampInterpolation(0.25f, 100, Vector3.zero, InterpolationInterpolator.InterpolationValueType.Default));
             }
 
             return false;

@@ -1,5 +1,4 @@
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
-using NordaVan.TCore.TGesture.TAction;
 using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
 using UnityEngine;
 using UnityEngine.Events;

@@ -258,6 +258,10 @@ namespace NordaVan.TCoreContent.TMedia.TVideo {
         private long _frameLast = long.MaxValue;
 
 
+        private void Awake() {
+            Register();
+        }
+
         private void OnDestroy() {
             VideoPlayer = null;
         }

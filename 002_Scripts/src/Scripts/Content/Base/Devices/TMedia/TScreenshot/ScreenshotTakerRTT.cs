@@ -1,6 +1,5 @@
 using System.Collections;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
-using NordaVan.TCore.TShader.TImageEffects.TRenderTexture;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
 using UnityEngine;

@@ -21,7 +21,7 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
       [SerializeField] private string _sID;
 
       [SerializeField] private ETransitionMode _mode;
-      [SerializeField] private BoolEnum _inputInterruptsTransition = BoolEnum.Null;
+      [SerializeField] private BoolEnum _inputInterruptsTransition = BoolEnum.Unset;
 
       [Header( "Linear + Linear Curve" )]
       [SerializeField] private float _fDuration = 1.0f;
@@ -116,7 +116,7 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
     } /* end of class Preset */
 
     // ------------------------------------------------------------------
-    [SerializeField] BoolEnum _inputInterruptsTransition = BoolEnum.Null;
+    [SerializeField] BoolEnum _inputInterruptsTransition = BoolEnum.Unset;
 
     [Header( "Linear + Linear Curve" )]
     [SerializeField] private float _fDuration = 1.0f;
@@ -369,7 +369,7 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
 
       if ( setPreset.Mode == ETransitionMode.LinearCurve && setPreset.Curve == null ) return;
 
-      if ( setPreset.InputInterruptsTransition != BoolEnum.Null )
+      if ( setPreset.InputInterruptsTransition != BoolEnum.Unset )
       {
         co.InputInterruptsTransition = setPreset.InputInterruptsTransition == BoolEnum.True ? true : false;
       }

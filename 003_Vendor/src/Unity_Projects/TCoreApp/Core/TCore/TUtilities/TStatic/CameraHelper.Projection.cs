@@ -14,7 +14,7 @@ namespace NordaVan.TCore.TUtilities.TStatic
             return 2.0f * Mathf.Atan (1.0f / projection.m11) * Mathf.Rad2Deg;
         }
 
-        public static float GetFieldOfViewFromProjectionMatrix (Camera camera)
+        public static float GetFieldOfViewFromProjectionMatrix (this Camera camera)
         {
             if (camera == null)
             {

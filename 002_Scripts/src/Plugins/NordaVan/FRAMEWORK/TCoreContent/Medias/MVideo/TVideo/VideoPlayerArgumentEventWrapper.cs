@@ -19,7 +19,7 @@ namespace NordaVan.TCoreContent.TMedia.TVideo {
             if (videoPlayer.texture != null) {
                 _onResolutionChanged?.Invoke(new TCore.TUtilities.TTypes.TUnityExtended.ResolutionExtended(
                     videoPlayer.texture.width,
-                    videoPlayer.texture.height));
+                    videoPlayer.texture.height, false));
 
                 _onResolutionAspectRatioChanged?.Invoke(((float)videoPlayer.texture.width) / videoPlayer.texture.height);
             }
