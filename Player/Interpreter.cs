@@ -220,8 +220,10 @@ namespace Player
             Type[] matches = s_types[name].Distinct().Where(t => baseType.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
             if (matches.Length == 0)
                 throw new CommandException("no type " + name);
+            // a full name, or a global type of that name, before same-named types in namespaces; the project's before the stand-in's
+            Type exact = matches.FirstOrDefault(t => t.FullName == name);
             Type project = matches.FirstOrDefault(t => t.Assembly.GetName().Name == "Assembly-CSharp");
-            return project ?? matches[0];
+            return exact ?? project ?? matches[0];
         }
 
         // "<path>:<Component>" → the component; "<path>" → the GameObject

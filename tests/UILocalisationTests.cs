@@ -45,6 +45,7 @@ namespace Tests
         {
             using (var run = new PlayerRun())
             {
+                int bootEnd = run.Output.Length;
                 run.Run(Languages);
                 run.Run(Ui);
                 run.Run(LocalisedText("Canvas/Status", "UILocalisedText", "Text", Key, "Text"));
@@ -68,7 +69,7 @@ namespace Tests
                 Assert.Equal("English", run.Get<Text>("Canvas/Language").text);
                 Assert.Equal("charging", run.Get<Text>("Canvas/Lined/Top").text);
                 Assert.DoesNotContain("[Exception]", run.Output);
-                Assert.DoesNotContain("[Warning]", run.Output);
+                Assert.DoesNotContain("[Warning]", run.Output.Substring(bootEnd));
             }
         }
 

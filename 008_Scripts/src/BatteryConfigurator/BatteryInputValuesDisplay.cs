@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using NordaVan.Albevex.SalesApp;
-using NordaVan.AlbeVex.Main;
 using NordaVan.TCore.TModel;
-using NordaVan.TCore.TPresent;
 using UnityEngine;
 
 namespace NordaVan.Albevex.TBatteryConfigurator

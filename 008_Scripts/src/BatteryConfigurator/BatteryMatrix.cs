@@ -1,7 +1,5 @@
 using NordaVan.Albevex.SalesApp;
-using NordaVan.AlbeVex.Main;
 using NordaVan.TCore.TModel;
-using NordaVan.TCore.TPresent;
 
 namespace NordaVan.Albevex.TBatteryConfigurator
 {

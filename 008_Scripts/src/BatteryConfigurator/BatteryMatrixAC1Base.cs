@@ -1,5 +1,4 @@
 using NordaVan.Albevex.SalesApp;
-using NordaVan.AlbeVex.Main;
 using UnityEngine;
 
 namespace NordaVan.Albevex.TBatteryConfigurator

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TFileIO;
-using NordaVan.TCore.TFileIO.TFileAdapter;
 using NordaVan.TCore.TUtilities.TTypes.TDotNetExtended;
 using NordaVan.TCore.TEditor.TUtility.TPropertyAttribute;
 using NordaVan.Albevex.DataManagement;

@@ -34,11 +34,10 @@ public class TimeOfDayPlayer : MonoBehaviour
         {
             if (value == _state)
                 return;
-            _playToStart = _state == UnityVideoPlayerControl.VideoPlayerState.Stopped ||
-                           _state == UnityVideoPlayerControl.VideoPlayerState.Ended;
+            _playToStart = _state == UnityVideoPlayerControl.VideoPlayerState.Stop;
             _playToStart &= _timeOfDay.Time != _startTime;
             _state = value;
-            if (_state == UnityVideoPlayerControl.VideoPlayerState.Playing && _playToStart)
+            if (_state == UnityVideoPlayerControl.VideoPlayerState.Play && _playToStart)
             {
                 _playToStartFrom = _timeOfDay.Time;
                 _playToStartTo = _startTime;
@@ -51,7 +50,7 @@ public class TimeOfDayPlayer : MonoBehaviour
 
     private void Update()
     {
-        if (_state != UnityVideoPlayerControl.VideoPlayerState.Playing)
+        if (_state != UnityVideoPlayerControl.VideoPlayerState.Play)
             return;
         _time += Time.deltaTime;
         if (_playToStart)
@@ -61,7 +60,7 @@ public class TimeOfDayPlayer : MonoBehaviour
             _timeOfDay.Time = (int) value;
             if (f >= 1)
             {
-                _state = UnityVideoPlayerControl.VideoPlayerState.Paused;
+                _state = UnityVideoPlayerControl.VideoPlayerState.Pause;
                 Play();
             }
         }
@@ -84,26 +83,26 @@ public class TimeOfDayPlayer : MonoBehaviour
 
     public void Play()
     {
-        State = UnityVideoPlayerControl.VideoPlayerState.Playing;
+        State = UnityVideoPlayerControl.VideoPlayerState.Play;
         _time = 0f;
         enabled = true;
     }
 
     public void Pause()
     {
-        State = UnityVideoPlayerControl.VideoPlayerState.Paused;
+        State = UnityVideoPlayerControl.VideoPlayerState.Pause;
         enabled = false;
     }
 
     public void Stop()
     {
         Pause();
-        State = UnityVideoPlayerControl.VideoPlayerState.Stopped;
+        State = UnityVideoPlayerControl.VideoPlayerState.Stop;
     }
 
     public void TogglePlayPause()
     {
-        if (State == UnityVideoPlayerControl.VideoPlayerState.Playing)
+        if (State == UnityVideoPlayerControl.VideoPlayerState.Play)
             Pause();
         else
             Play();

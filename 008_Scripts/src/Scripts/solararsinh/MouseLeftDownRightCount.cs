@@ -42,7 +42,7 @@ public class MouseLeftDownRightCount : MonoBehaviour
     {
         if (InputProcessor.InstanceQuery != null)
         {
-            InputProcessor.InstanceQuery.RegisterPointerUp(HandlePointerUp);
+            InputProcessor.InstanceQuery.UnregisterPointerUp(HandlePointerUp);
         }
     }
 

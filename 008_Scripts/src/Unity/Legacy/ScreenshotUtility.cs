@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using NordaVan.TCore.TSceneManagement;
 using NordaVan.Albevex;
 using Albevex.Resource.Tier1;
 using NordaVan.TCoreContent.TMedia.TScreenshot;

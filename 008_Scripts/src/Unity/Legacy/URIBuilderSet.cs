@@ -14,8 +14,8 @@ public class URIBuilderSet : MonoBehaviour
     public void Apply()
     {
         if (_loader == null) { return; }
-        _loader.URIBuilder.Path = URIBuilder.EPath.STREAMING_ASSETS;
+        _loader.URIBuilder.Path = URIBuilder.EPath.StreamingAssetsPath;
         _loader.URIBuilder.PathAppendix = ResourceManager.GetResourceFilePath(_localFolder);
-        _loader.URIBuilder.Protocol = URIBuilder.EURIProtocol.FILE;
+        _loader.URIBuilder.Protocol = URIBuilder.EURIProtocol.File;
     }
 }

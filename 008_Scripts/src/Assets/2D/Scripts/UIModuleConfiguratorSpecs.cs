@@ -1,4 +1,4 @@
-using NxMMatrixConfigurator;
+using static NxMMatrixConfigurator;
 using NordaVan.Albevex.SalesApp;
 using LocalisationHelper = NordaVan.Albevex.SalesApp.LocalisationHelper;
 using NordaVan.TCore.TUtilities;

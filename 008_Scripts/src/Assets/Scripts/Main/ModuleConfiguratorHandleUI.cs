@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using NordaVan.TCore.TCamera;
 using NordaVan.TCoreUI.TUI;
 using NordaVan.TCoreUI.TUI.TComponents;
+using NordaVan.TCoreUI.TUI.TComponents.UI;
 using UnityEngine;
 
 public class ModuleConfiguratorHandleUI : MonoBehaviour

@@ -1,12 +1,13 @@
 namespace NordaVan.Albevex
 {
     using Cinemachine;
-    using Albevex.Resource;
-    using Albevex.Resource.Tier1;
+    using global::Albevex.Resource;
+    using global::Albevex.Resource.Tier1;
     using System.Linq;
     using TCore;
     using TCore.TCamera;
     using TCore.TUtilities;
+    using TStatic = global::NordaVan.TCore.TUtilities.TStatic;
     using TCoreUI.TUI;
     using UnityEngine;
     using UnityEngine.Events;

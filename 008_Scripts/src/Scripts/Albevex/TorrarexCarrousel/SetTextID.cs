@@ -1,4 +1,5 @@
 using NordaVan.TCore.TUtilities.TTypes;
+using TDotNetExtended = NordaVan.TCore.TUtilities.TTypes.TDotNetExtended;
 using NordaVan.TCoreContent.TUtilities.TLocalisation.TUI;
 using UnityEngine;
 

@@ -103,7 +103,7 @@ public class SceneStack : SingletonCSharp<SceneStack>
 
             if (Array.Exists(AssetBundleScenes, x => x == sceneName) && AssetBundleLoader.Instance != null)
             {
-                AssetBundleLoader.Instance.LoadScene(@"scene/" + sceneName.ToLower(), sceneName);
+                AssetBundleLoader.Instance.LoadScene(@"scene/" + sceneName.ToLower(), sceneName, false, null);
             }
             else
             {

@@ -3,14 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using NordaVan;
-using NordaVan.TCore.TCompression;
-using NordaVan.TCore.TConsole;
 using NordaVan.TCore.TFileIO;
 using NordaVan.TCore.TUtilities.TTypes.TDotNetExtended;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TIndexedList;
-using NordaVan.TCore.REST.Response;
-using NordaVan.Albevex.Manager;
 using NordaVan.Albevex.DataManagement;
 using UnityEngine;
 

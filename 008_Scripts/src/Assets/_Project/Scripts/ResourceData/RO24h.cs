@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using NordaVan.TCore.TUtilities.TTypes.TDotNetExtended;
-using NordaVan.TCore.TUtilities.TTypes.TGeometry;
 
 public class RO24h : ResourceObject
 {

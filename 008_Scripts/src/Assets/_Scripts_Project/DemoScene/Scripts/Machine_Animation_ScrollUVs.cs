@@ -24,7 +24,7 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 
 	private Renderer _renderer;
 
-	private BoolEnum _active = BoolEnum.NONE;
+	private BoolEnum _active = BoolEnum.Unset;
 
 	private Material _materialOnInstance;
 
@@ -43,14 +43,14 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 			_active = value;
 			switch (_active)
 			{
-			case BoolEnum.FALSE:
+			case BoolEnum.False:
 				MaterialRenderer = _materialOff;
 				break;
-			case BoolEnum.TRUE:
+			case BoolEnum.True:
 				MaterialRenderer = MaterialOnInstance;
 				break;
 			}
-			base.enabled = _active == BoolEnum.TRUE;
+			base.enabled = _active == BoolEnum.True;
 		}
 	}
 
@@ -94,13 +94,13 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 	{
 		if ((int)Active == -1)
 		{
-			Active = BoolEnum.TRUE;
+			Active = BoolEnum.True;
 		}
 	}
 
 	private void LateUpdate()
 	{
-		if (Active == BoolEnum.TRUE && !((Object)(object)_materialOnInstance == (Object)null))
+		if (Active == BoolEnum.True && !((Object)(object)_materialOnInstance == (Object)null))
 		{
 			_uvOffset += uvAnimationRate * Mathf.Min(Time.deltaTime, 0.03f);
 			_materialOnInstance.SetTextureOffset(_shaderProperty, _uvOffset);

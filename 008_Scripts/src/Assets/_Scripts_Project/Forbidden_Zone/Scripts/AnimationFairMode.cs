@@ -1,6 +1,6 @@
 using System.Collections;
 using NordaVan.TCore.TCamera.TCameraOrbit;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 using UnityEngine;
 
 [System.Serializable]

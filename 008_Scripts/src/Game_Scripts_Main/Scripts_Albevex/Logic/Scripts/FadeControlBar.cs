@@ -1,7 +1,7 @@
 using NordaVan.TCore.TInput;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
+using static NordaVan.TCore.TUtilities.TTypes.DelegatesBasicTypes;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using NordaVan.TCore.Log;
 using NordaVan.TCore.TInput;
 using NordaVan.TCore.TUI;
 using NordaVan.TCore.TUtilities;
@@ -15,7 +14,6 @@ using UnityEngine.Events;
 using UnityEngine.Rendering;
 using UnityEngine.UI.Extensions;
 using UnityEngine.SceneManagement;
-using NordaVan.Albevex.Tablet;
 namespace NordaVan.Albevex.Tracking
 {
 	public class PageViewListener : MonoBehaviour

@@ -1,4 +1,3 @@
-using NordaVan.TCore.Log;
 namespace NordaVan.Albevex.Tracking
 {
 	public class TrackingWhitelist

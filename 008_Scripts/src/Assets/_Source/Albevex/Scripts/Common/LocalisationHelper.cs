@@ -5,17 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using NordaVan.TCore.TMath;
 using NordaVan.TCore.TUtilities;
-using NordaVan.TCore.TPercent;
-using NordaVan.TCore.TMesh;
 using NordaVan.TCore.TModel;
 using NordaVan.TCore.TUI;
 using NordaVan.TCore.TCamera;
 using NordaVan.TCoreContent.TUtilities;
 using UnityEngine.Video;
-using NordaVan.TCore.TUtilities.TStrings;
-using NordaVan.TCore.THighlight;
 using NordaVan.TCoreContent.TUtilities.TLocalisation;
 
 namespace NordaVan.Albevex.SalesApp {

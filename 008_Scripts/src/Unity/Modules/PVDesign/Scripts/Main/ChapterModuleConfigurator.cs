@@ -3,6 +3,7 @@ using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
 using NordaVan.TCoreContent.TUtilities.TLocalisation.TUI;
 using NordaVan.TCoreUI.TUI.TComponents;
+using VerticalSelectionWidget = NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget;
 using UnityEngine;
 
 /// <summary>

@@ -17,12 +17,12 @@ public class BootAction : MonoBehaviour {
         if (CmdLineHelper.HasArgument(ContentCheckArgument)) {
             if (_loader != null && _localisationLoaderManager != null) {
                 string argString = null;
-                CmdLineHelper.GetStringArgument(ContentCheckArgument, ref argString);
+                CmdLineHelper.GetStringArgument(ContentCheckArgument, out argString);
                 if (ResourceManager.Instance != null) {
                     _contentFolderPath = argString;
-                    _loader.URIBuilder.Path = URIBuilder.EPath.Relative;
+                    _loader.URIBuilder.Path = URIBuilder.EPath.AbsolutePath;
                     _loader.URIBuilder.PathAppendix = FileIOHelper.PathCombine(_contentFolderPath, "localisation");
-                    _loader.URIBuilder.Protocol = URIBuilder.EURIProtocol.File;
+                    _loader.URIBuilder.Protocol = URIBuilder.EURIProtocol.None;
                     _localisationLoaderManager.LoadComplete.AddListener(CheckContent);
                     _localisationLoaderManager.Load();
                     return;

@@ -1,5 +1,4 @@
 using NordaVan.TCore.TCamera;
-using NordaVan.TCore.THighlight;
 using NordaVan.TCoreContent.TInput;
 using UnityEngine;
 

@@ -97,7 +97,7 @@ public class ChapterProductTier1Resources : ChapterProductResources
     //  Members:
     [SerializeField] private MenuBarControlsInterface _menuBarControl;
     [SerializeField] private ArgumentManager _argumentManager;
-    [SerializeField] private CreateObjectCarrousel _objectCarrousel;
+    [SerializeField] private NordaVan.Albevex.CreateObjectCarrousel _objectCarrousel;
     [SerializeField] private GameObject _goGalleryButton;
     [SerializeField] private AdditionalObject[] _additionalObjects;
         

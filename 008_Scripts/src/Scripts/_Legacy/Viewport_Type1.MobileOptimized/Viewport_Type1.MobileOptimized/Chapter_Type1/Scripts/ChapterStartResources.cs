@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCoreContent.TUtilities.TLocalisation;
-using Albevex.Chapter.Resource;
 
 /// <summary>
 /// General starting point for the chapter scene.

@@ -24,7 +24,7 @@ public class SpriteResourceLoader : MonoBehaviour
     {
         if(!string.IsNullOrEmpty(_idCurrent) && SingletonCSharp<ResourceManager>.InstanceQuery != null)
         {
-            SingletonCSharp<ResourceManager>.InstanceQuery.UnloadSprites(_idCurrent);
+            SingletonCSharp<ResourceManager>.InstanceQuery.UnloadSprites(new[] { _idCurrent });
         }
     }
 

@@ -2,7 +2,6 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
 {
     using NordaVan.TCoreContent.TUtilities.TLocalisation;
     using NordaVan.TCoreContent.TUtilities.TLocalisation.TUI;
-    using NordaVan.TCoreUI.TUtilities.TMonoBehaviours;
     using UnityEngine;
     using NordaVan.TCore.TUtilities;
     using NordaVan.TCore.TUtilities.TStatic;

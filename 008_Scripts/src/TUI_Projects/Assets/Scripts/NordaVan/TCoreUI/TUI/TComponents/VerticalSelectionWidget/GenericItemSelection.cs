@@ -3,7 +3,6 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
     using System;
     using System.Linq;
     using NordaVan.TCore.TUtilities;
-    using NordaVan.TCore.TUtilities.TAttributes;
     using NordaVan.TCore.TUtilities.TStatic;
     using NordaVan.TCore.TUtilities.TTypes.TUnityEvents;
     using UnityEngine;
