@@ -240,11 +240,11 @@ namespace Tests
             {
                 run.Run(Scene);
                 run.Run(Proxy);
-                Environment.SetEnvironmentVariable("http_proxy", "http://10.1.2.3:3128");
+                Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.2:3128");
                 try { run.Run("click Proxy/Panel/System"); }
                 finally { Environment.SetEnvironmentVariable("http_proxy", null); }
-                Assert.Equal(("10.1.2.3", "3128", false), (Field("Address").text, Field("Port").text, Field("Address").interactable));
-                Assert.Equal(new Uri("http://10.1.2.3:3128/"), ((WebProxy)AppProxy.Proxy).Address);
+                Assert.Equal(("127.0.0.2", "3128", false), (Field("Address").text, Field("Port").text, Field("Address").interactable));
+                Assert.Equal(new Uri("http://127.0.0.2:3128/"), ((WebProxy)AppProxy.Proxy).Address);
 
                 run.Run("click Proxy/Panel/None", "click Proxy/Panel/System");
                 Assert.Equal(("0.0.0.0", "0"), (Field("Address").text, Field("Port").text));
@@ -263,26 +263,26 @@ namespace Tests
                 run.Run(Scene);
                 run.Run(Proxy);
                 run.Run("call Proxy:ProxyPopup.Show", "click Proxy/Panel/Custom",
-                    "type Proxy/Panel/Address 10.0.0.5", "type Proxy/Panel/Port 8080",
+                    "type Proxy/Panel/Address 127.0.0.3", "type Proxy/Panel/Port 8080",
                     "type Proxy/Panel/Username anna", "type Proxy/Panel/Password pw",
                     "call Proxy:ProxyPopup.Save");
                 Assert.False(Player.Interpreter.Find("Proxy/Panel").activeSelf);
                 WebProxy proxy = (WebProxy)AppProxy.Proxy;
                 NetworkCredential credential = (NetworkCredential)proxy.Credentials;
-                Assert.Equal(("http://10.0.0.5:8080/", "anna", "pw"), (proxy.Address.ToString(), credential.UserName, credential.Password));
+                Assert.Equal(("http://127.0.0.3:8080/", "anna", "pw"), (proxy.Address.ToString(), credential.UserName, credential.Password));
 
                 run.Run("call Proxy:ProxyPopup.Show", "click Proxy/Panel/None");
                 Assert.Null(AppProxy.Proxy);
                 run.Run("call Proxy:ProxyPopup.Discard");
                 Assert.Equal(ApplicationProxy.ProxyMode.Custom, AppProxy.Mode);
-                Assert.Equal(new Uri("http://10.0.0.5:8080/"), ((WebProxy)AppProxy.Proxy).Address);
+                Assert.Equal(new Uri("http://127.0.0.3:8080/"), ((WebProxy)AppProxy.Proxy).Address);
 
                 using (PlayerRun next = new PlayerRun(run.PersistentDataPath))
                 {
                     next.Run(Scene);
                     next.Run(Proxy);
-                    Assert.Equal(new Uri("http://10.0.0.5:8080/"), ((WebProxy)AppProxy.Proxy).Address);
-                    Assert.Equal(("10.0.0.5", "8080", "anna", "pw"), (Field("Address").text, Field("Port").text, Field("Username").text, Field("Password").text));
+                    Assert.Equal(new Uri("http://127.0.0.3:8080/"), ((WebProxy)AppProxy.Proxy).Address);
+                    Assert.Equal(("127.0.0.3", "8080", "anna", "pw"), (Field("Address").text, Field("Port").text, Field("Username").text, Field("Password").text));
                     Assert.DoesNotMatch(@"\[(Exception|Error)\]", run.Output + next.Output);
                 }
             }
