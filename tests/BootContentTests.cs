@@ -41,6 +41,7 @@ namespace Tests
         {
             string app = Path.Combine(run.PersistentDataPath, "app");
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
+            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data"), EngineHost.DataPath);
             Copy(ServerContent, Path.Combine(app, "content"));
             return Path.Combine(app, "content");
         }

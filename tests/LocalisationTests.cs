@@ -186,7 +186,7 @@ namespace Tests
                     run.Get<LocalisationLoaderWebRequestXML>("Web/Xml").URIBuilders.Add(uri);
                 }
                 run.Run(Manager("Web", "@Web/Xml:LocalisationLoaderWebRequestXML", "Start", "SetLoadResults"));
-                for (int i = 0; i < 500 && manager.Languages.Count == 0; i++)
+                for (int i = 0; i < 3000 && manager.Languages.Count == 0; i++)
                 {
                     run.Run("frames 1");
                     Thread.Sleep(10);

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Reflection;
 using Player;
 using UnityEngine;
@@ -11,20 +13,26 @@ namespace Tests
     public sealed class PlayerRun : IDisposable
     {
         readonly StringWriter _output = new StringWriter();
+        // Numbers the scripts format (texts shown, command lines built here) follow the thread's culture: the tests expect the
+        // invariant culture (that of a machine without LANG) whatever the machine's.
+        readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
 
         // persistentDataPath: another run's folder, to go on with what it saved (as the app's next start does)
         public PlayerRun(string persistentDataPath = null)
         {
             PersistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "albevex-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PersistentDataPath);
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentDataPath);
             ResetSingletons();
             Interpreter = new Interpreter(_output);
         }
 
-        // The project's singletons outlive the engine's reset: a fresh run starts without them, as a new process does.
+        // The project's singletons and the application info it caches outlive the engine's reset: a fresh run starts
+        // without them, as a new process does.
         static void ResetSingletons()
         {
+            typeof(NordaVan.TCore.TUtilities.TStatic.ApplicationHelper).GetField("ApplicationInfoInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             foreach (Type type in Assembly.Load("Assembly-CSharp").GetTypes())
                 for (Type t = type.BaseType; t != null; t = t.BaseType)
                     if (t.IsGenericType && !t.ContainsGenericParameters && t.Name.StartsWith("Singleton"))
@@ -53,6 +61,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _culture;
             try { Directory.Delete(PersistentDataPath, true); } catch (IOException) { }
         }
     }

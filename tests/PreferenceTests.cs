@@ -62,10 +62,13 @@ namespace Tests
                 Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Application.dataPath), "Tools", "DetectGPUs.exe")));
                 string output = run.Run("new Setup CheckIntegratedDedicatedGPUs", "frames 1");
                 Assert.Contains("graphicsDeviceName: Stand-in renderer", output);
-                // the tool was found and ran; it lists no display device here, so the engine's device stands for the list
+                // the tool was found and ran; the list is the machine's display devices it prints, or, when it prints none
+                // (as on most build machines), the engine's device
                 Assert.DoesNotContain("Exception", output);
+                string listed = ToolTests.Run("DetectGPUs", null).Split('\n').FirstOrDefault(line => line.Length > 4);
                 GraphicsHelper.GraphicsHelperGraphicDeviceInfo[] devices = GraphicsHelper.GraphicsDeviceInfo();
-                Assert.Equal(("Stand-in renderer", true), (devices[0]._sDescription.Trim(), devices[0]._bActive));
+                Assert.Equal(listed == null ? ("Stand-in renderer", true) : (listed.Substring(3).Trim(), listed.StartsWith("[x]")),
+                    (devices[0]._sDescription.Trim(), devices[0]._bActive));
             }
         }
 

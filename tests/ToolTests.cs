@@ -8,7 +8,7 @@ namespace Tests
     // J1, J2: the app's two tools, started as the app starts them: Tools/<name>.exe under Mono.
     public class ToolTests
     {
-        static string Run(string tool, string httpProxy)
+        internal static string Run(string tool, string httpProxy)
         {
             ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Tools", tool + ".exe"))
             {

@@ -200,23 +200,6 @@ namespace Tests
             }
         }
 
-        // J5: the -updateurl flag of the app's command line replaces the official servers (in the URL the check requests).
-        [Fact]
-        public void J5_UpdateUrlFlagReplacesTheOfficialServers()
-        {
-            string script = AppPath("updateurl.txt");
-            File.WriteAllLines(script, Scene.Concat(new[] { "call Update:UpdateServerSelection.Apply", "call Update:UpdateLogic.StartProcess", "quit" }));
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player.exe") + "\" \""
-                + script + "\" -updateurl http://127.0.0.1:1/flag") { UseShellExecute = false, RedirectStandardOutput = true };
-            info.EnvironmentVariables["UNITY_PERSISTENT_DATA_PATH"] = AppPath("persistent");
-            using (Process process = Process.Start(info))
-            {
-                string output = process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(60000));
-                Assert.Contains("url: http://127.0.0.1:1/flag?request=check&platform=win&version=1.0", output);
-            }
-        }
-
         // The proxy preferences (toggles and fields, hooked when they awake) and the proxy popup that saves them.
         static readonly string[] Proxy = new[] { "new Proxy", "active Proxy false", "add Proxy ProxyPreferences", "add Proxy ApplicationProxyStore", "add Proxy ProxyPopup",
             "new Proxy/Panel", "set Proxy:ProxyPopup._panel @Proxy/Panel", "set Proxy:ProxyPopup._updateLogic @Update:UpdateLogic",

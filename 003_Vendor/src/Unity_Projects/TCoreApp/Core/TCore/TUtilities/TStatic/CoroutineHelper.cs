@@ -5,21 +5,16 @@ namespace NordaVan.TCore.TUtilities.TStatic
 {
     public static class CoroutineHelper
     {
-        // Starts the routine on the behaviour; with activateGameObject an inactive GameObject is activated first,
-        // since coroutines only run on active objects. Returns null when the routine cannot be started.
-        public static Coroutine StartCoroutine(MonoBehaviour behaviour, IEnumerator routine, bool activateGameObject = false)
+        // Starts the routine on the behaviour; with checkActive nothing is started on an inactive GameObject (where
+        // coroutines cannot run) and the caller gets null to fall back on.
+        public static Coroutine StartCoroutine(MonoBehaviour behaviour, IEnumerator routine, bool checkActive = false)
         {
             if (behaviour == null || routine == null)
             {
                 return null;
             }
 
-            if (activateGameObject && !behaviour.gameObject.activeInHierarchy)
-            {
-                behaviour.gameObject.SetActive(true);
-            }
-
-            if (!behaviour.gameObject.activeInHierarchy)
+            if (checkActive && !behaviour.gameObject.activeInHierarchy)
             {
                 return null;
             }
@@ -28,10 +23,10 @@ namespace NordaVan.TCore.TUtilities.TStatic
         }
 
         // Stops the coroutine held in the reference and stores the new one there.
-        public static void StartCoroutine(ref Coroutine coroutine, MonoBehaviour behaviour, IEnumerator routine, bool activateGameObject = false)
+        public static void StartCoroutine(ref Coroutine coroutine, MonoBehaviour behaviour, IEnumerator routine, bool checkActive = false)
         {
             StopCoroutine(ref coroutine, behaviour);
-            coroutine = StartCoroutine(behaviour, routine, activateGameObject);
+            coroutine = StartCoroutine(behaviour, routine, checkActive);
         }
 
         public static void StopCoroutine(ref Coroutine coroutine, MonoBehaviour behaviour)
