@@ -43,9 +43,10 @@ namespace NordaVan.TCore.TUtilities.TStatic
 
         #region Values
 
+        // MathHelper's comparison, callable on the value
         public static bool ValueIsApproximately(this float value, float targetValue, float epsilon = 0.001f)
         {
-            return Mathf.Abs(value - targetValue) <= epsilon;
+            return MathHelper.ValueIsApproximately(value, targetValue, epsilon);
         }
 
         #endregion
