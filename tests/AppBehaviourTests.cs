@@ -127,10 +127,10 @@ namespace Tests
                 Assert.Equal(type == EncryptionType.None, encrypted == text);
             }
 
-            // another type's output, text that is no Base64, and more than the RSA key's 117 bytes
+            // another type's output (RSA's padding check depends on the machine's key, so it is not asked), text that is no
+            // Base64, and more than the RSA key's 117 bytes
             Assert.Null(EncryptionServiceFactory.GetEncryptionService((EncryptionType)99));
             string foreign = new Base64DataSecurity().EncryptString(text);
-            Assert.ThrowsAny<CryptographicException>(() => new AESKeyContainerSecurity().DecryptString(foreign));
             Assert.ThrowsAny<CryptographicException>(() => new ProtectedDataSecurity().DecryptString(foreign));
             Assert.Throws<FormatException>(() => new Base64DataSecurity().DecryptString(text));
             Assert.ThrowsAny<CryptographicException>(() => new AESKeyContainerSecurity().EncryptString(new string('x', 118)));

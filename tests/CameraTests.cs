@@ -1,4 +1,5 @@
 using System.Linq;
+using NordaVan.TCore.TCamera;
 using NordaVan.TCore.TCamera.TCameraFly;
 using NordaVan.TCore.TCamera.TCameraNavMeshAgent;
 using NordaVan.TCore.TCamera.TCameraOrbit;
@@ -124,6 +125,20 @@ namespace Tests
 
                 run.Run("key E down", "frames 10", "key E up", "frames 120");
                 Assert.True(cam.position.y > 6f, "up: " + cam.position);
+            }
+        }
+
+        // A controller composed disabled registers but leaves the main slot to the first enabled one.
+        [Fact]
+        public void OnlyAnEnabledControllerBecomesTheMainCamera()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run("new Fly", "active Fly false", "add Fly Camera", "add Fly CameraFly", "set Fly:CameraFly.enabled false", "active Fly true",
+                    "new Orbit", "active Orbit false", "add Orbit Camera", "add Orbit CameraOrbit", "active Orbit true", "frames 2");
+                Assert.Equal(2, CameraManager.Instance.CameraControllers.Count);
+                Assert.Same(run.Get<CameraOrbit>("Orbit"), CameraManager.MainCameraController);
+                Assert.Equal((false, true), (run.Get<Camera>("Fly").enabled, run.Get<Camera>("Orbit").enabled));
             }
         }
 

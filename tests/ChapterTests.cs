@@ -331,6 +331,11 @@ namespace Tests
                 }
                 Assert.Equal(new[] { "Recycling der Module x.. image", "Glas-Glas-Modul mit 400 Wp .x. image", "Recycling der Module x.. image",
                     "Recycling der Module x.. image" }, seen);
+
+                // the next gallery after Close has only its own side button
+                run.Run("call Canvas/Gallery:GalleryManager.Close", "call Main:ChapterMainResources.OpenGalleryKomplettschutz", "frames 1");
+                Assert.Equal(new[] { "1" }, Player.Interpreter.Find("Canvas/Gallery/Panel/Sides").GetComponentsInChildren<GallerySideButton>(true)
+                    .Select(b => b.GetComponentInChildren<Text>(true).text));
                 Assert.DoesNotContain("[Exception]", run.Output);
             }
         }

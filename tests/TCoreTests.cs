@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using NordaVan.TCore.TDebug.TLog;
 using NordaVan.TCore.TModel.States;
 using NordaVan.TCore.TModel.TCommand;
@@ -32,20 +33,21 @@ namespace Tests
                 CustomLog.ClearLog();
                 DefaultLogChannel channel = CustomLogChannelSingleton<DefaultLogChannel>.Instance;
                 channel.WriteFile = true;
-                ConsoleWindowShared console = new ConsoleWindowShared(ConsoleWindowShared.EConsoleWindowType.Standalone, null);
-                console.OnEnable();
                 try
                 {
-                    DefaultLogChannel.Log("one");
+                    run.Run("new Console ConsoleWindowStandalone");
+                    Debug.Log("one");
                     DefaultLogChannel.LogWarning("two");
-                    DefaultLogChannel.LogWarning("three");
+                    Debug.LogWarning("three");
                     DefaultLogChannel.LogError("four");
-                    console.OnGUI();
+                    run.Run("frames 1");
                     Assert.Equal("Default 1 2 1", Counts("Default"));
                 }
-                finally { console.OnDisable(); channel.WriteFile = false; }
+                finally { run.Run("destroy Console", "frames 1"); channel.WriteFile = false; }
+                // the channel writes its own lines; Unity's logs reach the console only
                 string log = File.ReadAllText(Path.Combine(run.PersistentDataPath, "Default.log"));
-                Assert.Contains("[Default] [1] [Warning] two", log);
+                Assert.Equal(new[] { "", "[Warning] two", "", "[Error] four" },
+                    new[] { "one", "two", "three", "four" }.Select(text => Regex.Match(log, @"\[\w+\] " + text).Value));
             }
         }
 
@@ -54,23 +56,20 @@ namespace Tests
         {
             using (PlayerRun run = new PlayerRun())
             {
+                run.Run("frames 1");
                 CustomLog.ClearLog();
                 TestChannel.Instance.ILog("alone");
-                Assert.Contains("[Log] [Test] [0] alone", run.Output);
-                ConsoleWindowShared console = new ConsoleWindowShared(ConsoleWindowShared.EConsoleWindowType.Standalone, null);
-                console.OnEnable();
-                try
-                {
-                    TestChannel.Instance.ILogWarning("kept");
-                    Debug.LogError("from unity");
-                    console.OnGUI();
-                    Assert.Equal("Test 0 1 0", Counts("Test"));
-                    Assert.Equal("Default 0 0 1", Counts("Default"));
-                    CustomLog.ClearLog();
-                    console.OnGUI();
-                    Assert.Equal("Default 0 0 0", Counts("Default"));
-                }
-                finally { console.OnDisable(); }
+                Assert.Contains("[Log] [Test] [1] alone", run.Output);
+                run.Run("new Console ConsoleWindowStandalone");
+                TestChannel.Instance.ILogWarning("kept");
+                Debug.LogError("from unity");
+                run.Run("frames 1");
+                Assert.Equal("Test 0 1 0", Counts("Test"));
+                Assert.Equal("Default 0 0 1", Counts("Default"));
+                CustomLog.ClearLog();
+                run.Run("frames 1");
+                Assert.Equal("Default 0 0 0", Counts("Default"));
+                run.Run("destroy Console", "frames 1");
                 Assert.DoesNotContain("[Warning] [Test]", run.Output);
             }
         }

@@ -83,7 +83,7 @@ namespace NordaVan.TCore.TInput {
             TimeIdle = 0.0f;
         }
 
-        public void RegisterCallback(float timeIdle, DelegatesBasicTypes.DelegateNoArgument callback, bool checkCurrentIdle = false) {
+        public void RegsiterCallback(float timeIdle, DelegatesBasicTypes.DelegateNoArgument callback, bool checkCurrentIdle = false) {
             InputIdle.IdleCallback callbackIdleCurrent = this._idleCallbacks.Find((x) => { return x.Equals(timeIdle, callback); });
             if (callbackIdleCurrent != null) {
                 return;
@@ -98,7 +98,7 @@ namespace NordaVan.TCore.TInput {
             }
         }
 
-        public void UnregisterCallback(float timeIdle, DelegatesBasicTypes.DelegateNoArgument callback) {
+        public void UnregsiterCallback(float timeIdle, DelegatesBasicTypes.DelegateNoArgument callback) {
             InputIdle.IdleCallback callbackIdleCurrent = this._idleCallbacks.Find((x) => { return x.Equals(timeIdle, callback); });
             if (callbackIdleCurrent != null) {
                 this._idleCallbacks.Remove(callbackIdleCurrent);

@@ -266,9 +266,10 @@ namespace NordaVan.TCore.TCamera
 		#region --- UNITY CALLBACKS ---
 		private void Awake()
 		{
+			bool enabledOnAwake = enabled;
 			if (!IsActive) SetEnable(false);
 			CameraManager.Instance.AddCameraController(this);
-			if (CameraManager.MainCameraController == null) CameraManager.Instance.SetMainCameraController(this);
+			if (enabledOnAwake && CameraManager.MainCameraController == null) CameraManager.Instance.SetMainCameraController(this);
 		}
 
 		private void OnDestroy()

@@ -339,7 +339,7 @@ public class GalleryManager : MonoBehaviour
         if (_buttonContainer == null || items.NullOrEmptyGeneric() || _prefabButton == null || _prefabButton.GetComponent<GallerySideButton>() == null)
             return;
 
-        var oldButtons = _buttonContainer.GetComponentsInChildren<GallerySideButton>();
+        var oldButtons = _buttonContainer.GetComponentsInChildren<GallerySideButton>(true);
 
         // remove old buttons
         foreach (var oldButton in oldButtons)

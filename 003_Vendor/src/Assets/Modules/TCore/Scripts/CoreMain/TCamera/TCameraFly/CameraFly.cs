@@ -600,9 +600,9 @@ namespace NordaVan.TCore.TCamera.TCameraFly
         {
             base.RegisterInput();
             // Pointer
-            InputProcessor.Instance.RegisterPointerUp(new PointerUpEvent(HandlePointerUp), (int)EPointerID.PointerID0);
+            InputProcessor.Instance.RegisterPointerUp(new PointerUpEvent(HandlePointerUp));
             InputProcessor.Instance.RegisterPointerDown(new PointerDownEvent(HandlePointerDown));
-            InputProcessor.Instance.RegisterPointerDrag(new PointerDragEvent(HandlePointerDrag), (int)EPointerID.PointerID0);
+            InputProcessor.Instance.RegisterPointerDrag(new PointerDragEvent(HandlePointerDrag));
             // Axis
             InputProcessor.Instance.RegisterAxis("Mouse ScrollWheel", new AxisEvent(HandleWheel));
             InputProcessor.Instance.RegisterAxis("Horizontal", new AxisEvent(HandleHorizontalAxis));
