@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.StandIn;
@@ -31,7 +33,7 @@ namespace Player
             EngineHost.Boot();
         }
 
-        public bool Finished { get { return _bQuit || EngineHost.QuitRequested; } }
+        public bool Finished { get { return _bQuit || EngineHost.HasQuit; } }
 
         public void RunScript(TextReader input)
         {
@@ -52,6 +54,9 @@ namespace Player
             try
             {
                 Dispatch(command, rest);
+                // a quit asked outside the loop (a call, a boot hook) ends after the next frame
+                if (EngineHost.QuitRequested)
+                    Frames(1);
             }
             catch (Exception e)
             {
@@ -147,6 +152,9 @@ namespace Player
                 case "wait":
                     Frames(Mathf.CeilToInt(ParseFloat(words[0]) / FrameTime - 0.001f));
                     break;
+                case "realtime":
+                    RealTime(ParseFloat(words[0]));
+                    break;
                 case "load":
                     EngineHost.LoadScene(rest);
                     break;
@@ -160,11 +168,25 @@ namespace Player
 
         public void Frames(int count)
         {
-            for (int i = 0; i < count && !EngineHost.QuitRequested; i++)
+            for (int i = 0; i < count && !EngineHost.HasQuit; i++)
                 EngineHost.Frame(FrameTime);
         }
 
-        void PrintLog(string condition, string stackTrace, LogType type)
+        // Frames paced at real time, one each 1/60 s, so that the app's worker threads (downloads, web requests) go on beside them.
+        void RealTime(float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            int count = Mathf.CeilToInt(seconds / FrameTime - 0.001f);
+            for (int i = 1; i <= count && !EngineHost.HasQuit; i++)
+            {
+                EngineHost.Frame(FrameTime);
+                int due = (int)(i * FrameTime * 1000f - clock.ElapsedMilliseconds);
+                if (due > 0)
+                    Thread.Sleep(due);
+            }
+        }
+
+                void PrintLog(string condition, string stackTrace, LogType type)
         {
             string kind = type == LogType.Assert ? "Error" : type.ToString();
             _output.WriteLine("[" + kind + "] " + condition);

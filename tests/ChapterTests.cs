@@ -44,6 +44,24 @@ namespace Tests
             }
         }
 
+        // The asset bundles shipped with the app (Player_Data/StreamingAssets/AssetBundles/Windows) in the app folder, and the
+        // loader that reads them as the app's scenes compose it; returns the bundles' folder.
+        string ShippedBundles()
+        {
+            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data", "StreamingAssets");
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(_app, "Player_Data", "StreamingAssets", file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return Path.Combine(_app, "Player_Data", "StreamingAssets", "AssetBundles", "Windows");
+        }
+
+        static readonly string[] BundleLoader = Lines(new[] { "new Bundles AssetBundleLoader AssetBundleManager",
+            "set Bundles:AssetBundleLoader._assetBundlePathSet new AssetBundlePathSet" },
+            Set("Bundles:AssetBundleLoader._assetBundlePathSet._uriBuilder", "Protocol File", "Path StreamingAssetsPath", "_sPathAppendix \"AssetBundles/Windows\""));
+
         static IEnumerable<string> Set(string target, params string[] assignments) { return assignments.Select(a => "set " + target + "." + a); }
 
         static string[] Lines(params IEnumerable<string>[] parts) { return parts.SelectMany(p => p).ToArray(); }
@@ -138,16 +156,10 @@ namespace Tests
         [Fact]
         public void J26_SceneStackInterfaceLoadsHouseProductAndBundledConfiguratorScenesAndBackPops()
         {
-            string bundles = Path.Combine(_app, "bundles", "windows");
-            Directory.CreateDirectory(Path.Combine(bundles, "scene", "moduleconfigurator"));
-            File.WriteAllText(Path.Combine(bundles, "windows.json"), "{\"bundles\":[{\"name\":\"scene/moduleconfigurator\"}]}");
-            File.WriteAllText(Path.Combine(bundles, "scene", "moduleconfigurator", "moduleconfigurator.unity"), "");
+            ShippedBundles();
             using (PlayerRun run = new PlayerRun())
             {
-                run.Run("new Bundles AssetBundleLoader AssetBundleManager",
-                    "set Bundles:AssetBundleLoader._assetBundlePathSet new AssetBundlePathSet",
-                    "set Bundles:AssetBundleLoader._assetBundlePathSet._uriBuilder.Protocol File",
-                    "set Bundles:AssetBundleLoader._assetBundlePathSet._uriBuilder._sPathAppendix \"" + bundles + "\"");
+                run.Run(BundleLoader);
                 run.Run(Nav("LoadOverviewScene"));
                 Assert.Equal("24h", Scene());
                 // the house scene configures itself from the stack's top
@@ -236,11 +248,23 @@ namespace Tests
         public void J32_Tier1ProductShowsItsArgumentsWhoseButtonsOpenItsGalleryAndScenes()
         {
             CopyContent();
+            // the module's model in a bundle of its own beside the shipped ones
+            string bundles = ShippedBundles();
+            File.WriteAllText(Path.Combine(bundles, "Windows.json"), File.ReadAllText(Path.Combine(bundles, "Windows.json")).Replace("\"bundles\": [",
+                "\"bundles\": [ { \"name\": \"product/module\" },"));
+            Directory.CreateDirectory(Path.Combine(bundles, "product", "module"));
+            File.WriteAllText(Path.Combine(bundles, "product", "module", "module.prefab"), "");
+            File.WriteAllText(Content("chapter_tier1.json"), File.ReadAllText(Content("chapter_tier1.json"))
+                .Replace("\"_assetbundleName\": \"\",\n            \"_assetbundlePrefab\": \"\",\n            \"_gallery\": \"galleryModule\"",
+                    "\"_assetbundleName\": \"product/module\",\n            \"_assetbundlePrefab\": \"module\",\n            \"_gallery\": \"galleryModule\""));
             using (PlayerRun run = new PlayerRun())
             {
                 run.Run(StartScene);
+                run.Run(BundleLoader);
                 run.Run(Nav("LoadProduct Module"));
                 run.Run(ProductScene);
+                run.Run("frames 5");
+                Assert.NotNull(Player.Interpreter.Find("Product/module(Clone)")); // its placeholder model
                 Assert.Equal("Solarmodule", Label("Menu/Label"));
                 Assert.Equal("Bilder der Module", Label("Product/Tier1(Clone)/Arguments/btnArgument1/Label"));
                 Assert.Equal("Modulfläche planen", Label("Product/Tier1(Clone)/Arguments/btnArgument2/Label"));
@@ -250,8 +274,8 @@ namespace Tests
                 Assert.Equal("Glas-Glas-Modul mit 400 Wp", Label("Canvas/Gallery/Panel/Title"));
                 run.Run("call Canvas/Gallery:GalleryManager.Close", "click Product/Tier1(Clone)/GalleryButton");
                 Assert.True(Player.Interpreter.Find("Canvas/Gallery/Panel").activeSelf);
-                run.Run("click Product/Tier1(Clone)/Arguments/btnArgument2", "frames 2");
-                Assert.Equal("moduleconfigurator", Scene());
+                run.Run("click Product/Tier1(Clone)/Arguments/btnArgument2", "frames 5");
+                Assert.Equal("moduleconfigurator", Scene()); // from its shipped bundle
             }
         }
 

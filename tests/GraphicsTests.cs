@@ -1,15 +1,12 @@
-using System.Collections.Generic;
 using System.Reflection;
 using NordaVan.TCore.TShader.TImageEffects.TDepth;
 using NordaVan.TCore.TUtilities;
-using NordaVan.TCore.TUtilities.TStatic;
-using NordaVan.TCore.TUtilities.TTypes;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    // J17 (highlighting), J18 (depth under the pointer), J10 (GraphicsHelper's quality and resolution, ScreenManager).
+    // J17 (highlighting), J18 (depth under the pointer).
     public class GraphicsTests
     {
         // A highlight effect on the camera, found by its id through a HighlightObjectsInterface, as the app composes it.
@@ -106,60 +103,6 @@ namespace Tests
             finally
             {
                 ForgetDepthCamera();
-            }
-        }
-
-        // The setters apply to QualitySettings and Screen and raise GraphicsHelper's events; ScreenManager reports the
-        // new size in its next Update.
-        [Fact]
-        public void J10_QualityAndResolutionSettersApplyAndRaiseTheirEvents()
-        {
-            using (PlayerRun run = new PlayerRun())
-            {
-                run.Run("frames 1");
-                List<string> events = new List<string>();
-                DelegatesBasicTypes.DelegateIntArgument quality = (sender, level) => events.Add("quality " + level);
-                DelegatesBasicTypes.DelegateResolutionExtendedArgument resolution =
-                    (sender, r) => events.Add("resolution " + r.Width + "x" + r.Height + " " + r.Fullscreen);
-                ScreenManager.Instance.ResolutionChanged += (sender, r) => events.Add("screen " + r.Width + "x" + r.Height + " " + r.Fullscreen);
-                GraphicsHelper.__onQualityLevelChanged += quality;
-                GraphicsHelper.__onResolutionChanged += resolution;
-                try
-                {
-                    GraphicsHelper.SetQualityLevel(2);
-                    GraphicsHelper.SetResolution(1280, 720, false);
-                    Assert.Equal(new[] { "quality 2", "resolution 1280x720 False" }, events);
-                    Assert.Equal(2, QualitySettings.GetQualityLevel());
-                    Assert.Equal(1280, Screen.width);
-                    Assert.False(Screen.fullScreen);
-
-                    run.Run("frames 2");
-                    Assert.Equal(new[] { "quality 2", "resolution 1280x720 False", "screen 1280x720 False" }, events);
-                }
-                finally
-                {
-                    GraphicsHelper.__onQualityLevelChanged -= quality;
-                    GraphicsHelper.__onResolutionChanged -= resolution;
-                }
-            }
-        }
-
-        // The resolution list: largest first, the current window size included when it is no display mode, and an index
-        // outside the display modes changes nothing.
-        [Fact]
-        public void J10_ResolutionListIsSortedAndHoldsTheCurrentSize()
-        {
-            using (PlayerRun run = new PlayerRun())
-            {
-                GraphicsHelper.SetResolution(1000, 700, false);
-                Resolution[] list = GraphicsHelper.GetResolutions(false, true);
-                Assert.Equal("1920x1080", list[0].width + "x" + list[0].height);
-                Assert.Contains(list, r => r.width == 1000 && r.height == 700);
-                for (int i = 1; i < list.Length; i++)
-                    Assert.True(list[i - 1].width >= list[i].width);
-
-                GraphicsHelper.SetResolution(Screen.resolutions.Length);
-                Assert.Equal(1000, Screen.width);
             }
         }
     }

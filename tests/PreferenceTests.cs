@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -54,21 +55,29 @@ namespace Tests
             run.Run("wait 1.1");
         }
 
+        // On an Intel device the check lists the display devices the tool finds; when it finds none, the engine's device stands in.
         [Fact]
         public void J1_GpuCheckRunsTheToolAndFallsBackToTheEnginesDevice()
         {
             using (PlayerRun run = new PlayerRun())
             {
-                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(Application.dataPath), "Tools", "DetectGPUs.exe")));
-                string output = run.Run("new Setup CheckIntegratedDedicatedGPUs", "frames 1");
-                Assert.Contains("graphicsDeviceName: Stand-in renderer", output);
-                // the tool was found and ran; the list is the machine's display devices it prints, or, when it prints none
-                // (as on most build machines), the engine's device
-                Assert.DoesNotContain("Exception", output);
-                string listed = ToolTests.Run("DetectGPUs", null).Split('\n').FirstOrDefault(line => line.Length > 4);
-                GraphicsHelper.GraphicsHelperGraphicDeviceInfo[] devices = GraphicsHelper.GraphicsDeviceInfo();
-                Assert.Equal(listed == null ? ("Stand-in renderer", true) : (listed.Substring(3).Trim(), listed.StartsWith("[x]")),
-                    (devices[0]._sDescription.Trim(), devices[0]._bActive));
+                Environment.SetEnvironmentVariable("UNITY_GRAPHICS_DEVICE_NAME", "Intel(R) UHD Graphics 630");
+                Environment.SetEnvironmentVariable("WMI_PCI_DEVICES", ToolTests.PciDevices(Path.Combine(run.PersistentDataPath, "pci")));
+                try
+                {
+                    string output = run.Run("new Setup CheckIntegratedDedicatedGPUs", "frames 1");
+                    Assert.Contains("[Log] Device list:\nName:  Intel(R) UHD Graphics 630 Active: True Vendor: Intel\n"
+                        + "Name:  nvidia (0x10de:0x1c8d) Active: False Vendor: NVidia\n", output);
+
+                    Environment.SetEnvironmentVariable("WMI_PCI_DEVICES", run.PersistentDataPath);
+                    GraphicsHelper.GraphicsHelperGraphicDeviceInfo device = Assert.Single(GraphicsHelper.GraphicsDeviceInfo());
+                    Assert.Equal(("Intel(R) UHD Graphics 630", true), (device._sDescription.Trim(), device._bActive));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("UNITY_GRAPHICS_DEVICE_NAME", null);
+                    Environment.SetEnvironmentVariable("WMI_PCI_DEVICES", null);
+                }
             }
         }
 
@@ -161,6 +170,7 @@ namespace Tests
 
                 Assert.Contains("[Warning] [PreferenceManager.GlobalClear]\nPlayerPrefs\nDownloadCache: Success\nModules", output);
                 Assert.DoesNotContain("AfterQuit", output);
+                Assert.DoesNotContain("[Exception]", output);
                 using (PlayerRun next = new PlayerRun(run.PersistentDataPath))
                 {
                     Assert.Equal((false, false, false), (PlayerPrefs.HasKey(CameraZoomKey), PlayerPrefs.HasKey(LanguageKey), PlayerPrefs.HasKey(QualityKey)));

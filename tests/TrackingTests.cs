@@ -179,7 +179,7 @@ namespace Tests
                     "call Update:UpdateCheckInterface.set_Active true",
                     "call Update:UpdateServerSelection.Apply",
                     "call Update:UpdateCheckInterface.Check true");
-                Assert.Contains("[Analytics] app_start app_release=app_release, app_device=PC_DEBUG, ", next);
+                Assert.Contains("[Analytics] app_start app_release=app_release, app_device=" + UnityEngine.SystemInfo.deviceModel + "_DEBUG, ", next);
                 Assert.Contains("url: http://127.0.0.1:9/albevex?request=check&", next);
                 Assert.DoesNotContain("-trackalways", next);
             }

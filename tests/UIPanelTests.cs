@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using NordaVan.TCore.TCamera;
 using NordaVan.TCore.TCamera.TCameraOrbit;
+using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
 using NordaVan.TCoreUI.TUI.TComponents;
 using UnityEngine;
@@ -79,10 +81,17 @@ namespace Tests
                 Assert.Equal(("Low", "1280 ˣ 720"), (Shown(run, "Quality"), Shown(run, "Resolution")));
                 Assert.Equal("True", Get(run, "Canvas/Apply:Button.interactable"));
 
+                List<string> changes = new List<string>();
+                ScreenManager.Instance.ResolutionChanged += (sender, r) => changes.Add(r.Width + "x" + r.Height + " " + r.Fullscreen);
                 run.Run("click Canvas/Apply", "frames 2");
                 Assert.Equal((1, 1280, 720, false), (QualitySettings.GetQualityLevel(), Screen.width, Screen.height, Screen.fullScreen));
                 Assert.Equal(("Low", "1280 ˣ 720", "False"), (Shown(run, "Quality"), Shown(run, "Resolution"), Get(run, "Canvas/Graphics/Fullscreen:Toggle.isOn")));
                 Assert.Equal("False", Get(run, "Canvas/Apply:Button.interactable"));
+
+                // fullscreen below the monitor's size ends at the monitor's size
+                run.Run("click Canvas/Graphics/Fullscreen", "click Canvas/Apply", "frames 3");
+                Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
+                Assert.Equal(new[] { "1280x720 False", "1280x720 True", "1920x1080 True" }, changes);
                 Assert.DoesNotContain("[Exception]", run.Output);
             }
         }

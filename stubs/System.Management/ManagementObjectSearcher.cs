@@ -1,6 +1,7 @@
 // Stand-in for WMI's System.Management (Mono does not implement it): only what DetectGPUs calls.
 // It answers "SELECT * FROM Win32_VideoController" from this machine's display devices, read from Linux sysfs
-// (PCI devices of class 0x03xx); other queries yield no objects.
+// (PCI devices of class 0x03xx, in the folder WMI_PCI_DEVICES names, else /sys/bus/pci/devices), in address order;
+// other queries yield no objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +11,7 @@ namespace System.Management
 {
     public class ManagementObjectSearcher
     {
-        const string PciDevicesFolder = "/sys/bus/pci/devices";
+        static string PciDevicesFolder { get { return Environment.GetEnvironmentVariable("WMI_PCI_DEVICES") ?? "/sys/bus/pci/devices"; } }
         readonly string _sQuery;
 
         public ManagementObjectSearcher(string queryString)
@@ -23,7 +24,9 @@ namespace System.Management
             List<ManagementObject> result = new List<ManagementObject>();
             if (_sQuery == null || _sQuery.IndexOf("Win32_VideoController", StringComparison.OrdinalIgnoreCase) < 0 || !Directory.Exists(PciDevicesFolder))
                 return result;
-            foreach (string device in Directory.GetDirectories(PciDevicesFolder))
+            string[] devices = Directory.GetDirectories(PciDevicesFolder);
+            Array.Sort(devices, StringComparer.Ordinal);
+            foreach (string device in devices)
             {
                 string pciClass = ReadValue(device, "class");
                 if (pciClass == null || !pciClass.StartsWith("0x03"))

@@ -1,5 +1,5 @@
 /* Stand-in for the UnityMonitorInfo native plug-in (Windows): the monitor list WindowHelper reads. There is one monitor,
-   the stand-in's display (Screen.currentResolution, taken through a hook that UnityEngine/StandIn/NativeMonitorInfo.cs
+   the stand-in's display (the desktop's size in Screen, taken through a hook that UnityEngine/StandIn/NativeMonitorInfo.cs
    registers), at the origin of the desktop, with the id 0; the player's window is on it. Each monitor is 5 ints:
    left, top, right, bottom (Windows desktop pixels, y down) and id. Built by the build into libUnityMonitorInfo.so;
    Mono finds it through the dllmap in Assembly-CSharp.dll.config. */

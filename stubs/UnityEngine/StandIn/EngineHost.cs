@@ -14,7 +14,9 @@ namespace UnityEngine.StandIn
         static readonly List<KeyValuePair<MethodInfo, RuntimeInitializeLoadType>> s_InitializeMethods = new List<KeyValuePair<MethodInfo, RuntimeInitializeLoadType>>();
         static readonly HashSet<Assembly> s_ScannedAssemblies = new HashSet<Assembly>();
 
+        // Application.Quit was called; HasQuit: the frame it was called in has ended and OnApplicationQuit has been sent.
         public static bool QuitRequested { get; private set; }
+        public static bool HasQuit { get; private set; }
 
         public static string DataPath
         {
@@ -36,6 +38,7 @@ namespace UnityEngine.StandIn
             Screen.ResetStatic();
             SceneManager.ResetStatic();
             QuitRequested = false;
+            HasQuit = false;
             s_Booted = false;
         }
 
@@ -121,14 +124,20 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        // Application.Quit: sets QuitRequested and sends OnApplicationQuit to every behaviour, once.
+        // Application.Quit: records the request; the player quits after the current frame, as Unity does.
         internal static void RequestQuit()
         {
-            if (QuitRequested)
+            QuitRequested = true;
+        }
+
+        // At a frame's end: a recorded request sends OnApplicationQuit to every behaviour, once.
+        internal static void QuitAfterFrame()
+        {
+            if (!QuitRequested || HasQuit)
             {
                 return;
             }
-            QuitRequested = true;
+            HasQuit = true;
             PlayerLoop.SendApplicationQuit();
         }
 

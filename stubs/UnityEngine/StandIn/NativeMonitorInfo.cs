@@ -1,5 +1,5 @@
 // Stand-in machinery (not a Unity API): gives the native UnityMonitorInfo plug-in stand-in (stubs/native/UnityMonitorInfo.c,
-// built into libUnityMonitorInfo.so) the display's size from Screen.currentResolution.
+// built into libUnityMonitorInfo.so) the display's size: the desktop's, whatever size the player has.
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -34,9 +34,8 @@ namespace UnityEngine.StandIn
 
         private static void GetDisplay(out int width, out int height)
         {
-            Resolution resolution = Screen.currentResolution;
-            width = resolution.width;
-            height = resolution.height;
+            width = Screen.DesktopWidth;
+            height = Screen.DesktopHeight;
         }
     }
 }

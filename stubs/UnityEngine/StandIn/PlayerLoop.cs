@@ -759,6 +759,7 @@ namespace UnityEngine.StandIn
             ProcessPendingDestroys();
             SceneManager.ProcessPending();
             Input.NextFrame();
+            EngineHost.QuitAfterFrame();
         }
 
         internal static void SendApplicationQuit()

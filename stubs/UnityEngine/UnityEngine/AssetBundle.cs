@@ -3,7 +3,7 @@
 // Layout read by this stand-in (its own format, not Unity's binary one):
 //   <base>/<bundle name>/...        a bundle is a folder named by the bundle under the base path or file:// URL. Its files (at any
 //                                   depth) are its assets: text files load as TextAsset, .png/.jpg as Texture2D or Sprite (the
-//                                   loaders Resources uses). A prefab cannot be made from a file: loading a GameObject gives null.
+//                                   loaders Resources uses); a .prefab as a blank placeholder GameObject named after the file.
 //   <base>/<bundle name>/X.unity    a scene (content ignored): GetAllScenePaths lists "X.unity" (path inside the folder) and
 //                                   SceneManager.LoadScene("X") loads it as the scene named X.
 //   <base>/<manifest name>[.json]   the manifest, a JSON file (format in AssetBundleManifest.cs). Loaded like a bundle

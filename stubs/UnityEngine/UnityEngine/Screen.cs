@@ -46,8 +46,8 @@ namespace UnityEngine
 
     public sealed partial class Screen
     {
-        private const int DesktopWidth = 1920;
-        private const int DesktopHeight = 1080;
+        internal const int DesktopWidth = 1920;
+        internal const int DesktopHeight = 1080;
         private const int DesktopRefreshRate = 60;
 
         private static int s_Width = DesktopWidth;

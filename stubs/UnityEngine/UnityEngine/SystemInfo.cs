@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.SystemInfo and UnityEngine.DeviceType (Unity engine): the machine's values where cheap, a fixed stand-in graphics device.
+// Stand-in for UnityEngine.SystemInfo and UnityEngine.DeviceType (Unity engine): the machine's values where cheap, a stand-in graphics
+// device whose name and vendor come from UNITY_GRAPHICS_DEVICE_NAME and UNITY_GRAPHICS_DEVICE_VENDOR (default: the stand-in renderer).
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -115,8 +116,8 @@ namespace UnityEngine
             }
         }
 
-        public static string graphicsDeviceName { get { return "Stand-in renderer"; } }
-        public static string graphicsDeviceVendor { get { return "Stand-in"; } }
+        public static string graphicsDeviceName { get { return Environment.GetEnvironmentVariable("UNITY_GRAPHICS_DEVICE_NAME") ?? "Stand-in renderer"; } }
+        public static string graphicsDeviceVendor { get { return Environment.GetEnvironmentVariable("UNITY_GRAPHICS_DEVICE_VENDOR") ?? "Stand-in"; } }
         public static int graphicsDeviceVendorID { get { return 0; } }
         public static int graphicsDeviceID { get { return 0; } }
         public static string graphicsDeviceVersion { get { return "Stand-in renderer 1.0"; } }
