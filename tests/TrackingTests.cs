@@ -17,25 +17,34 @@ namespace Tests
             EngineHost.DataPath = null;
         }
 
-        // The app's folder (tracking.json lands beside its executable) with the update server's content in "content".
+        // The app's folder (tracking.json lands beside its executable) with its shipped Player_Data (its own languages) and
+        // the update server's content in "content".
         static string App(PlayerRun run)
         {
             string app = Path.Combine(run.PersistentDataPath, "app");
-            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            foreach (string folder in new[] { "ServerContent", "Player_Data" })
             {
-                string target = Path.Combine(app, "content", file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
+                string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder);
+                foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(app, folder == "ServerContent" ? "content" : folder, file.Substring(from.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target, true);
+                }
             }
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
             return Path.Combine(app, "tracking.json");
         }
 
-        // As the app's start: content registered and verified, the main chapter's resources, the EULA dialog (a hidden panel
-        // with Accept and Decline buttons) checked by EULACheck, then the tracking manager (kept across scenes).
+        // As the app's start: its own languages (de current), content registered and verified, the main chapter's resources,
+        // the EULA dialog (a hidden panel with its text, Accept and Decline buttons) checked by EULACheck, then the tracking
+        // manager (kept across scenes).
         static readonly string[] Start =
         {
+            "new Languages LocalisationLoaderResourcesJSON LocalisationLoaderManager",
+            "set Languages:LocalisationLoaderManager._loader [@Languages:LocalisationLoaderResourcesJSON]",
+            "set Languages:LocalisationLoaderManager._registrationType Start",
+            "listen Languages:LocalisationLoaderManager.LoadComplete Languages:LocalisationLoaderManager.SetLoadResults",
             "new Content ResourceManagerInterface OnUnityMethodEvent",
             "listen Content:OnUnityMethodEvent._onStart Content:ResourceManagerInterface.AddResources",
             "listen Content:OnUnityMethodEvent._onStart Content:ResourceManagerInterface.Verify",
@@ -45,6 +54,9 @@ namespace Tests
             "new Canvas Canvas CanvasScaler GraphicRaycaster",
             "new Canvas/Eula EULADialog",
             "new Canvas/Eula/Panel Image",
+            "new Canvas/Eula/Panel/Content Text UILocalisedText",
+            "set Canvas/Eula/Panel/Content:UILocalisedText._reference @Canvas/Eula/Panel/Content:Text",
+            "set Canvas/Eula:EULADialog._contentID @Canvas/Eula/Panel/Content:UILocalisedText",
             "new Canvas/Eula/Panel/Accept Image Button",
             "set Canvas/Eula/Panel/Accept:RectTransform.anchoredPosition -200,0",
             "new Canvas/Eula/Panel/Decline Image Button",
@@ -81,7 +93,8 @@ namespace Tests
             {
                 string tracking = App(run);
                 string output = run.Run(Start);
-                Assert.True(DialogShown());
+                Assert.Equal((true, "Bitte lesen und akzeptieren Sie die Lizenzvereinbarung (EULA), um die App zu nutzen."),
+                    (DialogShown(), run.Get<UnityEngine.UI.Text>("Canvas/Eula/Panel/Content").text));
                 Assert.Contains("[Warning] [TrackingManager.SendEvent] Tracking is disabled", output);
                 Assert.DoesNotContain("[Analytics]", output);
                 Assert.False(File.Exists(tracking));

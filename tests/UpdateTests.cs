@@ -129,6 +129,15 @@ namespace Tests
             "frames 1",
         };
 
+        // The app's own languages (Player_Data/Resources: de, en), loaded at Start as its start scene does; de is current.
+        static readonly string[] Languages =
+        {
+            "new Languages LocalisationLoaderResourcesJSON LocalisationLoaderManager",
+            "set Languages:LocalisationLoaderManager._loader [@Languages:LocalisationLoaderResourcesJSON]",
+            "set Languages:LocalisationLoaderManager._registrationType Start",
+            "listen Languages:LocalisationLoaderManager.LoadComplete Languages:LocalisationLoaderManager.SetLoadResults",
+        };
+
         [Fact]
         public void J4_UpdateReplacesChangedFilesStoresTheIndexAndRestartsThenFindsNoUpdate()
         {
@@ -142,6 +151,7 @@ namespace Tests
 
             using (PlayerRun run = new PlayerRun())
             {
+                run.Run(Languages);
                 run.Run(Scene);
                 run.Run("call Update:UpdateServerSelection.ApplyCustom " + port, "call Update:UpdateLogic.StartProcessAutomatic");
                 RunUntil(run, () => PopupText(run) == "UPDATE_STATE_RESTART");
@@ -159,7 +169,7 @@ namespace Tests
                 // after the restart: the same content is up to date
                 run.Run(Scene);
                 string output = Check(run, "call Update:UpdateServerSelection.ApplyCustom " + port);
-                Assert.Equal(("UPDATE_STATE_NOUPDATE_AVAILABLE", true), (PopupText(run), output.Contains("&content=" + info.hash)));
+                Assert.Equal(("Die Inhalte sind aktuell.", true), (run.Get<Text>("Popup/Text").text, output.Contains("&content=" + info.hash)));
                 Assert.DoesNotMatch(@"\[(Exception|Error)\]", run.Output);
             }
         }
