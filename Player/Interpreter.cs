@@ -186,7 +186,7 @@ namespace Player
             }
         }
 
-                void PrintLog(string condition, string stackTrace, LogType type)
+        void PrintLog(string condition, string stackTrace, LogType type)
         {
             string kind = type == LogType.Assert ? "Error" : type.ToString();
             _output.WriteLine("[" + kind + "] " + condition);
