@@ -150,7 +150,7 @@ namespace Player
                     Frames(int.Parse(words[0]));
                     break;
                 case "wait":
-                    Frames(Mathf.CeilToInt(ParseFloat(words[0]) / FrameTime - 0.001f));
+                    Frames(FrameCount(ParseFloat(words[0])));
                     break;
                 case "realtime":
                     RealTime(ParseFloat(words[0]));
@@ -172,11 +172,16 @@ namespace Player
                 EngineHost.Frame(FrameTime);
         }
 
+        static int FrameCount(float seconds)
+        {
+            return Mathf.CeilToInt(seconds / FrameTime - 0.001f);
+        }
+
         // Frames paced at real time, one each 1/60 s, so that the app's worker threads (downloads, web requests) go on beside them.
         void RealTime(float seconds)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            int count = Mathf.CeilToInt(seconds / FrameTime - 0.001f);
+            int count = FrameCount(seconds);
             for (int i = 1; i <= count && !EngineHost.HasQuit; i++)
             {
                 EngineHost.Frame(FrameTime);

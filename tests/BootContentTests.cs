@@ -25,15 +25,6 @@ namespace Tests
             Thread.CurrentThread.CurrentUICulture = _culture;
         }
 
-        static void Copy(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
 
         // The app reads its content from "content" beside its executable: each run gets an app folder of its own holding
         // the update server's content.
@@ -41,8 +32,8 @@ namespace Tests
         {
             string app = Path.Combine(run.PersistentDataPath, "app");
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
-            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data"), EngineHost.DataPath);
-            Copy(ServerContent, Path.Combine(app, "content"));
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data"), EngineHost.DataPath);
+            PlayerRun.CopyFolder(ServerContent, Path.Combine(app, "content"));
             return Path.Combine(app, "content");
         }
 
@@ -82,7 +73,7 @@ namespace Tests
             using (PlayerRun run = new PlayerRun())
             {
                 string content = Path.Combine(run.PersistentDataPath, "check");
-                Copy(ServerContent, content);
+                PlayerRun.CopyFolder(ServerContent, content);
                 File.Delete(Path.Combine(content, "gallery", "battery_1.png"));
                 File.WriteAllText(Path.Combine(content, "images", "unused.png"), "");
                 string script = Path.Combine(run.PersistentDataPath, "boot.txt");

@@ -36,25 +36,15 @@ namespace Tests
 
         void CopyContent()
         {
-            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Content(file.Substring(from.Length + 1))));
-                File.Copy(file, Content(file.Substring(from.Length + 1)));
-            }
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent"), Path.Combine(_app, "content"));
         }
 
         // The asset bundles shipped with the app (Player_Data/StreamingAssets/AssetBundles/Windows) in the app folder, and the
         // loader that reads them as the app's scenes compose it; returns the bundles' folder.
         string ShippedBundles()
         {
-            string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data", "StreamingAssets");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(_app, "Player_Data", "StreamingAssets", file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data", "StreamingAssets"),
+                Path.Combine(_app, "Player_Data", "StreamingAssets"));
             return Path.Combine(_app, "Player_Data", "StreamingAssets", "AssetBundles", "Windows");
         }
 

@@ -23,13 +23,7 @@ namespace Tests
         static string[] Content(PlayerRun run)
         {
             string app = Path.Combine(run.PersistentDataPath, "app");
-            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(app, "content", file.Substring(source.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent"), Path.Combine(app, "content"));
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
             return new[] { "new Resources ResourceManagerInterface", "call Resources:ResourceManagerInterface.AddResources",
                 "call Resources:ResourceManagerInterface.Verify", "frames 12" }.Concat(UI).ToArray();

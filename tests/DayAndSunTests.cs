@@ -24,12 +24,7 @@ namespace Tests
             string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent");
             string app = Path.Combine(run.PersistentDataPath, "app");
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(app, "content", file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
+            PlayerRun.CopyFolder(from, Path.Combine(app, "content"));
             return new[]
             {
                 "new App ResourceManagerInterface RegionsLoader RegionManagerInterface",

@@ -54,6 +54,17 @@ namespace Tests
             return _output.ToString().Substring(start);
         }
 
+        // Copies a folder's files, subfolders included, into another (made where missing), over what is there.
+        public static void CopyFolder(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, file.Substring(from.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+        }
+
         public T Get<T>(string path) where T : Component
         {
             return Interpreter.Find(path).GetComponent<T>();

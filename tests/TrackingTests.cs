@@ -22,16 +22,8 @@ namespace Tests
         static string App(PlayerRun run)
         {
             string app = Path.Combine(run.PersistentDataPath, "app");
-            foreach (string folder in new[] { "ServerContent", "Player_Data" })
-            {
-                string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder);
-                foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                {
-                    string target = Path.Combine(app, folder == "ServerContent" ? "content" : folder, file.Substring(from.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target, true);
-                }
-            }
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent"), Path.Combine(app, "content"));
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player_Data"), Path.Combine(app, "Player_Data"));
             EngineHost.DataPath = Path.Combine(app, "Player_Data");
             return Path.Combine(app, "tracking.json");
         }

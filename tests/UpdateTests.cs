@@ -27,8 +27,8 @@ namespace Tests
 
         public UpdateTests()
         {
-            Copy(_defaultDataPath, Path.Combine(_root, "Player_Data"));
-            Copy(Path.Combine(Path.GetDirectoryName(_defaultDataPath), "Tools"), Path.Combine(_root, "Tools"));
+            PlayerRun.CopyFolder(_defaultDataPath, Path.Combine(_root, "Player_Data"));
+            PlayerRun.CopyFolder(Path.Combine(Path.GetDirectoryName(_defaultDataPath), "Tools"), Path.Combine(_root, "Tools"));
             EngineHost.DataPath = Path.Combine(_root, "Player_Data");
             UpdateHelper.ClearCachedFileList();   // a new process starts without it
         }
@@ -41,15 +41,6 @@ namespace Tests
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
-        static void Copy(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, file.Substring(from.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
-        }
 
         string AppPath(string relative) { return Path.Combine(_root, relative); }
 
@@ -57,7 +48,7 @@ namespace Tests
         int StartServer(string options = "")
         {
             string content = AppPath("server");
-            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent"), content);
+            PlayerRun.CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerContent"), content);
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateServer.exe");
             _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" 0 \"" + content + "\" " + options) { UseShellExecute = false, RedirectStandardOutput = true });
             StreamReader output = _server.StandardOutput;
@@ -144,7 +135,7 @@ namespace Tests
             int port = StartServer();
             string server = AppPath("server");
             // the app's older content: one file changed since, one missing, one the server no longer has
-            Copy(server, AppPath("content"));
+            PlayerRun.CopyFolder(server, AppPath("content"));
             File.WriteAllText(AppPath("content/regions.json"), "{}");
             File.Delete(AppPath("content/rating.json"));
             File.WriteAllText(AppPath("content/old.json"), "{}");
