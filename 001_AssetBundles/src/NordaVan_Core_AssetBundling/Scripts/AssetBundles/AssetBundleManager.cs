@@ -178,7 +178,12 @@ namespace NordaVan.AssetBundles
             {
                 return;
             }
-            _loadingBundles[assetBundleName] = AssetBundle.LoadFromFileAsync(GetAssetBundleURL(assetBundleName));
+            string url = GetAssetBundleURL(assetBundleName);
+            if (url != null && url.StartsWith("file://", System.StringComparison.OrdinalIgnoreCase))
+            {
+                url = new System.Uri(url).LocalPath;
+            }
+            _loadingBundles[assetBundleName] = AssetBundle.LoadFromFileAsync(url);
         }
 
         private EBundleState GetSingleAssetBundleState(string assetBundleName)
