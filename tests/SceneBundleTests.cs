@@ -93,6 +93,15 @@ namespace Tests
                 Assert.Equal(AssetBundleLoadOperation.CodeAssetBundleNotLoaded, missingCode);
                 Assert.Contains("[Error] Unable to open archive file", run.Output);
                 Assert.Equal(new[] { "loading True", "loading False", "asset info -420" }, events.GetRange(4, 3));
+
+                // A waiting request overtaken by an instant one in the same frame does not hold back the requests after them.
+                loader.LoadAsset<TextAsset>("textures", "info", null);
+                loader.LoadAsset<TextAsset>("scene/house", "House", null, AssetBundleLoader.Priority.Instant);
+                run.Run("frames 10");
+                int lastCode = 1;
+                loader.LoadAsset<TextAsset>("textures", "info", r => lastCode = r.Code);
+                run.Run("frames 10");
+                Assert.Equal(0, lastCode);
             }
         }
 

@@ -487,6 +487,7 @@ namespace NordaVan.AssetBundles {
             // Stop the delay coroutine
             if (this._delayCoroutine != null) {
                 this.StopCoroutine(this._delayCoroutine);
+                this._delayCoroutine = null;
             }
             
             // Failsafe
