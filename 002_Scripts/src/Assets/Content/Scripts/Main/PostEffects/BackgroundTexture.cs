@@ -200,7 +200,7 @@ namespace NordaVan.TCoreContent.TShader.TImageEffects.TBackgroundTexture
             switch (ModeCurrent)
             {
                 case Mode.Skybox:
-                    SetTexture(_material, "_MainTex", _textureBackground);
+                    SetTexture(_material, "_MainTex", texture);
                     break;
 
                 case Mode.PostEffect:
