@@ -126,7 +126,7 @@ namespace NordaVan.TCoreContent.TModel.TSlideshow
 		{
 			set
 			{
-				if( Slideshow != null )
+				if( Slideshow != null && _iSlideIndex >= 0 )
 				{
 					Slideshow.SlideshowItem slideArgument = Slideshow.GetSlide( SlideIndex );
 					
@@ -278,6 +278,20 @@ namespace NordaVan.TCoreContent.TModel.TSlideshow
 				CoroutineSetNextSlide = null;
 				State = ESlideshowControlState.Stopped;
 				SlideIndex = 0;
+				
+				if( Slideshow != null )
+				{
+					Slideshow.SlideshowItem oldSlide = Slideshow.GetSlide( SlideIndex );
+					
+					if( oldSlide != null )
+						oldSlide.InvokeOnUnset();
+					
+					if( _onSlideUnsetInt != null )
+						_onSlideUnsetInt.Invoke( this._iSlideIndex );
+					if( _onSlideUnset != null )
+						_onSlideUnset.Invoke( oldSlide );
+				}
+				_iSlideIndex = -1;
 
 				this._slideshow = value;
 				
