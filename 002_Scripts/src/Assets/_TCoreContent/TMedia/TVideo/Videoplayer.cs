@@ -35,6 +35,8 @@ namespace NordaVan.TCoreContent.TMedia.TVideo
 
                 _textureMovie              = value;
                 DurationOverride           = -1.0f;
+                if (_componentAudioSource == null)
+                    Start();
                 _componentAudioSource.clip = null;
 
                 MovieState                 = EMovieState.None;
