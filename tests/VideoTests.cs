@@ -173,7 +173,7 @@ namespace Tests
         }
 
         // Paused inside the clip the video pauses; played on, it goes on from the director's time. A video whose url is another
-        // is given the clip's url (through the url map), follows the timeline's clock and is prepared at the clip's start time.
+        // is given the clip's url (through the url map), follows the timeline's clock and plays from the clip's start time.
         [Fact]
         public void TimelineVideoFollowsTheDirectorsPauseAndTimeAndPreparesANewUrlAtTheStartTime()
         {
@@ -196,8 +196,8 @@ namespace Tests
                 VideoPlayer player = run.Get<VideoPlayer>("Video");
                 run.Run("set Dir:PlayableDirector.m_InitialTime 2", "wait 0.1");
                 Assert.Equal((file, VideoSource.Url, VideoTimeReference.ExternalTime), (player.url, player.source, player.timeReference));
-                Assert.True(player.isPrepared);
-                Near(1.5, player.time, 0.05);
+                Assert.True(player.isPlaying);
+                Near(1.6, player.time, 0.05);
             }
         }
 

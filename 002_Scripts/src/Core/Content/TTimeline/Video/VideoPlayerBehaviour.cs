@@ -63,6 +63,7 @@ namespace NordaVan.TCoreContent.TTimeline.Video
 				return;
 
 			VideoPlayer.time = StartTimeModified;
+			VideoPlayer.Play ();
 		}
 
 		/// <summary>
