@@ -82,8 +82,8 @@ namespace NordaVan.TCoreContent.TCamera {
 				return;
 			}
 			var po = _cameraController.PerspectiveOffset;
-			po.x = value;
-			Set(po);
+			po.x = value * _scaleX;
+			Set(_cameraController, po);
 		}
 
 		public void SetY(float value) {
@@ -91,8 +91,8 @@ namespace NordaVan.TCoreContent.TCamera {
 				return;
 			}
 			var po = _cameraController.PerspectiveOffset;
-			po.y = value;
-			Set(po);
+			po.y = value * _scaleY;
+			Set(_cameraController, po);
 		}
 
 		public void SetByPadding(Vector4 padding) {
