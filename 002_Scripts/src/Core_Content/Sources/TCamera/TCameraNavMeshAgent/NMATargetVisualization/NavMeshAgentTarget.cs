@@ -99,13 +99,10 @@ namespace NordaVan.TCoreContent.TCamera.TCameraNavMeshAgent
 			float time = 0;
 			float duration = Mathf.Max(curveGeometryScale.keys[curveGeometryScale.length-1].time, curveGlow.keys[curveGlow.length-1].time);
 
-			float durationInv = 1.0f/duration;
-
 			while (time < duration)
 			{
-				float t = time * durationInv;
-				GeometryScale = curveGeometryScale.Evaluate(t);
-				Glow = curveGlow.Evaluate(t);
+				GeometryScale = curveGeometryScale.Evaluate(time);
+				Glow = curveGlow.Evaluate(time);
 				time += Time.deltaTime;
 				yield return null;
 			}
