@@ -411,6 +411,7 @@ namespace NordaVan.TCoreContent.TMedia.TVideo {
             if (_errorReceived != null) {
                 _errorReceived.Invoke(source);
             }
+            ErrorReceived?.Invoke(source);
         } // HandleErrorReceived
 
         private void HandleSeekCompleted(VideoPlayer source) {
