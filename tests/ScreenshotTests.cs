@@ -73,6 +73,11 @@ namespace Tests
                     run.Run("call Takers/" + taker + ".TakeScreenshotAsync @Main", "frames 6");
 
                 Assert.Equal(new[] { "320x200 320x200", "512x256", "160x90", "1920x1080", "320x200" }, delivered.Select(d => string.Join(" ", d)));
+
+                // A synchronous capture delivers to the same callbacks (the proxy's too), as the async one does.
+                delivered.ToList().ForEach(d => d.Clear());
+                run.Run("call Takers/Single:ScreenshotTakerRTTSingle.TakeScreenshot @Main", "call Takers/Accumulation:ScreenshotTakerRTTAccumulation.TakeScreenshot @Main");
+                Assert.Equal(new[] { "320x200", "", "160x90", "", "320x200" }, delivered.Select(d => string.Join(" ", d)));
                 Assert.DoesNotContain("[Error]", run.Output);
                 Assert.DoesNotContain("[Exception]", run.Output);
             }

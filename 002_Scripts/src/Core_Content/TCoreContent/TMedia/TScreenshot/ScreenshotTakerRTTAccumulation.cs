@@ -158,7 +158,7 @@ namespace NordaVan.TCoreContent.TMedia.TScreenshot
             ScreenshotTakerInfoRTTAccumulation info = new ScreenshotTakerInfoRTTAccumulation(_info);
             info.Camera = camera;
 
-            TakeScreenshot(info, null);
+            TakeScreenshot(info, base.Callbacks);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace NordaVan.TCoreContent.TMedia.TScreenshot
             ScreenshotTakerInfoRTT info = new ScreenshotTakerInfoRTT(_info);
             info.Camera = camera;
 
-            TakeScreenshot(info, null);
+            TakeScreenshot(info, Callbacks);
         }
         public override Texture2D TakeScreenshot(ScreenshotTakerInfo info, ScreenshotTakerCallbacks callbacks)
         {
@@ -274,7 +274,13 @@ namespace NordaVan.TCoreContent.TMedia.TScreenshot
             //camera render targets
             CameraHelper.GetRenderTexture(info.Camera, info.RenderWidth, info.RenderHeight, ref _rt, fHDR: true);
 
-            if (infoCast.CameraRenderAlpha != null)//alpha is always LDR
+            if (_panorama360Render)
+            {
+                int pot = Mathf.NextPowerOfTwo(Mathf.Max(info.RenderWidth, info.RenderHeight));
+                _rtAlpha = ScreenshotTakerRTT.InitializeSingleFrameRenderTexture(pot, pot, CameraHelper.CameraIsHDR(infoCast.CameraRender));
+                _rtAlpha.dimension = TextureDimension.Cube;
+            }
+            else if (infoCast.CameraRenderAlpha != null)//alpha is always LDR
                 _rtAlpha = ScreenshotTakerRTT.InitializeSingleFrameRenderTexture(info.RenderWidth, info.RenderHeight, false);
 
             //resolve render texture data
@@ -285,10 +291,14 @@ namespace NordaVan.TCoreContent.TMedia.TScreenshot
             //render texture
             CameraHelper.ReleaseTemporaryRenderTexture(_rt);
             CameraHelper.ReleaseTemporaryRenderTexture(_rtAlpha);
+            _rt = null;
+            _rtAlpha = null;
 
             //resolve render texture data
             CameraHelper.ReleaseTemporaryRenderTexture(_rtResolve);
             CameraHelper.ReleaseTemporaryRenderTexture(_rtUnpremultiply);
+            _rtResolve = null;
+            _rtUnpremultiply = null;
             _tex2DRead = null;
         }
     }
