@@ -280,8 +280,8 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
 
     public BoolEnum InputInterruptsTransition
     {
-      get { return _inputInterruptsTransition; }
-      set { _inputInterruptsTransition = value; }
+      get { return PresetActive != null ? PresetActive.InputInterruptsTransition : BoolEnum.Unset; }
+      set { if ( PresetActive != null ) PresetActive.InputInterruptsTransition = value; }
     } 
 
     public float Duration
