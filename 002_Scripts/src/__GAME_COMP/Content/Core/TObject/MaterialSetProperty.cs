@@ -31,6 +31,8 @@ namespace NordaVan.TCoreContent.TObject
         [SerializeField]
         private string _sVectorProperty;
 
+        private bool _bOwnsMaterial = false;
+
         private Material MaterialIntern
         {
             get
@@ -39,6 +41,7 @@ namespace NordaVan.TCoreContent.TObject
                 {
                     _material = TCore.TUtilities.TStatic.MaterialHelper.Instantiate(_materialPrefab);
                     _material.hideFlags |= HideFlags.HideAndDontSave;
+                    _bOwnsMaterial = true;
 
                     if (_onMaterialCreated != null)
                     {
@@ -123,12 +126,13 @@ namespace NordaVan.TCoreContent.TObject
 
         public void DestroyMaterial()
         {
-            if (_material == null)
+            if (_material == null || !_bOwnsMaterial)
             {
                 return;
             }
 
             Destroy(_material);
+            _bOwnsMaterial = false;
 
             if (_onMaterialDestroyed != null)
             {
