@@ -35,7 +35,11 @@ namespace NordaVan.TCoreContent.TObject.TMaterial
 					continue;
 				}
 
-				finalSelection.AddRange(selecter.Select());
+				MaterialSelection[] selection = selecter.Select();
+				if (selection != null)
+				{
+					finalSelection.AddRange(selection);
+				}
 			}
 
 			foreach (MaterialSelecter selecter in _exclude)
