@@ -961,7 +961,7 @@ namespace NordaVan.TCore.TCamera.TCameraOrbit
 
         public void SetParent(Transform t)
         {
-            if (t == transform.parent)
+            if (t == _transformParentTo)
             {
                 return;
             }
