@@ -503,7 +503,7 @@ namespace NordaVan.TCore.TShader.TImageEffects.TDepth
 
             _sampleSizeCurrent = Mathf.Max(1,Mathf.Min(_sampleSizeDesired,Mathf.Min(_renderTexture.height,_renderTexture.width)));
             _sampleSizeCurrent = Mathf.ClosestPowerOfTwo(_sampleSizeCurrent);
-            _sampleLevels = (int)Mathf.Log(_sampleSizeDesired,2.0f);
+            _sampleLevels = (int)Mathf.Log(_sampleSizeCurrent,2.0f);
 
             if(_tex2DRenderTextureRead == null || _tex2DRenderTextureRead.width != _sampleSizeCurrent || _tex2DRenderTextureRead.height != _sampleSizeCurrent)
             {
