@@ -128,6 +128,23 @@ namespace Tests
             }
         }
 
+        // A fly camera keeps the direction it faces in the scene, and turns to a point it is told to look at.
+        [Fact]
+        public void FlyCameraKeepsItsSceneDirectionAndTurnsToThePointToLookAt()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run("new Cam", "active Cam false", "add Cam Camera", "add Cam CameraFly", "set Cam:Transform.position 0,1,0",
+                    "set Cam:Transform.eulerAngles 0,90,0", "active Cam true", "frames 5");
+                Transform cam = run.Get<CameraFly>("Cam").transform;
+                Near(Vector3.right, cam.forward);
+
+                run.Run("call Cam:CameraFly.SetLookAt 0,1,-5 null", "frames 5");
+                Near(Vector3.back, cam.forward);
+                Near(new Vector3(0f, 1f, 0f), cam.position);
+            }
+        }
+
         // A controller composed disabled registers but leaves the main slot to the first enabled one.
         [Fact]
         public void OnlyAnEnabledControllerBecomesTheMainCamera()

@@ -79,6 +79,9 @@ namespace NordaVan.TCore.TCamera.TCameraFly
             set
             {
                 transform.LookAt(value);
+                Vector3 euler = transform.eulerAngles;
+                Elevation = MathHelper.ModAngle(euler.x);
+                Azimut = MathHelper.ModAngle(euler.y);
                 OnTargetChanged(Target);
             }
         }
