@@ -150,6 +150,7 @@ namespace NordaVan.TCore.TDebug.TLog
             if (__channels.Count == 0)
             {
                 LogChannel defaultChannel = CustomLogChannelSingleton<DefaultLogChannel>.Instance;
+                if (__channels.Contains(defaultChannel)) return;
                 __channels.Add(defaultChannel);
                 SetLogChannelForward(!HasLogItemAddedListener());
                 if (__onLogChannelAdded != null) __onLogChannelAdded(defaultChannel);
