@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J24 (log channels and the console) and J25 (states, SmoothFloat, FloatCalculator, commands, OnUnityMethodEventLite).
+    // J24 (log channels and the console) and J25 (states, SmoothFloat, FloatCalculator, commands, OnUnityMethodEvent and its Lite).
     public class TCoreTests
     {
         class TestChannel : CustomLogChannelSingleton<TestChannel> { public override string ChannelName { get { return "Test"; } } }
@@ -201,6 +201,19 @@ namespace Tests
                 Assert.Equal((0f, 2), (run.Get<FloatState>("O").Value, run.Get<IntState>("O").Value));
                 run.Run("set O:IntState.Value 0", "call D:OnUnityMethodEventLite.CancelDelayedInvoke");
                 Assert.Equal(0, run.Get<IntState>("O").Value);
+            }
+        }
+
+        // An entry delayed on the object's disabling leaves it off.
+        [Fact]
+        public void J25_OnUnityMethodEventWithADelayedEntryOnDisableLeavesTheObjectOff()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run("new E OnUnityMethodEvent", "set E:OnUnityMethodEvent._onDisableDelayed [new OnUnityMethodEventDelayed]",
+                    "frames 1", "active E false", "frames 2");
+                Assert.False(run.Get<Transform>("E").gameObject.activeSelf);
+                Assert.DoesNotContain("[Exception]", run.Output);
             }
         }
     }

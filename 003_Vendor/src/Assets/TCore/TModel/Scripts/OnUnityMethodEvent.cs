@@ -153,7 +153,8 @@ namespace NordaVan.TCore.TModel
       if ((callbacksDelayed == null) || (callbacksDelayed.Length == 0))
         return;
 
-      gameObject.SetActive(true);
+      if (!gameObject.activeInHierarchy)
+        return;
       foreach (OnUnityMethodEventDelayed callbackDelayed in callbacksDelayed)
       {
         switch (callbackDelayed.DelayType)
