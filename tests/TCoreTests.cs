@@ -201,6 +201,10 @@ namespace Tests
                 Assert.Equal((0f, 2), (run.Get<FloatState>("O").Value, run.Get<IntState>("O").Value));
                 run.Run("set O:IntState.Value 0", "call D:OnUnityMethodEventLite.CancelDelayedInvoke");
                 Assert.Equal(0, run.Get<IntState>("O").Value);
+                // delayed on its own disabling: the object stays off
+                run.Run("set E:OnUnityMethodEventLite.Method OnDisable", "active E false", "frames 2");
+                Assert.False(run.Get<Transform>("E").gameObject.activeSelf);
+                Assert.DoesNotContain("[Exception]", run.Output);
             }
         }
 

@@ -198,11 +198,11 @@ namespace NordaVan.TCore.TModel
         {
           CancelDelayedInvoke();
 
-          gameObject.SetActive(true);
-          if (gameObject.activeInHierarchy)
-          {
-            _coroutine = StartCoroutine(InvokeDelayedByFrames(_delayFrames, _eventInvoked));
-          }
+          _coroutine = CoroutineHelper.StartCoroutine(
+            this,
+            InvokeDelayedByFrames(_delayFrames, _eventInvoked),
+            true
+          );
           break;
         }
 
