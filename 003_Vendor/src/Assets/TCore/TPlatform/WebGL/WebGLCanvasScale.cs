@@ -29,7 +29,8 @@ namespace NordaVan.TCore.TPlatform.TWebGL
 
     void Start()
     {
-      ComponentHelper.ComponentDestroyDeleteEmptyGameObject(this, true, false);
+      if (Application.platform != RuntimePlatform.WebGLPlayer)
+        ComponentHelper.ComponentDestroyDeleteEmptyGameObject(this, true, false);
     }
 
     #endregion //Methods (Unity)
