@@ -185,9 +185,7 @@ namespace NordaVan.TCore.TCamera.TCameraOrbit
             }
 			camera.ResetProjectionMatrix();
 
-			_fRotateY = MathHelper.ClampAngle( _fRotateY, _fRotateYMin, _fRotateYMax );
-
-			var rotation = Quaternion.Euler( _fRotateY, _fRotateX, 0 );
+			var rotation = Quaternion.Euler( RotateElevation, _fRotateX, 0 );
 			var position = PositionCenter + (rotation * new Vector3( 0.0f, 0.0f, -_fDistance ));
 
 			// FOV
