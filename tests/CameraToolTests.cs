@@ -170,6 +170,26 @@ namespace Tests
             }
         }
 
+        // A transition started by a listener on a value that a running transition changes goes on beside it: both end
+        // where they were sent.
+        [Fact]
+        public void J13_ATransitionStartedWhileAnotherRunsReachesItsValue()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run(OrbitScene);
+                run.Run("set Far:CameraOrbitPreset._v2PerspectiveOffset 0.2,0", "new Switch SetCameraOrbitPresetTransitioned",
+                    "set " + Sw + "._co @Cam", "set " + Sw + "._mode Linear", "set " + Sw + "._fDuration 1",
+                    "new Turn SetCameraControllerTransitioned", "set " + Turn + "._cc @Cam",
+                    "listen Cam:CameraOrbit.PerspectiveOffsetChanged " + Turn + ".SetElevation 40",
+                    "call " + Sw + ".SetCameraOrbitPreset @Far", "wait 2.5");
+                CameraOrbit orbit = run.Get<CameraOrbit>("Cam");
+                Near(90f, orbit.Azimut);
+                Near(40f, orbit.Elevation);
+                Assert.DoesNotContain("[Exception]", run.Output);
+            }
+        }
+
         // The idle timer counts while the camera neither transitions nor gets input; past its threshold CameraIdle turns
         // the azimut at the idle speed, and user input stops it until the camera has been idle again.
         [Fact]

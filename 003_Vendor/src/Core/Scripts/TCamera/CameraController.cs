@@ -367,7 +367,7 @@ namespace NordaVan.TCore.TCamera
 			var transitioning = ValueInterpolationCount > 0;
 				
 			_bProcessingValueInterpolations = true;
-			foreach (var vi in _valueInterpolations)
+			foreach (var vi in _valueInterpolations.ToArray())
 			{
 				vi.Advance(Time.deltaTime);
 			}
