@@ -518,10 +518,13 @@ namespace NordaVan.TCore.TShader.TImageEffects.THighlight
             script._colorOutlineCrease = _colorOutlineCrease;
             script._fCreaseIntensity = _fCreaseIntensity;
             script._iCreaseSoftness = _iCreaseSoftness;
+            script._fCreaseSpread = _fCreaseSpread;
             script._bAdditiveCrease = _bAdditiveCrease;
+            script._bRenderInactiveGameObjects = _bRenderInactiveGameObjects;
+            script._bRenderDisabledRenderers = _bRenderDisabledRenderers;
             script.Layer = Layer;
 
-            script._items = _items;
+            script._items = new List<HighlightObjectsCreaseOutlineItem>(_items);
             
             return script;
         }

@@ -373,6 +373,8 @@ namespace NordaVan.TCore.TShader.TImageEffects.THighlight
             // Shared settings
             highlightObjectsBase._bUseDeferredFix = this._bUseDeferredFix;
             highlightObjectsBase._eHighlightMode = this._eHighlightMode;
+            highlightObjectsBase._bRenderInactiveGameObjects = this._bRenderInactiveGameObjects;
+            highlightObjectsBase._bRenderDisabledRenderers = this._bRenderDisabledRenderers;
 
             // Outline settings
             highlightObjectsBase._colorOutline = this._colorOutline;
