@@ -211,7 +211,7 @@ namespace NordaVan.TCore.TUtilities.TInterpolation
         public override void Advance(float deltaTime)
         {
             //this is just quadratic ease in/out of the target
-            _fProgress = Mathf.SmoothDamp(Progress, 1f, ref _fVelocity, _fSmoothTime, _fMaxSpeed);
+            _fProgress = Mathf.SmoothDamp(Progress, 1f, ref _fVelocity, _fSmoothTime, _fMaxSpeed, deltaTime);
             if (Mathf.Approximately(Progress, 1f)) //due to approximation will stop at its mostest
             {
                 _fProgress = 1f;
