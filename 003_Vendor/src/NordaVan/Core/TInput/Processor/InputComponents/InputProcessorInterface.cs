@@ -51,6 +51,11 @@ namespace NordaVan.TCore.TInput
             Register();
         }
 
+        void OnDestroy()
+        {
+            Unregister();
+        }
+
         public void Register()
         {
             if (InputProcessor.Instance == null)
