@@ -235,7 +235,7 @@ namespace NordaVan.TCore.TModel.States {
 			yield return null;
 
 			while (Value != ValueTarget) {
-				Value = Mathf.SmoothDamp(Value, ValueTarget, ref velocity, smoothTime, smoothMaxSpeed);
+				Value = Mathf.SmoothDamp(Value, ValueTarget, ref velocity, smoothTime, smoothMaxSpeed, DeltaTime);
 
 				// Fix when comparing floats. Changed values can get circa +-0.0002 of a required value.
 				if (MathHelper.ValueIsApproximately(Value, ValueTarget, 0.001f)) {
