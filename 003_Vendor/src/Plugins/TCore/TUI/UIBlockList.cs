@@ -74,7 +74,10 @@ namespace NordaVan.TCore.TUI {
 			// fix GraphicRaycaster
 			if(this.GraphicRaycaster == null) {
 				foreach(GameObject go in this.GOsBlocking) {
-					this.GraphicRaycaster = go.GetComponent<GraphicRaycaster>() ?? go.transform.GetComponentInParent<GraphicRaycaster>();
+					this.GraphicRaycaster = go.GetComponent<GraphicRaycaster>();
+					if (this.GraphicRaycaster == null) {
+						this.GraphicRaycaster = go.transform.GetComponentInParent<GraphicRaycaster>();
+					}
 
 					// found one, break out
 					if (this.GraphicRaycaster != null) {
