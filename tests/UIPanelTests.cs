@@ -254,8 +254,8 @@ namespace Tests
 
         // A press inside dragged out is no outside click, nor is anything while the OnUIOutsideClick is disabled. A
         // UIRaycasterInputPorcessorRegister (order -255) blocks pointer events over the UI from later receivers: in AnyUI
-        // mode over any graphic, in RegisteredGameObject mode only over UIBlockable objects; a receiver registered Always
-        // still hears them.
+        // mode over any graphic, in RegisteredGameObject mode only over UIBlockable objects (a block list registered without
+        // a raycaster blocks nothing and stops no other); a receiver registered Always still hears them.
         [Fact]
         public void J12_DragsDisabledCheckersAndUIBlockingFollowTheirRules()
         {
@@ -273,7 +273,8 @@ namespace Tests
                 run.Run("set Check:UIGraphicsHitCheck._eventReceiveMode Default", "active Check false", "active Check true",
                     "new Block UIRaycasterInputPorcessorRegister", "set Block:UIRaycasterInputPorcessorRegister._items [null]",
                     "set Block:UIRaycasterInputPorcessorRegister._items.0._eventType PointerDown",
-                    "set Block:UIRaycasterInputPorcessorRegister._items.0._checkMode RegisteredGameObject", "add Canvas/Free UIBlockable", "frames 1");
+                    "set Block:UIRaycasterInputPorcessorRegister._items.0._checkMode RegisteredGameObject", "add Canvas/Free UIBlockable",
+                    "new Multi UIBlockableMultiple", "set Multi:UIBlockableMultiple._blockLists [new UIBlockList]", "frames 1");
                 run.Run(Click(1560, 540));
                 Assert.Equal("- -", Reports(run));
                 run.Run(Click(960, 540));

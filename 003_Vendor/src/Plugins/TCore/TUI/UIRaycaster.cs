@@ -102,6 +102,9 @@ namespace NordaVan.TCore.TUI {
 			pointerEventData.position = positionPointer;
 
 			foreach(UIBlockList uiBlockList in this._uiBlockLists) {
+				if(uiBlockList == null || uiBlockList.GraphicRaycaster == null) {
+					continue;
+				}
 				List<RaycastResult> raycastResults = new List<RaycastResult>();
 				uiBlockList.GraphicRaycaster.Raycast(pointerEventData, raycastResults);
 
@@ -120,6 +123,9 @@ namespace NordaVan.TCore.TUI {
 			pointerEventData.position = positionPointer;
 
 			foreach(UIBlockList uiBlockList in this._uiBlockLists) {
+				if(uiBlockList == null || uiBlockList.GraphicRaycaster == null) {
+					continue;
+				}
 				List<RaycastResult> raycastResults = new List<RaycastResult>();
 				uiBlockList.GraphicRaycaster.Raycast(pointerEventData, raycastResults);
 
