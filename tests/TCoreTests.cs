@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using NordaVan.TCore.TCamera;
 using NordaVan.TCore.TDebug.TLog;
 using NordaVan.TCore.TModel.States;
 using NordaVan.TCore.TModel.TCommand;
+using NordaVan.TCore.TUtilities;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -174,6 +176,19 @@ namespace Tests
                 command.Execute();
                 Assert.Equal(4, state.Value);
                 Assert.Equal(new[] { false, true, false, true }, changes);
+            }
+        }
+
+        // A second helper object (one a scene holds beside the persistent one) may be destroyed: the app is not taken as
+        // quitting, and the framework's services are still made when first asked for.
+        [Fact]
+        public void ServicesAreStillMadeAfterASecondHelperObjectIsDestroyed()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run("frames 1", "new Helper HelperMonoBehaviour", "destroy Helper", "frames 1");
+                Assert.False(HelperMonoBehaviour.ApplicationIsQuitting);
+                Assert.NotNull(SingletonCSharp<CameraManager>.Instance);
             }
         }
 

@@ -321,6 +321,11 @@ namespace NordaVan.TCore.TUtilities
 
         protected void SingletonOnDestroy()
         {
+            if (__instance != null && __instance != this)
+            {
+                return;
+            }
+
             __bIgnoreRequests = true;
             Debug.Log("[SingletonMonoBehaviourNonNullablePersistent] Locking Get for " + TypeName);
         }
