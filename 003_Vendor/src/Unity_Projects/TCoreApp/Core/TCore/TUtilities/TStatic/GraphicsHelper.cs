@@ -223,7 +223,8 @@ namespace NordaVan.TCore.TUtilities.TStatic
         public static bool TextureCoordinateYIsFlipped ()
         {
             return GraphicsDeviceTypeGeneral () == EGraphicsDeviceTypeGeneral.Direct3D ||
-                GraphicsDeviceTypeGeneral () == EGraphicsDeviceTypeGeneral.Vulkan;
+                GraphicsDeviceTypeGeneral () == EGraphicsDeviceTypeGeneral.Vulkan ||
+                GraphicsDeviceTypeGeneral () == EGraphicsDeviceTypeGeneral.Metal;
         }
 
         public static void HSVToRGB (float h, float s, float v, ref Color colorRGB)
