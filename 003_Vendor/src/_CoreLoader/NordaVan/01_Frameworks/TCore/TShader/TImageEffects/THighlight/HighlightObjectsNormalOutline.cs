@@ -386,7 +386,7 @@ namespace NordaVan.TCore.TShader.TImageEffects.THighlight
             highlightObjectsBase._tex2DOverlayFalloff = this._tex2DOverlayFalloff;
             highlightObjectsBase._fOverlayGlow = this._fOverlayGlow;
 
-            highlightObjectsBase._items = this._items;
+            highlightObjectsBase._items = new List<HighlightObjectsNormalOutlineItem>(this._items);
 
             return highlightObjectsBase;
         }
