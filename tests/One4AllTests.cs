@@ -322,6 +322,12 @@ namespace Tests
                     run.Run("call Canvas/Info:LoadInfotextContent.SetNewContent PLAIN", "frames 1");
                     Assert.Equal(new[] { "Panels make power." }, Labels("Canvas/Info/Content"));
                     Assert.False(Shown("Canvas/Info/Additional") || Shown("Canvas/Info/Title"));
+
+                    // once the info box is gone, a language switch no longer rebuilds its content
+                    run.Run("destroy Canvas/Info", "frames 1");
+                    LocalisationManager.Instance.SetLanguage("en", false);
+                    run.Run("frames 3");
+                    Assert.Null(GameObject.Find("Text(Clone)"));
                     Assert.DoesNotContain("[Error]", run.Output);
                     Assert.DoesNotContain("[Exception]", run.Output);
                 }

@@ -73,6 +73,8 @@ namespace NordaVan.CoreOne4All.GUI {
 		}
 
 		void OnDestroy() {
+			UnregisterLanguageChanged();
+			_languageChangeRegistered = false;
 			SpriteManager.ClearSpriteMap();
 		}
 
