@@ -274,6 +274,10 @@ namespace Tests
 
                     Assert.Equal(new[] { "https://example.com/albevex" }, urls);
                     Assert.DoesNotContain("[Warning]", shown);
+
+                    // an item whose prefab is not assigned is left out
+                    run.Run("set Canvas/Info:InfoTextManager._prefabImage null", "call Canvas/Info:LoadInfotextContent.SetNewContent ROOF", "frames 3");
+                    Assert.Equal(new[] { "Panels make power.", "Quiet", "Website" }, Labels("Canvas/Info/Content"));
                     Assert.DoesNotContain("[Error]", run.Output);
                     Assert.DoesNotContain("[Exception]", run.Output);
                 }

@@ -93,6 +93,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabText, parent, index);
+            if (instance == null)
+            {
+                return;
+            }
 
             SetupUIInfoFieldButton(instance.GetComponentInChildren<UIInfoFieldButton>(),
                                    content, null, null);
@@ -107,6 +111,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabEnumeration, parent, index);
+            if (instance == null)
+            {
+                return;
+            }
 
             SetupUIInfoFieldButton(instance.GetComponentInChildren<UIInfoFieldButton>(),
                                    content, null, null);
@@ -127,6 +135,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabImage, parent, index);
+            if (instance == null)
+            {
+                return null;
+            }
 
             UIImageItem imageItem = instance.GetComponent<UIImageItem>();
             if (imageItem == null)
@@ -149,6 +161,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabVideo, parent, index);
+            if (instance == null)
+            {
+                return;
+            }
 
             SetupUIInfoFieldButton(instance.GetComponentInChildren<UIInfoFieldButton>(),
                                    name, url, HandlePlayVideo);
@@ -163,6 +179,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabLink, parent, index);
+            if (instance == null)
+            {
+                return;
+            }
 
             SetupUIInfoFieldButton(instance.GetComponentInChildren<UIInfoFieldButton>(),
                                    name, url, HandleOpenLink);
@@ -177,6 +197,10 @@ namespace NordaVan.CoreOne4All.GUI
             }
 
             GameObject instance = CreateInstance(_prefabPDF, parent, index);
+            if (instance == null)
+            {
+                return;
+            }
 
             SetupUIInfoFieldButton(instance.GetComponentInChildren<UIInfoFieldButton>(),
                                    name, url, HandleOpenPDF);

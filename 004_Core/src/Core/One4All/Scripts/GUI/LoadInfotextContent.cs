@@ -143,7 +143,7 @@ namespace NordaVan.CoreOne4All.GUI {
             if (payload != _currentObjectHash) {
                 return;
             }
-			var localisedID = _infoTextManager.ShowImage(s, index, isAdditional).UILocalisedID;
+			var localisedID = _infoTextManager.ShowImage(s, index, isAdditional)?.UILocalisedID;
 			if (localisedID != null) {
 				localisedID.ItemID = id;
                 localisedID.LanguageChanged += SpriteLanguageChanged;
