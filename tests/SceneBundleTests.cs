@@ -243,6 +243,8 @@ namespace Tests
                 SceneStack.Instance.Push(new SceneData { SceneID = "garden", SceneName = "Garden" });
                 SceneStack.Instance.Push(new SceneData { SceneID = "other", SceneName = "Garden" });
                 Assert.Equal(new[] { "Garden<-", "Garden<Garden(left)" }, chapter.Applied);
+                SceneStack.Instance.Pop(); // back to its entry in the same scene: applied again
+                Assert.Equal(new[] { "Garden<-", "Garden<Garden(left)", "Garden<Garden" }, chapter.Applied);
             }
         }
     }

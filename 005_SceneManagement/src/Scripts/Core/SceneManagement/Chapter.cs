@@ -121,7 +121,8 @@ namespace NordaVan.SceneManagement
                 modification.OldScene.LeaveState = GetLeaveState(modification.OldScene.LeaveState, modification.OldScene, modification.NewScene);
             }
 
-            if (modification.Type == SceneStackModificationType.PushPost &&
+            if ((modification.Type == SceneStackModificationType.PushPost ||
+                 modification.Type == SceneStackModificationType.PopPost) &&
                 modification.NewScene != null &&
                 modification.NewScene.SceneID == SceneID)
             {
