@@ -100,6 +100,7 @@ namespace NordaVan.TCoreUI.TUI.TComponents
                 default:
                     return;
             }
+            RefreshShownValue();
             SortingChanged?.Invoke();
         }
 
@@ -111,6 +112,7 @@ namespace NordaVan.TCoreUI.TUI.TComponents
             // it'll clean up itself upon being restablished, and soft-lock.
             // this hides it with no coroutine, though it should never be in that position to begin with.
             HideNoCoroutine();
+            base.OnDisable();
         }
         private void HideNoCoroutine()
         {
