@@ -38,6 +38,7 @@ namespace NordaVan.TCoreUI.TUI
 			}
 		}
 		private Coroutine _currentCoroutine;
+		private SelectionWidgetItem[] _sortedItemList;
 
 		private void Start()
 		{
@@ -99,6 +100,7 @@ namespace NordaVan.TCoreUI.TUI
 		}
 		public void HandleItemListChanged(SelectionWidgetItem[] itemlist)
 		{
+			_sortedItemList = itemlist;
 			if (Model != null)
 			{
 				ScrollToActiveElement(Model.SelectedItem);
@@ -117,7 +119,14 @@ namespace NordaVan.TCoreUI.TUI
 			{
 				return;
 			}
-			float value = Mathf.Max(1 - (float)itemList.IndexOf(item) / (itemList.Count - 1), 0);
+			int index = itemList.IndexOf(item);
+			int count = itemList.Count;
+			if (_sortedItemList != null && _sortedItemList.Length > 0)
+			{
+				index = System.Array.IndexOf(_sortedItemList, item);
+				count = _sortedItemList.Length;
+			}
+			float value = Mathf.Max(1 - (float)index / (count - 1), 0);
 			CoroutineHelper.StartCoroutine(ref _currentCoroutine, this, SetScrollbarValueSmooth(value, _centerTime));
 		}
 		private IEnumerator SetScrollbarValueSmooth(float newValue, float smoothTime)
