@@ -255,7 +255,8 @@ namespace Tests
         // A press inside dragged out is no outside click, nor is anything while the OnUIOutsideClick is disabled. A
         // UIRaycasterInputPorcessorRegister (order -255) blocks pointer events over the UI from later receivers: in AnyUI
         // mode over any graphic, in RegisteredGameObject mode only over UIBlockable objects (a block list registered without
-        // a raycaster blocks nothing and stops no other); a receiver registered Always still hears them.
+        // a raycaster blocks nothing and stops no other); destroyed, it blocks no more; a receiver registered Always still
+        // hears them.
         [Fact]
         public void J12_DragsDisabledCheckersAndUIBlockingFollowTheirRules()
         {
@@ -286,6 +287,9 @@ namespace Tests
                 Assert.Equal("- -", Reports(run));
                 run.Run(Click(300, 200));
                 Assert.Equal("miss -", Reports(run));
+                run.Run("destroy AnyUI", "frames 1");
+                run.Run(Click(960, 540));
+                Assert.Equal("hit -", Reports(run));
 
                 run.Run("set Check:UIGraphicsHitCheck._eventReceiveMode Always", "active Check false", "active Check true");
                 run.Run(Click(960, 540));

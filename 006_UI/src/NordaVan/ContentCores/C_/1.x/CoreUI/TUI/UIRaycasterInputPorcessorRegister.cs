@@ -24,6 +24,15 @@ namespace NordaVan.TCoreUI.TUI
 				item.Register();
 		}
 		
+		private void OnDestroy()
+		{
+			if (_items is null)
+				return;
+			
+			foreach (UIRaycasterInputPorcessorRegisterItem item in _items)
+				item.Unregister();
+		}
+		
 		// Nested Classes
 		[System.Serializable]
 		private class UIRaycasterInputPorcessorRegisterItem
