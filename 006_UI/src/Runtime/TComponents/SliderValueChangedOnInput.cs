@@ -66,6 +66,8 @@ namespace NordaVan.TCoreUI.TUI.TComponents
 
 		public override void OnPointerUp(PointerEventData eventData)
 		{
+			base.OnPointerUp(eventData);
+
 			if (_onValueChangedOnInputUp != null && _fValueLastInput != _fValueOnPointerDown)
 			{
 				_onValueChangedOnInputUp.Invoke(_fValueLastInput);
