@@ -60,7 +60,7 @@ namespace NordaVan.TCoreUI.TUI
 			{
 				return false;
 			}
-			if (Vector3.Dot(target.normalized, AnchorLimitAngle.forward) < 1f - _fLimitAngle )
+			if (Vector3.Dot((target - AnchorLimitAngle.position).normalized, AnchorLimitAngle.forward) < 1f - _fLimitAngle )
 			{
 				return true;
 			}
