@@ -89,7 +89,7 @@ namespace NordaVan.TCoreUI.TUI
 		{
 			float fHue = 0, fSaturation = 0, fValue = 0;
 			GraphicsHelper.RGBToHSV(color, ref fHue, ref fSaturation, ref fValue);
-			_uiSliderHue.value = fHue;
+			_uiSliderHue.SetValueWithoutNotify(fHue);
 			_uiSlider2DSaturationValue.Value = new Vector2(fSaturation, fValue);
 			Color colorBackground = Color.white;
 			GraphicsHelper.HSVToRGB(fHue, 1, 1, ref colorBackground);
