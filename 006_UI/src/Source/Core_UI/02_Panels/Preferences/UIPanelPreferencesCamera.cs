@@ -344,7 +344,7 @@ namespace NordaVan.TCoreUI.TUI {
 
         private void SetProfileRotate () {
             if ( InputProfileCurrent != null ) {
-                float rotate = InputProfileCurrent.RotateModifiable ? Rotate : InputProfileCurrent.RotateModify;
+                float rotate = InputProfileCurrent.RotateModifiable ? Rotate : Mathf.Abs(InputProfileCurrent.RotateModify);
                 if ( InputProfileCurrent.RotateInvertModifiable )
                     rotate = RotateInvert ? -rotate : rotate;
                 else
@@ -375,15 +375,15 @@ namespace NordaVan.TCoreUI.TUI {
             float value = 1f;
             bool invert = false;
 
-            value = InputProfileCurrent.PanModifiable ? 1f : InputProfileCurrent.PanModify;
+            value = InputProfileCurrent.PanModifiable ? 1f : Mathf.Abs(InputProfileCurrent.PanModify);
             invert = InputProfileCurrent.PanInvertModifiable ? PanInvert : InputProfileCurrent.PanModify<0f;
             SetPan(invert ? -value : value);
             
-            value = InputProfileCurrent.RotateModifiable ? 1f : InputProfileCurrent.RotateModify;
+            value = InputProfileCurrent.RotateModifiable ? 1f : Mathf.Abs(InputProfileCurrent.RotateModify);
             invert = InputProfileCurrent.RotateInvertModifiable ? RotateInvert : InputProfileCurrent.RotateModify<0f;
             SetRotate(invert ? -value : value);
             
-            value = InputProfileCurrent.ZoomModifiable ? 1f : InputProfileCurrent.ZoomModify;
+            value = InputProfileCurrent.ZoomModifiable ? 1f : Mathf.Abs(InputProfileCurrent.ZoomModify);
             invert = InputProfileCurrent.ZoomInvertModifiable ? ZoomInvert : InputProfileCurrent.ZoomModify<0f;
             SetZoom(invert ? -value : value);
         }
