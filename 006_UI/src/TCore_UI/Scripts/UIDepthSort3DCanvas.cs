@@ -46,7 +46,7 @@ namespace NordaVan.TCoreUI.TUI
                 var ch = _iChildHash;
                 var ch1 = 0;
                 for (int i = 0; i < transform.childCount; i++)
-                    ch1 |= transform.GetChild(i).GetHashCode();
+                    ch1 += transform.GetChild(i).GetHashCode();
                 _iChildHash = ch1;
 
                 return ch1 != ch;
