@@ -4,6 +4,7 @@ using NordaVan.TCore.TCamera;
 using NordaVan.TCore.TCamera.TCameraOrbit;
 using NordaVan.TCore.TUtilities;
 using NordaVan.TCore.TUtilities.TStatic;
+using NordaVan.TCoreUI.TUI;
 using NordaVan.TCoreUI.TUI.TComponents;
 using UnityEngine;
 using UnityEngine.UI;
@@ -237,6 +238,7 @@ namespace Tests
             return hits + " " + outside;
         }
 
+        // A click on the panel is a hit; a click outside it is a miss and reports one outside click.
         [Fact]
         public void J12_HitCheckAndOutsideClickTellHitsFromMisses()
         {
@@ -244,10 +246,13 @@ namespace Tests
             {
                 run.Run(HitScene);
                 run.Run("set Hits:StringState.Value \"-\"", "set Outside:StringState.Value \"-\"");
+                int outsideClicks = 0;
+                run.Get<OnUIOutsideClick>("OutsideClick").ClickedOutside.AddListener(() => outsideClicks++);
                 run.Run(Click(1100, 600));
                 Assert.Equal("hit -", Reports(run));
                 run.Run(Click(300, 200));
                 Assert.Equal("miss outside", Reports(run));
+                Assert.Equal(1, outsideClicks);
                 Assert.DoesNotContain("[Exception]", run.Output);
             }
         }

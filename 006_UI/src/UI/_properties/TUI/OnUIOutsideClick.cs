@@ -24,6 +24,8 @@ namespace NordaVan.TCoreUI.TUI
 		[SerializeField]
 		private GraphicRaycaster _raycaster;
 
+		private bool _downOutside;
+
 		private void OnEnable()
 		{
 			if (InputProcessor.Instance != null)
@@ -57,7 +59,8 @@ namespace NordaVan.TCoreUI.TUI
 
 		private void HandlePointerDown(object source, PointerDownEventArgs e)
 		{
-			if (!PanelHit(e.PositionPointer))
+			_downOutside = !PanelHit(e.PositionPointer);
+			if (_downOutside)
 			{
 				ClickedOutside?.Invoke();
 			}
@@ -65,7 +68,9 @@ namespace NordaVan.TCoreUI.TUI
 
 		private void HandlePointerUp(object source, PointerUpEventArgs e)
 		{
-			if (e.IsClick && !PanelHit(e.PositionPointer))
+			bool downOutside = _downOutside;
+			_downOutside = false;
+			if (!downOutside && e.IsClick && !PanelHit(e.PositionPointer))
 			{
 				ClickedOutside?.Invoke();
 			}
