@@ -160,7 +160,7 @@ namespace Tests
                 run.Run(Nav("Load24hSub1Scene"));
                 run.Run(house);
                 Assert.Equal("sub1", Label("House/Label"));
-                Assert.Equal(1080, ((SceneData24h)SceneStack.Instance.CurrentSceneData).TimeFrom);
+                Assert.Equal(600, ((SceneData24h)SceneStack.Instance.CurrentSceneData).TimeFrom);
 
                 run.Run(Nav("LoadProduct Heat"));
                 Assert.Equal("product", Scene());

@@ -136,7 +136,7 @@ public class SceneStackInterface : MonoBehaviour
 
     public static void Load24hSub1SceneStatic()
     {
-        Load24hSceneStatic(1080, 1200, "SCENE_24H_1", SceneDataHouseType.TwentyFourHourSub1);
+        Load24hSceneStatic(600, 720, "SCENE_24H_1", SceneDataHouseType.TwentyFourHourSub1);
     }
 
     public void Load24hSub1Scene()
