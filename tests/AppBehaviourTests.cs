@@ -127,13 +127,14 @@ namespace Tests
                 Assert.Equal(type == EncryptionType.None, encrypted == text);
             }
 
-            // another type's output (RSA's padding check depends on the machine's key, so it is not asked), text that is no
-            // Base64, and more than the RSA key's 117 bytes
+            // another type's output (RSA's padding check depends on the machine's key, so it is not asked) and text that is no
+            // Base64; more than the RSA key's 117 bytes go block by block
             Assert.Null(EncryptionServiceFactory.GetEncryptionService((EncryptionType)99));
             string foreign = new Base64DataSecurity().EncryptString(text);
             Assert.ThrowsAny<CryptographicException>(() => new ProtectedDataSecurity().DecryptString(foreign));
             Assert.Throws<FormatException>(() => new Base64DataSecurity().DecryptString(text));
-            Assert.ThrowsAny<CryptographicException>(() => new AESKeyContainerSecurity().EncryptString(new string('x', 118)));
+            string longText = new string('x', 118);
+            Assert.Equal(longText, new AESKeyContainerSecurity().DecryptString(new AESKeyContainerSecurity().EncryptString(longText)));
         }
 
         #endregion

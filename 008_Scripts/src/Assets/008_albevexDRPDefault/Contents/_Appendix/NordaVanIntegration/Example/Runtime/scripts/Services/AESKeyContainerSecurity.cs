@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -14,7 +15,7 @@ namespace NorlaBex.Services
             var cspParams = new CspParameters { KeyContainerName = KeyContainerName };
             var rsaProvider = new RSACryptoServiceProvider(cspParams);
             var plainBytes = System.Text.Encoding.UTF8.GetBytes(dataString);
-            var encryptedBytes = rsaProvider.Encrypt(plainBytes, false);
+            var encryptedBytes = ByBlocks(plainBytes, rsaProvider.KeySize / 8 - 11, chunk => rsaProvider.Encrypt(chunk, false));
             return Convert.ToBase64String(encryptedBytes);
         }
 
@@ -23,8 +24,21 @@ namespace NorlaBex.Services
             var cspParams = new CspParameters { KeyContainerName = KeyContainerName };
             var rsaProvider = new RSACryptoServiceProvider(cspParams);
             var encryptedBytes = Convert.FromBase64String(encryptedString);
-            var plainBytes = rsaProvider.Decrypt(encryptedBytes, false);
+            var plainBytes = ByBlocks(encryptedBytes, rsaProvider.KeySize / 8, chunk => rsaProvider.Decrypt(chunk, false));
             return Encoding.UTF8.GetString(plainBytes);
+        }
+
+        private static byte[] ByBlocks(byte[] bytes, int blockSize, Func<byte[], byte[]> transform)
+        {
+            var stream = new MemoryStream();
+            for (int i = 0; i < bytes.Length || i == 0; i += blockSize)
+            {
+                var chunk = new byte[Math.Min(blockSize, bytes.Length - i)];
+                Array.Copy(bytes, i, chunk, 0, chunk.Length);
+                var block = transform(chunk);
+                stream.Write(block, 0, block.Length);
+            }
+            return stream.ToArray();
         }
     }
 }
