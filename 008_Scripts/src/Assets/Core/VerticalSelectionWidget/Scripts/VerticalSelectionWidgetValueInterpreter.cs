@@ -148,7 +148,7 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
             if (float.IsNaN(val))
                 return;
 
-            int realVal = (int) Mathf.Round(val);
+            int realVal = Mathf.Clamp((int) Mathf.Round(val), 0, ObjectCount - 1);
             bool indexChanged = realVal != CurrentIndex;
             
             CurrentIndex = realVal;
