@@ -336,7 +336,7 @@ public class GalleryManager : MonoBehaviour
     /// <param name="items"></param>
     private void GenerateItems(GalleryItem[] items)
     {
-        if (_buttonContainer == null || items.NullOrEmptyGeneric() || _prefabButton == null || _prefabButton.GetComponent<GallerySideButton>() == null)
+        if (_buttonContainer == null || _prefabButton == null || _prefabButton.GetComponent<GallerySideButton>() == null)
             return;
 
         var oldButtons = _buttonContainer.GetComponentsInChildren<GallerySideButton>(true);
@@ -345,6 +345,12 @@ public class GalleryManager : MonoBehaviour
         foreach (var oldButton in oldButtons)
         {
             GameObject.Destroy(oldButton.gameObject);
+        }
+
+        if (items.NullOrEmptyGeneric())
+        {
+            _generatedButtons = null;
+            return;
         }
 
         var currentButtons = new GallerySideButton[items.Length];
