@@ -20,6 +20,8 @@ public class ResolutionIdependentSVG : MonoBehaviour
 
 	private List<VectorUtils.Geometry> _geometries;
 
+	private Sprite _builtSprite;
+
 	public string SvgImageString
 	{
 		get
@@ -125,7 +127,39 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		}
 		Sprite sprite = VectorUtils.BuildSprite(geometries, _sceneInfo.SceneViewport, 100f, VectorUtils.Alignment.BottomLeft, Vector2.zero, 128, true);
 		Sprite sprite2 = Unmultiply(sprite, pointsRect);
-		SvgImage.sprite = sprite2 ?? sprite;
+		if ((Object)(object)sprite2 != (Object)null)
+		{
+			DestroySprite(sprite);
+		}
+		Sprite previous = _builtSprite;
+		_builtSprite = sprite2 ?? sprite;
+		SvgImage.sprite = _builtSprite;
+		DestroySprite(previous);
+	}
+
+	private static void DestroySprite(Sprite sprite)
+	{
+		if ((Object)(object)sprite == (Object)null)
+		{
+			return;
+		}
+		Texture2D texture = sprite.texture;
+		if (Application.isPlaying)
+		{
+			Object.Destroy(sprite);
+			if ((Object)(object)texture != (Object)null)
+			{
+				Object.Destroy(texture);
+			}
+		}
+		else
+		{
+			Object.DestroyImmediate(sprite);
+			if ((Object)(object)texture != (Object)null)
+			{
+				Object.DestroyImmediate(texture);
+			}
+		}
 	}
 
 	private Sprite Unmultiply(Sprite sprite, Rect rect)
