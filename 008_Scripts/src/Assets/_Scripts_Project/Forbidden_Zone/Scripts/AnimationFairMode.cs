@@ -59,6 +59,7 @@ public class AnimationFairMode : MonoBehaviour
 				{
 					StopCoroutine(_coroutineQueue);
 					_coroutineQueue = null;
+					HandleTransitionCancelled(this);
 				}
 				if (_coroutineQueueItem != null)
 				{
