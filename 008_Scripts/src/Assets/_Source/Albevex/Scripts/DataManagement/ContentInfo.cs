@@ -14,7 +14,7 @@ namespace NordaVan.Albevex.DataManagement {
 
 		public bool AppVersionMatching {
 			get {
-				return appVersion != UpdateHelper.AppVersion;
+				return appVersion == UpdateHelper.AppVersion;
 			}
 		}
 
