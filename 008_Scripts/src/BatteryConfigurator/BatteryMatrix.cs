@@ -39,6 +39,7 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 				{
 					// update (instantiate or destroy) gap objects if needed
 					HandleMatrixLimitsChanged(sender as BatteryConfiguratorModel);
+					HandleMatrixChanged(sender as BatteryConfiguratorModel);
 					break;
 				}
 				case "_batterySystemRows":

@@ -114,11 +114,6 @@ namespace NordaVan.Albevex.TBatteryConfigurator
             int groundDistance,
             int baseHeight)
         {
-            if (_items != null && rowLimit * columnLimit == _items.Length)
-            {
-                return;
-            }
-
             if (_root == null || _axisX == null || _axisY == null || _axisZ == null || (rowLimit * columnLimit) <= 0)
             {
                 return;
