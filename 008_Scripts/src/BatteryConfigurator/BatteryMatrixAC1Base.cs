@@ -35,14 +35,14 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 		{
 			if (_prefab == null || _root == null || _axisX == null || columnLimit <= 0)
 				return;
-			if (_instances != null && columnLimit == _instances.Length)
-				return;
+			var reuse = _instances != null && columnLimit == _instances.Length;
 
-			if (_instances != null)
+			if (_instances != null && !reuse)
 				foreach (var inst in _instances)
 					if (inst != null)
 						Destroy(inst);
-			_instances = new GameObject[columnLimit];
+			if (!reuse)
+				_instances = new GameObject[columnLimit];
 
 			var rootPosition = _root.position;
 			var axisDir = (_axisX.position - _root.position).normalized;
@@ -51,11 +51,14 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 			rootPosition.y += groundDistance * MillimeterToMeter;
 			for (int i = 0; i < columnLimit; i++)
 			{
-				var instance = Instantiate(_prefab, _root);
+				var instance = reuse ? _instances[i] : Instantiate(_prefab, _root);
 				_instances[i] = instance;
 				offset = i * (batteryWidth + gapWidth) * MillimeterToMeter;
-				instance.name += "_" + i;
-				instance.SetActive(false);
+				if (!reuse)
+				{
+					instance.name += "_" + i;
+					instance.SetActive(false);
+				}
 				instance.transform.position = rootPosition + offset * axisDir;
 			}
 		}
