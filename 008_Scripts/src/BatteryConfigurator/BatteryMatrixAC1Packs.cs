@@ -32,18 +32,18 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 		protected override void HandleMatrixLimitsChanged(int rowLimit, int columnLimit, int batteryWidth, int batteryHeight, int gapWidth, int gapHeight, int groundDistance, int baseHeight)
 		{
 			rowLimit--;
-			if (_instances != null && rowLimit * columnLimit == _instances.Length)
-				return;
+			bool reuse = _instances != null && rowLimit * columnLimit == _instances.Length;
 			if (_prefab == null || _root == null || _axisX == null || _axisY == null)
 				return;
 			if (rowLimit * columnLimit <= 0)
 				return;
 
-			if (_instances != null)
+			if (_instances != null && !reuse)
 				foreach (var inst in _instances)
 					if (inst != null)
 						Destroy(inst);
-			_instances = new GameObject[rowLimit * columnLimit];
+			if (!reuse)
+				_instances = new GameObject[rowLimit * columnLimit];
 			_instancesDimension.x = columnLimit;
 			_instancesDimension.y = rowLimit;
 
@@ -61,10 +61,13 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 				for (int c = 0; c < columnLimit; c++)
 				{
 					int i = r * columnLimit + c;
-					var instance = Instantiate(_prefab, _root);
-					_instances[i] = instance;
-					instance.name += "_" + r + "x" + c;
-					instance.SetActive(false);
+					var instance = reuse ? _instances[i] : Instantiate(_prefab, _root);
+					if (!reuse)
+					{
+						_instances[i] = instance;
+						instance.name += "_" + r + "x" + c;
+						instance.SetActive(false);
+					}
 
 					offsetX = c * (batteryWidth + gapWidth) * MillimeterToMeter;
 					instance.transform.position = rootPosition + offsetX * axisDirX + offsetY * axisDirY;
