@@ -27,7 +27,17 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 			if (_prefab == null || _root == null || _axisX == null || columnLimit <= 0)
 				return;
 			if (_instances != null && columnLimit == _instances.Length)
+			{
+				var currentDir = (_axisX.position - _root.position).normalized;
+				for (int i = 0; i < columnLimit; i++)
+				{
+					var current = _instances[i].transform.position;
+					var pos = _root.position + i * (batteryWidth + gapWidth) * MillimeterToMeter * currentDir;
+					pos.y = current.y;
+					_instances[i].transform.position = pos;
+				}
 				return;
+			}
 
 			if (_instances != null)
 				foreach (var inst in _instances)
