@@ -216,8 +216,8 @@ namespace Tests
             }
         }
 
-        // en-US maps to "us", which the content has no region for: the first region is taken. Without a regions file the
-        // loader's fallback region is the only one.
+        // en-US maps to "us", which the content has no region for: the first region is taken; with a later preferred
+        // language that has a region, that one. Without a regions file the loader's fallback region is the only one.
         [Fact]
         public void J8_UnknownCultureTakesTheFirstRegionMissingFileTheFallback()
         {
@@ -228,6 +228,9 @@ namespace Tests
                 string output = run.Run(Regions);
                 Assert.Contains("[Warning] [RegionSet.SetPreferredRegion] Region not found, using first available. id: us", output);
                 Assert.Equal("de", RegionManager.Instance.Region.ID);
+
+                run.Run("set Prefs/Region:RegionSet._preferredLanguages [\"fr\"; \"at\"]", "call Prefs/Region:RegionSet.SetPreferredRegion false");
+                Assert.Equal("at", RegionManager.Instance.Region.ID);
             }
 
             using (PlayerRun run = new PlayerRun())

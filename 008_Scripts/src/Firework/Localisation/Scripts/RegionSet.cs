@@ -31,7 +31,7 @@ public class RegionSet : MonoBehaviour
 			if (RegionManager.Instance.Regions.Find(x => x.ID == id) == null)
 			{
 				Debug.LogWarning("[RegionSet.SetPreferredRegion] Region not found, using first available. id: " + id);
-				id = RegionManager.Instance.Regions[0].ID;
+				continue;
 			}
 
 			if (RegionManager.Instance.SetRegion(id, forceSet))
@@ -39,6 +39,8 @@ public class RegionSet : MonoBehaviour
 				return;
 			}
 		}
+
+		RegionManager.Instance.SetRegion(RegionManager.Instance.Regions[0].ID, forceSet);
 	}
 
 	public void SetPreferredRegionID(string id)
