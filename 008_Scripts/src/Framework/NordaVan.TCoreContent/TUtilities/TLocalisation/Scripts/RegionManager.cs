@@ -57,9 +57,9 @@ public class RegionManager : SingletonCSharp<RegionManager>
 				return;
 			}
 
-			UnregisterRegion(_region, true, true);
+			UnregisterRegion(_region, false, true);
 			_region = value;
-			RegisterRegion(_region, true, true);
+			RegisterRegion(_region, false, true);
 
 			if (RegionChanged != null)
 			{
