@@ -99,6 +99,22 @@ public class FadeControlBar : MonoBehaviour
         TimeIdle += Time.deltaTime; 
     }
 
+    private void OnEnable()
+    {
+        if (_activateFadeout)
+        {
+            Register();
+        }
+    }
+
+    private void OnDisable()
+    {
+        if (_activateFadeout)
+        {
+            Unregister();
+        }
+    }
+
     void Register()
     {
         Unregister();
