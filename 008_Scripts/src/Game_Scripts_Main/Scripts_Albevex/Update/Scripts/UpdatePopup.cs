@@ -214,7 +214,7 @@ public class UpdatePopup : MonoBehaviour
     }
     public void Show()
     {
-        Debug.LogWarning("data: " + NordaVan.TCore.TUtilities.SingletonCSharp<SceneStack>.Instance.CurrentSceneData?.ToString());
+        Debug.LogWarning("data: " + NordaVan.TCore.TUtilities.SingletonCSharp<SceneStack>.Instance?.CurrentSceneData?.ToString());
         PopupType popupType = PopupType.Standalone;
         if (NordaVan.TCore.TUtilities.SingletonCSharp<SceneStack>.Instance != null && NordaVan.TCore.TUtilities.SingletonCSharp<SceneStack>.Instance.CurrentSceneData is SceneDataStart)
         {
