@@ -165,6 +165,24 @@ namespace Tests
             }
         }
 
+        // Leaving the update scene while a check runs cancels the check: the scene opened next shows the last check's
+        // result, not a check in progress.
+        [Fact]
+        public void J4_LeavingTheSceneDuringACheckShowsTheLastResultNext()
+        {
+            int port = StartServer();
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run(Scene);
+                Check(run, "call Update:UpdateServerSelection.ApplyCustom " + port);
+                run.Run("call Update:UpdateLogic.StartProcess", "destroy Update", "destroy Popup", "frames 1");
+                run.Run(Scene);
+                run.Run("call Update:UpdateCheckInterface.Initialize");   // as on awake, once its listeners are hooked
+                Assert.Equal("UPDATE_STATE_UPDATE_AVAILABLE", PopupText(run));
+                Assert.DoesNotMatch(@"\[(Exception|Error)\]", run.Output);
+            }
+        }
+
         // The server choice as its panel makes it: custom server, its number typed (here the port).
         static readonly string[] Selection = new[] { "new Selection", "active Selection false", "add Selection UpdateServerSelectionUI",
             "new Selection/Panel/Value InputField", "set Selection:UpdateServerSelectionUI._inputCustomValue @Selection/Panel/Value:InputField",

@@ -220,6 +220,7 @@ namespace NordaVan.Albevex
 
             if (canceled)
             {
+                ActiveResponse = null;
                 OnUpdateCheckDone(new UpdateCheckResponse()
                 {
                     Aborted = true,
