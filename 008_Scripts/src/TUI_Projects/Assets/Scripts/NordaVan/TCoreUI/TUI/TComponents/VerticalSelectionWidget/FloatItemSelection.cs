@@ -106,6 +106,7 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
             string unitValue = null;
             if (LocalisationManager.Instance != null)
             {
+                LocalisationManager.InstanceQuery.LanguageChanged -= this.HandleLanguageChanged;
                 LocalisationManager.InstanceQuery.LanguageChanged += this.HandleLanguageChanged;
                 if (LocalisationManager.InstanceQuery.Language != null)
                 {
@@ -153,6 +154,11 @@ namespace NordaVan.TCoreUI.TUI.TComponents.VerticalSelectionWidget
         /// </summary>
         private void OnDestroy()
         {
+            if (LocalisationManager.Instance != null)
+            {
+                LocalisationManager.InstanceQuery.LanguageChanged -= this.HandleLanguageChanged;
+            }
+
             if (!_verticalSelectionWidget)
             {
                 return;
