@@ -386,7 +386,7 @@ namespace NordaVan.Albevex {
         if ((flags & FileMetaDataFlags.Date) != 0) {
           System.DateTime lastWriteTime = GetLastWriteTimeFromFile(entireRelativePath);
           System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-          unixTime = (long)(lastWriteTime - epochStart).TotalSeconds;
+          unixTime = (long)(lastWriteTime.ToUniversalTime() - epochStart).TotalSeconds;
         }
         result[i] = new FileMetaData(fileRelativePath, fileHash, fileSize, unixTime);
       }
