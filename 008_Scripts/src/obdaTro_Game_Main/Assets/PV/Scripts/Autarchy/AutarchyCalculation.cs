@@ -35,17 +35,17 @@ public class AutarchyCalculation : MonoBehaviour {
             AutarchyCalculationSubEntry currentConsumption = _currentSubEntry;
             _floatItemSelectionConsumption.Clear();
 
-            if (!DotNetHelper.NullOrEmptyGeneric(value.SubEntries)) {
+            if (value != null && !DotNetHelper.NullOrEmptyGeneric(value.SubEntries)) {
                 _floatItemSelectionConsumption.Values = value.SubEntries.Select(x => x.Consumption)
                     .ToArray();
             }
 
-            AutarchyCalculationSubEntry newConsumption = !DotNetHelper.NullOrEmptyGeneric(value.SubEntries)
+            AutarchyCalculationSubEntry newConsumption = value != null && !DotNetHelper.NullOrEmptyGeneric(value.SubEntries)
                 ? value.SubEntries[0]
                 : null;
 
             if (value != null && value.SubEntries != null && currentConsumption != null) {
-                newConsumption = value.SubEntries.FirstOrDefault(x => x.Consumption == currentConsumption.Consumption);
+                newConsumption = value.SubEntries.FirstOrDefault(x => x.Consumption == currentConsumption.Consumption) ?? newConsumption;
             }
 
             Consumption = newConsumption;
