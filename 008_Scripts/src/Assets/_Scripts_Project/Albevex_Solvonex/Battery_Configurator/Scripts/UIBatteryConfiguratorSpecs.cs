@@ -211,7 +211,7 @@ public class UIBatteryConfiguratorSpecs : MonoBehaviour
 
 	private void SetTextFormated(Text text, float value, string format)
 	{
-		if (!((Object)(object)text == (Object)null))
+		if (text != null)
 		{
 			text.text = ((SingletonCSharp<LocalisationManager>.Instance != null) ? LocalisationHelper.FormatFloat(value, format, SingletonCSharp<LocalisationManager>.Instance.Language) : value.ToString(format));
 		}
