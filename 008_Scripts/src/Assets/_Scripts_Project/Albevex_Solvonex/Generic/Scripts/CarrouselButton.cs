@@ -33,9 +33,9 @@ public class CarrouselButton : MonoBehaviour, IDragHandler, IEventSystemHandler,
 	{
 		set
 		{
-			if ((Object)(object)_textGraphic != (Object)null)
+			if (_textGraphic != null)
 			{
-				((Graphic)_textGraphic).color = value;
+				_textGraphic.color = value;
 			}
 		}
 	}
@@ -64,16 +64,16 @@ public class CarrouselButton : MonoBehaviour, IDragHandler, IEventSystemHandler,
 
 	public void SetTextOrID(string value)
 	{
-		if (!((Object)(object)_text == (Object)null))
+		if (_text != null)
 		{
 			if (value.StartsWith("C_TIER"))
 			{
-				((UILocalisedTextBase<Text>)_text).ID = value;
-				((Behaviour)_text).enabled = true;
+				_text.ID = value;
+				_text.enabled = true;
 			}
 			else
 			{
-				((UILocalisedTextBase<Text>)_text).Text = value;
+				_text.Text = value;
 				Object.Destroy(_text);
 			}
 		}
@@ -81,7 +81,7 @@ public class CarrouselButton : MonoBehaviour, IDragHandler, IEventSystemHandler,
 
 	public void SetTarget(Transform t)
 	{
-		if ((Object)(object)_uiLink3DToTransform != (Object)null)
+		if (_uiLink3DToTransform != null)
 		{
 			_uiLink3DToTransform.TransformTarget = t;
 		}
@@ -89,7 +89,7 @@ public class CarrouselButton : MonoBehaviour, IDragHandler, IEventSystemHandler,
 
 	public void SetSprite(Sprite sprite)
 	{
-		if ((Object)(object)_image != (Object)null)
+		if (_image != null)
 		{
 			_image.sprite = sprite;
 			_image.preserveAspect = true;
