@@ -58,11 +58,11 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 	{
 		get
 		{
-			if ((Object)(object)_materialOnInstance == (Object)null && (Object)(object)_materialOn != (Object)null)
+			if (_materialOnInstance == null && _materialOn != null)
 			{
 				_materialOnInstance = new Material(_materialOn);
 				_shaderProperty = Shader.PropertyToID(textureName);
-				if ((Object)(object)_materialOnInstance != (Object)null)
+				if (_materialOnInstance != null)
 				{
 					_uvOffset = _materialOnInstance.GetTextureOffset(_shaderProperty);
 				}
@@ -75,13 +75,13 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 	{
 		set
 		{
-			if ((Object)(object)_renderer == (Object)null)
+			if (_renderer == null)
 			{
 				_renderer = GetComponent<Renderer>();
 			}
-			if ((Object)(object)_renderer == (Object)null || materialIndex < 0 || materialIndex >= _renderer.sharedMaterials.Length)
+			if (_renderer == null || materialIndex < 0 || materialIndex >= _renderer.sharedMaterials.Length)
 			{
-				Debug.LogWarning((object)("[Machine_Animation_ScrollUVs.MaterialRenderer] Invalid. name: " + ((Object)this).name));
+				Debug.LogWarning("[Machine_Animation_ScrollUVs.MaterialRenderer] Invalid. name: " + name);
 				return;
 			}
 			Material[] sharedMaterials = _renderer.sharedMaterials;
@@ -100,7 +100,7 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if (Active == BoolEnum.True && !((Object)(object)_materialOnInstance == (Object)null))
+		if (Active == BoolEnum.True && _materialOnInstance != null)
 		{
 			_uvOffset += uvAnimationRate * Mathf.Min(Time.deltaTime, 0.03f);
 			_materialOnInstance.SetTextureOffset(_shaderProperty, _uvOffset);
