@@ -39,7 +39,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 	{
 		get
 		{
-			if ((Object)(object)_svgImage == (Object)null)
+			if (_svgImage == null)
 			{
 				_svgImage = GetComponent<SVGImage>();
 			}
@@ -56,7 +56,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		set
 		{
 			_geometries = value;
-			((Behaviour)this).enabled = !DotNetHelper.NullOrEmptyGeneric(_geometries);
+			enabled = !DotNetHelper.NullOrEmptyGeneric(_geometries);
 			UpdateSprite(_geometries);
 		}
 	}
@@ -106,20 +106,20 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		{
 			return;
 		}
-		Canvas componentInParent = ((Component)this).GetComponentInParent<Canvas>();
-		if ((Object)(object)componentInParent == (Object)null)
+		Canvas componentInParent = GetComponentInParent<Canvas>();
+		if (componentInParent == null)
 		{
 			return;
 		}
-		RectTransform component = ((Component)this).GetComponent<RectTransform>();
-		if ((Object)(object)component == (Object)null)
+		RectTransform component = GetComponent<RectTransform>();
+		if (component == null)
 		{
 			return;
 		}
 		Rect rect = RectTransformUtility.PixelAdjustRect(component, componentInParent);
 		Vector3[] array = new Vector3[4];
 		GetRectPoints(rect, array);
-		MultiplyPoints(((Component)this).transform.localToWorldMatrix, array);
+		MultiplyPoints(transform.localToWorldMatrix, array);
 		Rect pointsRect = GetPointsRect(array);
 		if (pointsRect.width <= 0f || pointsRect.height <= 0f)
 		{
@@ -127,7 +127,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		}
 		Sprite sprite = VectorUtils.BuildSprite(geometries, _sceneInfo.SceneViewport, 100f, VectorUtils.Alignment.BottomLeft, Vector2.zero, 128, true);
 		Sprite sprite2 = Unmultiply(sprite, pointsRect);
-		if ((Object)(object)sprite2 != (Object)null)
+		if (sprite2 != null)
 		{
 			DestroySprite(sprite);
 		}
@@ -139,7 +139,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 
 	private static void DestroySprite(Sprite sprite)
 	{
-		if ((Object)(object)sprite == (Object)null)
+		if (sprite == null)
 		{
 			return;
 		}
@@ -147,7 +147,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		if (Application.isPlaying)
 		{
 			Object.Destroy(sprite);
-			if ((Object)(object)texture != (Object)null)
+			if (texture != null)
 			{
 				Object.Destroy(texture);
 			}
@@ -155,7 +155,7 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		else
 		{
 			Object.DestroyImmediate(sprite);
-			if ((Object)(object)texture != (Object)null)
+			if (texture != null)
 			{
 				Object.DestroyImmediate(texture);
 			}
@@ -166,20 +166,20 @@ public class ResolutionIdependentSVG : MonoBehaviour
 	{
 		Shader shader = Shader.Find("Unlit/Vector");
 		Shader shader2 = Shader.Find("Hidden/UnmuliplyAlpha");
-		if ((Object)(object)shader == (Object)null || (Object)(object)shader2 == (Object)null)
+		if (shader == null || shader2 == null)
 		{
 			return null;
 		}
 		Material material = new Material(shader);
 		Material unmultiplyAlphaMat = new Material(shader2);
-		if ((Object)(object)material == (Object)null || (Object)(object)unmultiplyAlphaMat == (Object)null)
+		if (material == null || unmultiplyAlphaMat == null)
 		{
 			return null;
 		}
 		int antiAliasing = 1;
 		antiAliasing = 8;
 		Texture2D texture2D = RenderSpriteToTexture2D(sprite, Mathf.RoundToInt(rect.width), Mathf.RoundToInt(rect.height), material, unmultiplyAlphaMat, antiAliasing);
-		((Texture)texture2D).filterMode = FilterMode.Point;
+		texture2D.filterMode = FilterMode.Point;
 		return Sprite.Create(texture2D, new Rect(0f, 0f, Mathf.RoundToInt(rect.width), Mathf.RoundToInt(rect.height)), new Vector2(0f, 0f));
 	}
 
