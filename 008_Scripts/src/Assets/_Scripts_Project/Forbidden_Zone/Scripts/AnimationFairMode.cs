@@ -66,7 +66,7 @@ public class AnimationFairMode : MonoBehaviour
 					StopCoroutine(_coroutineQueueItem);
 					_coroutineQueueItem = null;
 				}
-				((Component)_handParent).gameObject.SetActive(false);
+				_handParent.gameObject.SetActive(false);
 				if (_playAnimation.Value)
 				{
 					_coroutineQueue = StartCoroutine(CameraPositioning());
@@ -79,8 +79,8 @@ public class AnimationFairMode : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
-		CameraOrbit cameraOrbit = ((Component)_camera).GetComponent<CameraOrbit>();
-		if ((Object)(object)_setOrbitPresetByScreenRatio != (Object)null)
+		CameraOrbit cameraOrbit = _camera.GetComponent<CameraOrbit>();
+		if (_setOrbitPresetByScreenRatio != null)
 		{
 			cameraOrbit._onTransitionFinished = (DelegateNoArgument)System.Delegate.Combine(cameraOrbit._onTransitionFinished, new DelegateNoArgument(HandleTransitionFinished));
 			cameraOrbit._onTransitionCancelled = (DelegateNoArgument)System.Delegate.Combine(cameraOrbit._onTransitionCancelled, new DelegateNoArgument(HandleTransitionCancelled));
@@ -100,21 +100,19 @@ public class AnimationFairMode : MonoBehaviour
 
 	private void HandleTransitionCancelled(object sender)
 	{
-		CameraOrbit cameraOrbit = ((Component)_camera).GetComponent<CameraOrbit>();
-		CameraOrbit cameraOrbit2 = cameraOrbit;
-		cameraOrbit2._onTransitionFinished = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit2._onTransitionFinished, new DelegateNoArgument(HandleTransitionFinished));
-		CameraOrbit cameraOrbit3 = cameraOrbit;
-		cameraOrbit3._onTransitionCancelled = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit3._onTransitionCancelled, new DelegateNoArgument(HandleTransitionCancelled));
+		CameraOrbit cameraOrbit = _camera.GetComponent<CameraOrbit>();
+		cameraOrbit._onTransitionFinished = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit._onTransitionFinished, new DelegateNoArgument(HandleTransitionFinished));
+		cameraOrbit._onTransitionCancelled = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit._onTransitionCancelled, new DelegateNoArgument(HandleTransitionCancelled));
 	}
 
 	private IEnumerator Animate()
 	{
-		if ((Object)(object)_camera == (Object)null)
+		if (_camera == null)
 		{
 			_coroutineQueue = null;
 			yield break;
 		}
-		((Component)_handParent).gameObject.SetActive(true);
+		_handParent.gameObject.SetActive(true);
 		_handNormal.SetActive(true);
 		_handClick.SetActive(false);
 		int index = 0;
@@ -123,16 +121,16 @@ public class AnimationFairMode : MonoBehaviour
 		while (true)
 		{
 			SetOrbitPresetByScreenRatio orbitPresetSet = _positions[index].OrbitPresetSet;
-			if ((Object)(object)orbitPresetSet != (Object)null)
+			if (orbitPresetSet != null)
 			{
 				orbitPresetSet.Set(true);
 			}
-			_coroutineQueueItem = StartCoroutine(MoveToTarget(((Component)_handParent).transform.position, _positions[index].TransformHand));
-			yield return (object)_coroutineQueueItem;
-			yield return (object)new WaitForSeconds(1.5f);
+			_coroutineQueueItem = StartCoroutine(MoveToTarget(_handParent.transform.position, _positions[index].TransformHand));
+			yield return _coroutineQueueItem;
+			yield return new WaitForSeconds(1.5f);
 			_coroutineQueueItem = StartCoroutine(ClickTarget());
-			yield return (object)_coroutineQueueItem;
-			yield return (object)new WaitForSeconds(1.5f);
+			yield return _coroutineQueueItem;
+			yield return new WaitForSeconds(1.5f);
 			index = (index + 1) % _positions.Length;
 		}
 	}
