@@ -30,7 +30,7 @@ public class ExampleWheelController : MonoBehaviour
 			m_Rigidbody.AddRelativeTorque(new Vector3(1f * acceleration, 0f, 0f), ForceMode.Acceleration);
 		}
 		float value = (0f - m_Rigidbody.angularVelocity.x) / 100f;
-		if ((bool)(Object)(object)motionVectorRenderer)
+		if (motionVectorRenderer)
 		{
 			motionVectorRenderer.material.SetFloat(Uniforms._MotionAmount, Mathf.Clamp(value, -0.25f, 0.25f));
 		}
