@@ -66,9 +66,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     private void SetSprite(string languageID, Sprite icon)
     {
-      if ((UnityEngine.Object) this._uiImage == (UnityEngine.Object) null)
+      if (this._uiImage == null)
         return;
-      Sprite sprite = (Sprite) null;
+      Sprite sprite = null;
       switch (this._eContentSet)
       {
         case UILocalisedSprite.EUILocalisedIconContent.DefaultSprite:
