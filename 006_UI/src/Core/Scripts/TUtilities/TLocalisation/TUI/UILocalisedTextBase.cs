@@ -20,7 +20,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     public virtual string Text
     {
-      get => (string) null;
+      get => null;
       set
       {
         if (this.TextChanged == null)
@@ -35,7 +35,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       {
         if ((Object) this._reference == (Object) null)
         {
-          Debug.LogWarning((object) ("[UILocalisedTextBase.Reference] Reference not set on " + this.name), (Object) this);
+          Debug.LogWarning("[UILocalisedTextBase.Reference] Reference not set on " + this.name, this);
           this._reference = this.GetComponent<T>();
         }
         return this._reference;
@@ -107,7 +107,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
     {
       if (language == null || (Object) this.Reference == (Object) null)
         return;
-      string text = (string) null;
+      string text = null;
       switch (this._eContentSet)
       {
         case UILocalisedTextBase<T>.EUILocalisedTextContent.Text:
@@ -116,7 +116,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
           text = language.GetText(this._sID);
           if (text == null)
           {
-            Debug.LogWarning((object) ("[UILocalisedText.SetText] Can't find entry for " + this._sID + " in language " + language.ID + " for object " + this.name), (Object) this);
+            Debug.LogWarning("[UILocalisedText.SetText] Can't find entry for " + this._sID + " in language " + language.ID + " for object " + this.name, this);
             break;
           }
           break;
