@@ -6,10 +6,10 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
   {
     public override string Text
     {
-      get => !((UnityEngine.Object) this.Reference != (UnityEngine.Object) null) ? (string) null : this.Reference.text;
+      get => this.Reference == null ? null : this.Reference.text;
       set
       {
-        if ((UnityEngine.Object) this.Reference != (UnityEngine.Object) null)
+        if (this.Reference != null)
           this.Reference.text = value;
         base.Text = value;
       }
