@@ -53,7 +53,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       foreach (Transform languageItem in this._transformLanguageItems)
       {
         UIPanelPreferencesLanguageItem component = languageItem.gameObject.GetComponent<UIPanelPreferencesLanguageItem>();
-        if ((Object) component != (Object) null)
+        if (component != null)
           component._onActivate -= new DelegatesBasicTypes.DelegateStringArgument(this.HandleLanguageItemActivated);
       }
     }
@@ -84,7 +84,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       foreach (Transform languageItem in this._transformLanguageItems)
       {
         UIPanelPreferencesLanguageItem component = languageItem.gameObject.GetComponent<UIPanelPreferencesLanguageItem>();
-        if ((Object) component != (Object) null)
+        if (component != null)
           component.Active = component.LanguageID == args.ID;
       }
     }
@@ -96,7 +96,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       foreach (Transform languageItem in this._transformLanguageItems)
       {
         UIPanelPreferencesLanguageItem component = languageItem.gameObject.GetComponent<UIPanelPreferencesLanguageItem>();
-        if ((Object) component != (Object) null && component.LanguageID == args.ID)
+        if (component != null && component.LanguageID == args.ID)
         {
           component.LanguageName = args.Name;
           component.Icon = args.Icon;
@@ -115,7 +115,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
         GameObject gameObject = Object.Instantiate<GameObject>(this._prefabLanguageItem);
         gameObject.transform.SetParent(this._transformLanguageItems, false);
         UIPanelPreferencesLanguageItem component = gameObject.GetComponent<UIPanelPreferencesLanguageItem>();
-        if ((Object) component != (Object) null)
+        if (component != null)
         {
           component.LanguageName = localisationLanguage.Name;
           component.Icon = localisationLanguage.Icon;
