@@ -16,9 +16,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     private void Start()
     {
-      if (SingletonCSharp<LocalisationManager>.Instance == null || (Object) this._uiDDExtendedLanguages == (Object) null)
+      if (SingletonCSharp<LocalisationManager>.Instance == null || this._uiDDExtendedLanguages == null)
       {
-        Object.Destroy((Object) this.gameObject);
+        Object.Destroy(this.gameObject);
       }
       else
       {
@@ -39,7 +39,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
         SingletonCSharp<LocalisationManager>.Instance.LanguageCurrentModified += new System.Action<LocalisationLanguage>(this.HandleLanguageModified);
         SingletonCSharp<LocalisationManager>.Instance.LanguagesChanged += new System.Action<List<LocalisationLanguage>>(this.HandleLanguagesChanged);
       }
-      if (!((Object) this._uiDDExtendedLanguages != (Object) null))
+      if (this._uiDDExtendedLanguages == null)
         return;
       this._uiDDExtendedLanguages.SortingChanged += new System.Action(this.HandleSortingChanged);
     }
@@ -52,9 +52,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
         SingletonCSharp<LocalisationManager>.Instance.LanguageCurrentModified -= new System.Action<LocalisationLanguage>(this.HandleLanguageModified);
         SingletonCSharp<LocalisationManager>.Instance.LanguagesChanged -= new System.Action<List<LocalisationLanguage>>(this.HandleLanguagesChanged);
       }
-      if (!((Object) this._uiDDExtendedLanguages != (Object) null))
+      if (this._uiDDExtendedLanguages == null)
         return;
-      ((UnityEvent<int>) this._uiDDExtendedLanguages.onValueChanged).RemoveListener(new UnityAction<int>(this.HandleValueChanged));
+      this._uiDDExtendedLanguages.onValueChanged.RemoveListener(new UnityAction<int>(this.HandleValueChanged));
       this._uiDDExtendedLanguages.SortingChanged -= new System.Action(this.HandleSortingChanged);
     }
 
@@ -67,18 +67,18 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       for (int index = 0; index < this._uiDDExtendedLanguages.options.Count; ++index)
       {
         string langugaeName = this._uiDDExtendedLanguages.options[index].text;
-        LocalisationLanguage localisationLanguage = languages.Find((System.Predicate<LocalisationLanguage>) (x => x.Name == langugaeName));
+        LocalisationLanguage localisationLanguage = languages.Find(x => x.Name == langugaeName);
         if (localisationLanguage == null)
-          Debug.LogWarning((object) ("[UIPanelPreferencesLanguageDropdown.HandleSortingChanged] Language not found for name: " + langugaeName));
-        this._dropdownIndexToLanguageIDMap.Add(localisationLanguage != null ? localisationLanguage.ID : (string) null);
+          Debug.LogWarning("[UIPanelPreferencesLanguageDropdown.HandleSortingChanged] Language not found for name: " + langugaeName);
+        this._dropdownIndexToLanguageIDMap.Add(localisationLanguage != null ? localisationLanguage.ID : null);
       }
     }
 
     private void HandleLanguageChanged(LocalisationLanguage args)
     {
-      if (args == null || (Object) this._uiDDExtendedLanguages == (Object) null)
+      if (args == null || this._uiDDExtendedLanguages == null)
         return;
-      int index = this._dropdownIndexToLanguageIDMap.FindIndex((System.Predicate<string>) (x => x == args.ID));
+      int index = this._dropdownIndexToLanguageIDMap.FindIndex(x => x == args.ID);
       if (index < 0 || index >= this._uiDDExtendedLanguages.options.Count)
         return;
       this._uiDDExtendedLanguages.value = index;
@@ -87,9 +87,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     private void HandleLanguageModified(LocalisationLanguage args)
     {
-      if (args == null || (Object) this._uiDDExtendedLanguages == (Object) null)
+      if (args == null || this._uiDDExtendedLanguages == null)
         return;
-      int index = this._dropdownIndexToLanguageIDMap.FindIndex((System.Predicate<string>) (x => x == args.ID));
+      int index = this._dropdownIndexToLanguageIDMap.FindIndex(x => x == args.ID);
       if (index < 0 || index >= this._uiDDExtendedLanguages.options.Count)
         return;
       this._uiDDExtendedLanguages.options[index].text = args.Name;
@@ -97,9 +97,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     private void HandleLanguagesChanged(List<LocalisationLanguage> args)
     {
-      if ((Object) this._uiDDExtendedLanguages == (Object) null)
+      if (this._uiDDExtendedLanguages == null)
         return;
-      ((UnityEvent<int>) this._uiDDExtendedLanguages.onValueChanged).RemoveListener(new UnityAction<int>(this.HandleValueChanged));
+      this._uiDDExtendedLanguages.onValueChanged.RemoveListener(new UnityAction<int>(this.HandleValueChanged));
       this._uiDDExtendedLanguages.ClearOptionsExtended();
       this._dropdownIndexToLanguageIDMap.Clear();
       if (args == null || args.Count == 0)
@@ -111,12 +111,12 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
         this._dropdownIndexToLanguageIDMap.Add(localisationLanguage.ID);
       }
       this._uiDDExtendedLanguages.AddOptionsExtended(options);
-      ((UnityEvent<int>) this._uiDDExtendedLanguages.onValueChanged).AddListener(new UnityAction<int>(this.HandleValueChanged));
+      this._uiDDExtendedLanguages.onValueChanged.AddListener(new UnityAction<int>(this.HandleValueChanged));
     }
 
     private void HandleValueChanged(int index)
     {
-      string languageID = index >= 0 && index < this._dropdownIndexToLanguageIDMap.Count ? this._dropdownIndexToLanguageIDMap[index] : (string) null;
+      string languageID = index >= 0 && index < this._dropdownIndexToLanguageIDMap.Count ? this._dropdownIndexToLanguageIDMap[index] : null;
       if (languageID == null || SingletonCSharp<LocalisationManager>.Instance == null)
         return;
       SingletonCSharp<LocalisationManager>.Instance.SetLanguage(languageID, this._bForceSetLanguage);
