@@ -24,7 +24,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
     {
       if (this._onActivate == null)
         return;
-      this._onActivate((object) this, this.LanguageID);
+      this._onActivate(this, this.LanguageID);
     }
   }
 }
