@@ -13,10 +13,10 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     public override Sprite Icon
     {
-      get => !((Object) this._uiImageFlagIcon != (Object) null) ? (Sprite) null : this._uiImageFlagIcon.sprite;
+      get => this._uiImageFlagIcon == null ? null : this._uiImageFlagIcon.sprite;
       set
       {
-        if (!((Object) this._uiImageFlagIcon != (Object) null))
+        if (this._uiImageFlagIcon == null)
           return;
         this._uiImageFlagIcon.sprite = value;
       }
@@ -24,10 +24,10 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     public override string LanguageName
     {
-      get => !((Object) this._uiTextLanguage != (Object) null) ? (string) null : this._uiTextLanguage.text;
+      get => this._uiTextLanguage == null ? null : this._uiTextLanguage.text;
       set
       {
-        if (!((Object) this._uiTextLanguage != (Object) null))
+        if (this._uiTextLanguage == null)
           return;
         this._uiTextLanguage.text = value;
       }
