@@ -74,7 +74,7 @@ namespace NordaVan.Albevex.Tracking
 		public void OnDestroy()
 		{
 			SceneManager.sceneLoaded -= HandleSceneChanged;
-			if ((bool)InputProcessor)
+			if (InputProcessor)
 			{
 				InputProcessor.UnregisterPointerDown(HandlePointerDown);
 			}
@@ -108,20 +108,20 @@ namespace NordaVan.Albevex.Tracking
 			else
 			{
 				ArgumentButton componentFromRaycast2 = GetComponentFromRaycast<ArgumentButton>(list);
-				if ((bool)componentFromRaycast2)
+				if (componentFromRaycast2)
 				{
 					text = componentFromRaycast2.Text.ID;
 				}
 				else
 				{
 					Button componentFromRaycast3 = GetComponentFromRaycast<Button>(list);
-					if ((bool)componentFromRaycast3)
+					if (componentFromRaycast3)
 					{
 						text = componentFromRaycast3.gameObject.name;
 						if (staticButtons.Contains(text))
 						{
 							UILocalisedText componentInChildren = componentFromRaycast3.gameObject.GetComponentInChildren<UILocalisedText>();
-							if ((bool)componentInChildren)
+							if (componentInChildren)
 							{
 								text = componentInChildren.ID;
 							}
