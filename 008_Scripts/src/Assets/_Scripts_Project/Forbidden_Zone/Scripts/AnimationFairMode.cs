@@ -82,8 +82,8 @@ public class AnimationFairMode : MonoBehaviour
 		CameraOrbit cameraOrbit = _camera.GetComponent<CameraOrbit>();
 		if (_setOrbitPresetByScreenRatio != null)
 		{
-			cameraOrbit._onTransitionFinished = (DelegateNoArgument)System.Delegate.Combine(cameraOrbit._onTransitionFinished, new DelegateNoArgument(HandleTransitionFinished));
-			cameraOrbit._onTransitionCancelled = (DelegateNoArgument)System.Delegate.Combine(cameraOrbit._onTransitionCancelled, new DelegateNoArgument(HandleTransitionCancelled));
+			cameraOrbit._onTransitionFinished += HandleTransitionFinished;
+			cameraOrbit._onTransitionCancelled += HandleTransitionCancelled;
 			_setOrbitPresetByScreenRatio.Set(false);
 		}
 		else
@@ -101,8 +101,8 @@ public class AnimationFairMode : MonoBehaviour
 	private void HandleTransitionCancelled(object sender)
 	{
 		CameraOrbit cameraOrbit = _camera.GetComponent<CameraOrbit>();
-		cameraOrbit._onTransitionFinished = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit._onTransitionFinished, new DelegateNoArgument(HandleTransitionFinished));
-		cameraOrbit._onTransitionCancelled = (DelegateNoArgument)System.Delegate.Remove(cameraOrbit._onTransitionCancelled, new DelegateNoArgument(HandleTransitionCancelled));
+		cameraOrbit._onTransitionFinished -= HandleTransitionFinished;
+		cameraOrbit._onTransitionCancelled -= HandleTransitionCancelled;
 	}
 
 	private IEnumerator Animate()
