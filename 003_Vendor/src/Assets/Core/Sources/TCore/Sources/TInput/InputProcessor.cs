@@ -484,9 +484,9 @@ namespace NordaVan.TCore.TInput
             // handle first finger held separately.
             if (Input.touchCount > 0)
             {
-                bool bErrorOccured = false;
-                int iIndexFirstFinger = InputHelper.GetTouchFirstDown(_iTouchFingerIDFirstDown, out bErrorOccured);
-                if (!bErrorOccured)
+                bool bFingerIDFound = false;
+                int iIndexFirstFinger = InputHelper.GetTouchFirstDown(_iTouchFingerIDFirstDown, out bFingerIDFound);
+                if (!bFingerIDFound)
                 {
                     _iTouchFingerIDFirstDown = Input.GetTouch(iIndexFirstFinger).fingerId;
                     _v2InputPositionLast = Input.GetTouch(iIndexFirstFinger).position;
