@@ -179,12 +179,12 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
             {
                 _goTargetVis.SetActive(true);
                 
-                float fNewScale = cameraOrbit != null ? 2 * (((CameraController)cameraOrbit).GetDistance() - cameraOrbit.DistanceMin) / (cameraOrbit.DistanceMax - cameraOrbit.DistanceMin) : 1;
+                float fNewScale = cameraOrbit != null ? 2 * (cameraOrbit.GetDistance() - cameraOrbit.DistanceMin) / (cameraOrbit.DistanceMax - cameraOrbit.DistanceMin) : 1;
                 fNewScale *= 0.25f;
                 _goTargetVis.transform.localScale = new Vector3(fNewScale, fNewScale, fNewScale);
                 if (cameraOrbit != null)
                 {
-                    _goTargetVis.transform.position = ((CameraController)cameraOrbit).GetTargetPosition();
+                    _goTargetVis.transform.position = cameraOrbit.GetTargetPosition();
                 }
 
             }
