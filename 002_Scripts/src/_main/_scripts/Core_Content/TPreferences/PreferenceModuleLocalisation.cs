@@ -113,10 +113,10 @@ namespace NordaVan.TCoreContent.TPreferences
         return;
       }
 
-      var path = "";
-      if( PreferenceHelper.FetchString( PlayerPrefsLocalisationLanguageSet, out path ) )
+      var languageID = "";
+      if( PreferenceHelper.FetchString( PlayerPrefsLocalisationLanguageSet, out languageID ) )
       {
-        LanguageID = path;
+        LanguageID = languageID;
         OnValuesChanged();
       }
     }
