@@ -156,17 +156,17 @@ namespace NordaVan.CoreOne4All.GUI {
             if (imageItem == null) {
                 return;
             }
-            var guide = LocalisationManager.Instance.Language.GetText(localisedID.ItemID);
-            var path = GetPath(guide, _uriContent);
+            var localizedPath = LocalisationManager.Instance.Language.GetText(localisedID.ItemID);
+            var path = GetPath(localizedPath, _uriContent);
             StartCoroutine(SpriteManager.GetSprite(path, path, false, x => imageItem.Sprite = x));
 		}
 
-        void SpriteElementDestroyed(UILocalisedID imageItem) {
-            if (imageItem == null) {
+        void SpriteElementDestroyed(UILocalisedID localisedID) {
+            if (localisedID == null) {
                 return;
             }
-            imageItem.LanguageChanged -= SpriteLanguageChanged;
-            imageItem.ItemDestroyed -= SpriteElementDestroyed;
+            localisedID.LanguageChanged -= SpriteLanguageChanged;
+            localisedID.ItemDestroyed -= SpriteElementDestroyed;
         }
 
 		string GetPath(string folder, URIBuilder uriBuilder) {
