@@ -12,7 +12,7 @@ namespace NordaVan.TCore.TDebug.TLog
         }
 
         public static Texture2D GetTexture(int size, int color, HideFlags hideFlags, float alpha = 1f){
-            float c = (float)((float)color / 255f);
+            float c = color / 255f;
             return GetTexture(size, size, new Color(c, c, c, alpha), hideFlags);
         }
 
