@@ -27,9 +27,7 @@ namespace NordaVan.TCore.TInput
                 if (InputProcessor.Instance == null)
                     return;
 
-                var buttonEvent = _keyEvent;
-
-                if (buttonEvent != null && buttonEvent.GetPersistentEventCount() > 0)
+                if (_keyEvent != null && _keyEvent.GetPersistentEventCount() > 0)
                     InputProcessor.Instance.RegisterKey(_keyState, _keyCode, HandleKey, _sComment);
             }
 
