@@ -33,20 +33,16 @@ namespace NordaVan.TCore.TInput
                 if (InputProcessor.Instance == null)
                     return;
 
-                var pointerDownEvent = _pointerDownEvent;
-                if (pointerDownEvent != null && pointerDownEvent.GetPersistentEventCount() > 0)
+                if (_pointerDownEvent != null && _pointerDownEvent.GetPersistentEventCount() > 0)
                     InputProcessor.Instance.RegisterPointerDown(HandlePointerDown, _iOrder, _eventReceive, _sComment);
 
-                var pointerDragEvent = _pointerDragEvent;
-                if (pointerDragEvent != null && pointerDragEvent.GetPersistentEventCount() > 0)
+                if (_pointerDragEvent != null && _pointerDragEvent.GetPersistentEventCount() > 0)
                     InputProcessor.Instance.RegisterPointerDrag(HandlePointerDrag, _iOrder, _eventReceive, _sComment);
 
-                var pointerHoldEvent = _pointerHoldEvent;
-                if (pointerHoldEvent != null && pointerHoldEvent.GetPersistentEventCount() > 0)
+                if (_pointerHoldEvent != null && _pointerHoldEvent.GetPersistentEventCount() > 0)
                     InputProcessor.Instance.RegisterPointerHold(HandlePointerHold, _iOrder, _eventReceive, _sComment);
 
-                var pointerUpEvent = _pointerUpEvent;
-                if (pointerUpEvent != null&& pointerUpEvent.GetPersistentEventCount() > 0)
+                if (_pointerUpEvent != null&& _pointerUpEvent.GetPersistentEventCount() > 0)
                     InputProcessor.Instance.RegisterPointerUp(HandlePointerUp, _iOrder, _eventReceive, _sComment);
             }
 
