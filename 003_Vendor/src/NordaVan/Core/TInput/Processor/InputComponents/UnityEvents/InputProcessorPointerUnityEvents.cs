@@ -51,10 +51,10 @@ namespace NordaVan.TCore.TInput
                 if (InputProcessor.Instance == null)
                     return;
 
-                InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, 65535);
-                InputProcessor.Instance.UnregisterPointerDrag(HandlePointerDrag, 65535);
-                InputProcessor.Instance.UnregisterPointerHold(HandlePointerHold, 65535);
-                InputProcessor.Instance.UnregisterPointerUp(HandlePointerUp, 65535);
+                InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, ushort.MaxValue);
+                InputProcessor.Instance.UnregisterPointerDrag(HandlePointerDrag, ushort.MaxValue);
+                InputProcessor.Instance.UnregisterPointerHold(HandlePointerHold, ushort.MaxValue);
+                InputProcessor.Instance.UnregisterPointerUp(HandlePointerUp, ushort.MaxValue);
             }
 
 #endregion
