@@ -349,9 +349,9 @@ namespace NordaVan.TCore.TCamera.TCameraNavMeshAgent
 			base.UnregisterInput();
 
 			// Any pointer.
-			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerUp(HandlePointerUp, 0xFFFF);
-			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerDown(HandlePointerDown, 0xFFFF);
-			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerDrag(HandlePointerDrag, 0xFFFF);
+			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerUp(HandlePointerUp, ushort.MaxValue);
+			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerDown(HandlePointerDown, ushort.MaxValue);
+			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterPointerDrag(HandlePointerDrag, ushort.MaxValue);
 			// Pan using keyboard.
 			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterAxis("Vertical", HandleAxis);
 			SingletonMonoBehaviourNonNullablePersistent<InputProcessor>.Instance.UnregisterAxis("Horizontal", HandleAxis);
