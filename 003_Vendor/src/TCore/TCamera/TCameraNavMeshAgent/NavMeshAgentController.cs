@@ -495,14 +495,14 @@ namespace NordaVan.TCore.TCamera.TCameraNavMeshAgent
 			set
 			{
 				float polar = 0;
-				float elevation = 0;
+				float azimut = 0;
 				float fRadialDistance = 0;
-				MathHelper.GetSphereCoordinates(Position, value, out polar, out elevation, out fRadialDistance);
+				MathHelper.GetSphereCoordinates(Position, value, out polar, out azimut, out fRadialDistance);
 				polar *= Mathf.Rad2Deg;
-				elevation *= Mathf.Rad2Deg;
+				azimut *= Mathf.Rad2Deg;
 
 				Elevation = -90 + polar;
-				Azimut = -elevation + 90;
+				Azimut = -azimut + 90;
 				Distance = fRadialDistance;
 
 				OnTargetChanged(Target);
