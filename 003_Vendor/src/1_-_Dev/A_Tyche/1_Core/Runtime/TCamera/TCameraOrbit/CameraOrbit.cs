@@ -130,31 +130,31 @@ namespace NordaVan.TCore.TCamera.TCameraOrbit
             get { return CalculateCameraPosition(Target, Elevation, Azimut, Distance); }
             set
             {
-                float radianRotateAzimut; // we need angle relative to center of this instance
-                float radianRotateElevation; // similar to rotateAzimut
+                float radianRotateElevation; // we need angle relative to center of this instance
+                float radianRotateAzimut; // similar to rotateElevation
                 float fDistance;
                 Vector3 v3DeltaMouseCamera = value - Target;
-                MathHelper.GetSphereCoordinates(Target, value, out radianRotateAzimut, out radianRotateElevation, out fDistance);
+                MathHelper.GetSphereCoordinates(Target, value, out radianRotateElevation, out radianRotateAzimut, out fDistance);
 
                 // rotate so that z axis is 0 degrees
-                radianRotateAzimut *= MathHelper.RadianToDegree;
                 radianRotateElevation *= MathHelper.RadianToDegree;
-                radianRotateAzimut = 90.0f - radianRotateAzimut;
+                radianRotateAzimut *= MathHelper.RadianToDegree;
+                radianRotateElevation = 90.0f - radianRotateElevation;
                 if (v3DeltaMouseCamera.z > 0) // if camera behind mouse, 180-270 degree
                 {
-                    radianRotateElevation = 270.0f - radianRotateElevation;
+                    radianRotateAzimut = 270.0f - radianRotateAzimut;
                 }
                 else // camera in front of mouse, 90-180 degree
                 {
-                    radianRotateElevation = -radianRotateElevation - 90.0f;
+                    radianRotateAzimut = -radianRotateAzimut - 90.0f;
                 }
 
                 // apply
                 Distance = fDistance;
-                Elevation = radianRotateAzimut;
-                Azimut = radianRotateElevation;
+                Elevation = radianRotateElevation;
+                Azimut = radianRotateAzimut;
 
-                if (radianRotateElevation != Azimut)
+                if (radianRotateAzimut != Azimut)
                 {
                     CancelTransition();
                 }
