@@ -293,36 +293,36 @@ namespace NordaVan.TCore.TShader.TImageEffects.THighlight
             float blur = 0.001953125f; // 1 / 512 = 0.001953125
 
             // Render Highlight Depth Texture. This render will have only the game objects which need to be outlined.
-            RenderTexture tex2 = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-            RenderTexture tex1 = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-            RenderTexture effectiveDepthFetchRT = RenderHighLightedObjects(CameraCached, _iHighlightedLayer, source, ref tex2);
+            RenderTexture hrDepthTex = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
+            RenderTexture lrDepthTex = RenderTexture.GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
+            RenderTexture effectiveDepthFetchRT = RenderHighLightedObjects(CameraCached, _iHighlightedLayer, source, ref hrDepthTex);
 
             if (effectiveDepthFetchRT != null)
             {
                 // Copy the depth of the highlighted objects as the blur input.
-                Graphics.Blit(tex2, tex1);
+                Graphics.Blit(hrDepthTex, lrDepthTex);
 
                 for (int i = 0; i < _iCreaseSoftness; i++)
                 {
                     // Vertical Blur.
                     RenderTexture blurTex = RenderTexture.GetTemporary(width, height, 0);
                     _materialBlur.SetVector("offsets", new Vector4(0.0f, _fCreaseSpread * blur, 0.0f, 0.0f));
-                    Graphics.Blit(tex1, blurTex, _materialBlur);
-                    RenderTexture.ReleaseTemporary(tex1);
-                    tex1 = blurTex;
+                    Graphics.Blit(lrDepthTex, blurTex, _materialBlur);
+                    RenderTexture.ReleaseTemporary(lrDepthTex);
+                    lrDepthTex = blurTex;
 
                     // Horizontal Blur.
                     blurTex = RenderTexture.GetTemporary(width, height, 0);
                     _materialBlur.SetVector("offsets", new Vector4(_fCreaseSpread * blur / ratio, 0.0f, 0.0f, 0.0f));
-                    Graphics.Blit(tex1, blurTex, _materialBlur);
-                    RenderTexture.ReleaseTemporary(tex1);
-                    tex1 = blurTex;
+                    Graphics.Blit(lrDepthTex, blurTex, _materialBlur);
+                    RenderTexture.ReleaseTemporary(lrDepthTex);
+                    lrDepthTex = blurTex;
                 }
 
                 // Crease Apply Shader Pass.
                 _materialCreaseApply.SetColor("_Color", _colorOutlineCrease);
-                _materialCreaseApply.SetTexture("_HrDepthTex", tex2);
-                _materialCreaseApply.SetTexture("_LrDepthTex", tex1);
+                _materialCreaseApply.SetTexture("_HrDepthTex", hrDepthTex);
+                _materialCreaseApply.SetTexture("_LrDepthTex", lrDepthTex);
                 _materialCreaseApply.SetFloat("_Intensity", _fCreaseIntensity);
                 _materialCreaseApply.SetFloat("_AdditiveBlending", _bAdditiveCrease ? 1.0f : 0.0f);
                 _materialCreaseApply.SetInt("_OutlineMode", (int)_eCreaseOutlineMode);
@@ -338,8 +338,8 @@ namespace NordaVan.TCore.TShader.TImageEffects.THighlight
             }
 
             // Release temporary RTs.
-            RenderTexture.ReleaseTemporary(tex2);
-            RenderTexture.ReleaseTemporary(tex1);
+            RenderTexture.ReleaseTemporary(hrDepthTex);
+            RenderTexture.ReleaseTemporary(lrDepthTex);
 
             // Restore Game Objects.
             RestoreGameObjects();
