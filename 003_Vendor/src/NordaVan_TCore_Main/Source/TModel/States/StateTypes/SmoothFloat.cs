@@ -173,15 +173,15 @@ namespace NordaVan.TCore.TModel.States {
 			// set the appropriate speed direction
 			speed = ValueTarget > Value ? Mathf.Abs(speed) : -Mathf.Abs(speed);
 
-			float value2 = Value;
+			float valueNext = Value;
 			float valueStart = Value;
 			OnProgressChanged(0.0f);
 			yield return null;
 
 			while (Value != ValueTarget) {
-				value2 = Value + speed * DeltaTime;
+				valueNext = Value + speed * DeltaTime;
 
-				Value = speed > 0.0f ? Mathf.Min(value2, ValueTarget) : Mathf.Max(value2, ValueTarget);
+				Value = speed > 0.0f ? Mathf.Min(valueNext, ValueTarget) : Mathf.Max(valueNext, ValueTarget);
 
 				OnProgressChanged(CalculateProgress(Value, valueStart, ValueTarget));
 
