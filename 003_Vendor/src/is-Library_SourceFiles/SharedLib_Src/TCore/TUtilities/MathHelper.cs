@@ -89,15 +89,15 @@ namespace NordaVan.TCore.TUtilities.TStatic
         }
         public static float ModAngle(float angle, float low, float high)
         {
-            float fSwap = high - low;
+            float fRange = high - low;
             while (angle < low)
             {
-                angle += fSwap;
+                angle += fRange;
             }
 
             while (angle > high)
             {
-                angle -= fSwap;
+                angle -= fRange;
             }
 
             return angle;
