@@ -394,14 +394,14 @@ namespace NordaVan.TCore.TUtilities.TStatic
             int hsv3 = 0;
             Array1DTo3D (id, hsvCount1, hsvCount2, ref hsv1, ref hsv2, ref hsv3);
 
-            float ddd1 = 360.0f / hsvCount1;
-            float hue = hsv1 * ddd1;
+            float hueStep = 360.0f / hsvCount1;
+            float hue = hsv1 * hueStep;
 
-            float ddd2 = 0.8f / hsvCount2;
-            float saturation = 1.0f - (hsv2 * ddd2);
+            float saturationStep = 0.8f / hsvCount2;
+            float saturation = 1.0f - (hsv2 * saturationStep);
 
-            float ddd3 = 0.8f / hsvCount23;
-            float value = 1.0f - (hsv3 * ddd3);
+            float valueStep = 0.8f / hsvCount23;
+            float value = 1.0f - (hsv3 * valueStep);
 
             Color c = Color.white;
             GraphicsHelper.HSVToRGB (hue, saturation, value, ref c);
