@@ -68,14 +68,14 @@ namespace NordaVan.TCore.TDebug.TLog
             
 
             if (__unityLogRequester == null) __unityLogRequester = new List<object>();
-            int num = 0;
+            int requesterCount = 0;
             foreach (object o in __unityLogRequester)
             {
-                num += (o != null) ? 1 : 0;
+                requesterCount += (o != null) ? 1 : 0;
             }
-            if (num != __unityLogRequester.Count)
+            if (requesterCount != __unityLogRequester.Count)
             {
-                List<object> updatedList = new List<object>(num);
+                List<object> updatedList = new List<object>(requesterCount);
                 foreach (object o in __unityLogRequester)
                 {
                     if (o != null) updatedList.Add(o);
