@@ -22,25 +22,25 @@ namespace NordaVan.TCore.TInput
                 _pointerRegisttrationChanged.Invoke(arg);
         }
 
-        private void KeyRegistrationArgumentEvent(KeyRegistration arg)
+        private void HandleKeyRegistration(KeyRegistration arg)
         {
             if (_keyRegistrationChanged != null)
                 _keyRegistrationChanged.Invoke(arg);
         }
 
-        private void ButtonRegistrationArgumentEvent(ButtonRegistration arg)
+        private void HandleButtonRegistration(ButtonRegistration arg)
         {
             if (_buttonRegistrationChanged != null)
                 _buttonRegistrationChanged.Invoke(arg);
         }
 
-        private void AxisRegistrationArgumentEvent(AxisRegistration arg)
+        private void HandleAxisRegistration(AxisRegistration arg)
         {
             if (_axisRegistrationChanged != null)
                 _axisRegistrationChanged.Invoke(arg);
         }
 
-        private void AnyInputRegistrationArgumentEvent(AnyInputRegistration arg)
+        private void HandleAnyInputRegistration(AnyInputRegistration arg)
         {
             if (_anyRegistrationChanged != null)
                 _anyRegistrationChanged.Invoke(arg);
@@ -64,10 +64,10 @@ namespace NordaVan.TCore.TInput
             Unregister();
 
             InputProcessor.Instance.PointerRegistrationChanged.AddListener(HandlePointerRegistration);
-            InputProcessor.Instance.KeyRegistrationChanged.AddListener(KeyRegistrationArgumentEvent);
-            InputProcessor.Instance.ButtonRegistrationChanged.AddListener(ButtonRegistrationArgumentEvent);
-            InputProcessor.Instance.AxisRegistrationChanged.AddListener(AxisRegistrationArgumentEvent);
-            InputProcessor.Instance.AnyRegistrationChanged.AddListener(AnyInputRegistrationArgumentEvent);
+            InputProcessor.Instance.KeyRegistrationChanged.AddListener(HandleKeyRegistration);
+            InputProcessor.Instance.ButtonRegistrationChanged.AddListener(HandleButtonRegistration);
+            InputProcessor.Instance.AxisRegistrationChanged.AddListener(HandleAxisRegistration);
+            InputProcessor.Instance.AnyRegistrationChanged.AddListener(HandleAnyInputRegistration);
         }
 
         public void Unregister()
@@ -76,10 +76,10 @@ namespace NordaVan.TCore.TInput
                 return;
 
             InputProcessor.Instance.PointerRegistrationChanged.RemoveListener(HandlePointerRegistration);
-            InputProcessor.Instance.KeyRegistrationChanged.RemoveListener(KeyRegistrationArgumentEvent);
-            InputProcessor.Instance.ButtonRegistrationChanged.RemoveListener(ButtonRegistrationArgumentEvent);
-            InputProcessor.Instance.AxisRegistrationChanged.RemoveListener(AxisRegistrationArgumentEvent);
-            InputProcessor.Instance.AnyRegistrationChanged.RemoveListener(AnyInputRegistrationArgumentEvent);
+            InputProcessor.Instance.KeyRegistrationChanged.RemoveListener(HandleKeyRegistration);
+            InputProcessor.Instance.ButtonRegistrationChanged.RemoveListener(HandleButtonRegistration);
+            InputProcessor.Instance.AxisRegistrationChanged.RemoveListener(HandleAxisRegistration);
+            InputProcessor.Instance.AnyRegistrationChanged.RemoveListener(HandleAnyInputRegistration);
         }
     }
 }
