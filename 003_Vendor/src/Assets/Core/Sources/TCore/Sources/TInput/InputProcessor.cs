@@ -816,8 +816,8 @@ namespace NordaVan.TCore.TInput
         /// Register key. Note: for KeyModifiers, pass two events, one for left and one for right.
         /// </summary>
         /// <param name="keycode">UnityEngine.KeyCode</param>
-        /// <param name="keyUpEvent">callback function</param>
-        public void RegisterKey(EKeyState state, KeyCode keycode, KeyEvent keyUpEvent, string comment = null)
+        /// <param name="keyEvent">callback function</param>
+        public void RegisterKey(EKeyState state, KeyCode keycode, KeyEvent keyEvent, string comment = null)
         {
             Dictionary<KeyCode, KeyEvent> dic = null;
             switch (state)
@@ -841,23 +841,23 @@ namespace NordaVan.TCore.TInput
 
             if (dic.ContainsKey(keycode))
             {
-                dic[keycode] += keyUpEvent;
+                dic[keycode] += keyEvent;
             }
             else
             {
-                dic.Add(keycode, keyUpEvent);
+                dic.Add(keycode, keyEvent);
             }
 
             if (KeyRegistrationChanged != null)
-                KeyRegistrationChanged.Invoke(new KeyRegistration(state, keycode, keyUpEvent, RegistrationType.Registered, comment));
+                KeyRegistrationChanged.Invoke(new KeyRegistration(state, keycode, keyEvent, RegistrationType.Registered, comment));
         }
 
         /// <summary>
         /// Unregister key.
         /// </summary>
         /// <param name="keycode">UnityEngine.KeyCode</param>
-        /// <param name="keyUpEvent">callback function. make sure this is the same object as used for registration</param>
-        public void UnregisterKey(EKeyState state, KeyCode keycode, KeyEvent keyUpEvent)
+        /// <param name="keyEvent">callback function. make sure this is the same object as used for registration</param>
+        public void UnregisterKey(EKeyState state, KeyCode keycode, KeyEvent keyEvent)
         {
             Dictionary<KeyCode, KeyEvent> dic = null;
             switch (state)
@@ -882,7 +882,7 @@ namespace NordaVan.TCore.TInput
             KeyEvent binding;
             if (dic.TryGetValue(keycode, out binding))
             {
-                binding -= keyUpEvent;
+                binding -= keyEvent;
                 if (binding == null)
                     dic.Remove(keycode);
                 else
@@ -892,7 +892,7 @@ namespace NordaVan.TCore.TInput
                 }
 
                 if (KeyRegistrationChanged != null)
-                    KeyRegistrationChanged.Invoke(new KeyRegistration(state, keycode, keyUpEvent, RegistrationType.Unregistered, null));
+                    KeyRegistrationChanged.Invoke(new KeyRegistration(state, keycode, keyEvent, RegistrationType.Unregistered, null));
             }
         }
         #endregion
