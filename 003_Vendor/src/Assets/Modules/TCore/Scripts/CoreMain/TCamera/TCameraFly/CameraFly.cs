@@ -275,7 +275,7 @@ namespace NordaVan.TCore.TCamera.TCameraFly
             var azimutOld = Azimut;
             var elevationOld = Elevation;
             var distanceOld = Distance;
-            var pos = Target;
+            var targetOld = Target;
             var fovOld = FieldOfView;
             var nearOld = Camera.nearClipPlane;
             var farOld = Camera.farClipPlane;
@@ -304,7 +304,7 @@ namespace NordaVan.TCore.TCamera.TCameraFly
             Azimut = azimutOld;
             Elevation = elevationOld;
             Distance = distanceOld;
-            Target = pos;
+            Target = targetOld;
 
             FieldOfView = fovOld;
             PerspectiveOffset = perspOld;
