@@ -33,7 +33,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
     {
       get
       {
-        if ((Object) this._reference == (Object) null)
+        if (this._reference == null)
         {
           Debug.LogWarning("[UILocalisedTextBase.Reference] Reference not set on " + this.name, this);
           this._reference = this.GetComponent<T>();
@@ -105,7 +105,7 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
 
     private void SetText(LocalisationLanguage language)
     {
-      if (language == null || (Object) this.Reference == (Object) null)
+      if (language == null || this.Reference == null)
         return;
       string text = null;
       switch (this._eContentSet)
