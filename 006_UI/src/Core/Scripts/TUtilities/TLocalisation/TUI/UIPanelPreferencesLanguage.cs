@@ -112,9 +112,9 @@ namespace NordaVan.TCoreContent.TUtilities.TLocalisation.TUI
       this.gameObject.SetActive(args.Count > 0);
       foreach (LocalisationLanguage localisationLanguage in args)
       {
-        GameObject gameObject = Object.Instantiate<GameObject>(this._prefabLanguageItem);
-        gameObject.transform.SetParent(this._transformLanguageItems, false);
-        UIPanelPreferencesLanguageItem component = gameObject.GetComponent<UIPanelPreferencesLanguageItem>();
+        GameObject languageItem = Object.Instantiate<GameObject>(this._prefabLanguageItem);
+        languageItem.transform.SetParent(this._transformLanguageItems, false);
+        UIPanelPreferencesLanguageItem component = languageItem.GetComponent<UIPanelPreferencesLanguageItem>();
         if (component != null)
         {
           component.LanguageName = localisationLanguage.Name;
