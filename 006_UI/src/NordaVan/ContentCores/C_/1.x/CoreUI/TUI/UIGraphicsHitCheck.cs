@@ -61,7 +61,7 @@ namespace NordaVan.TCoreUI.TUI
 		private void Unregister()
 		{
 			if (InputProcessor.Instance != default(InputProcessor))
-				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDownEvent, 65535);
+				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDownEvent, ushort.MaxValue);
 		}
 		
 		private void HandlePointerDownEvent(object sender, PointerDownEventArgs e)

@@ -102,7 +102,7 @@ namespace NordaVan.TCoreUI.TUI
 			HideToolTip();
 			
 			if (InputProcessor.InstanceQuery != default(InputProcessor))
-				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, 65535);
+				InputProcessor.Instance.UnregisterPointerDown(HandlePointerDown, ushort.MaxValue);
 			
 			if (_tooltipCanvas != default(Canvas))
 				Destroy(_tooltipCanvas);
