@@ -41,7 +41,7 @@ namespace NordaVan.Albevex.Tracking
 			};
 			List<RaycastResult> results = new List<RaycastResult>();
 			EventSystem.current.RaycastAll(pointerEventData, results);
-			return results.Where((RaycastResult element) => (bool)element.gameObject.GetComponent<Button>());
+			return results.Where((RaycastResult element) => element.gameObject.GetComponent<Button>());
 		}
 
 		private void HandlePointerDown(object source, PointerDownEventArgs e)
