@@ -147,10 +147,10 @@ namespace NordaVan.Albevex.Tracking
 
 		private T GetComponentFromRaycast<T>(ICollection<RaycastResult> uiHits) where T : Component
 		{
-			RaycastResult raycastResult = uiHits.FirstOrDefault((RaycastResult x) => (UnityEngine.Object)(object)x.gameObject.GetComponent<T>() != (UnityEngine.Object)null);
+			RaycastResult raycastResult = uiHits.FirstOrDefault((RaycastResult x) => x.gameObject.GetComponent<T>() != null);
 			if (!(raycastResult.gameObject != null))
 			{
-				return (T)null;
+				return null;
 			}
 			return raycastResult.gameObject.GetComponent<T>();
 		}
