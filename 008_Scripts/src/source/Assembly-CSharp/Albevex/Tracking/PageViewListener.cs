@@ -83,9 +83,9 @@ namespace NordaVan.Albevex.Tracking
 		private void HandleSceneChanged(Scene scene, LoadSceneMode mode)
 		{
 			string text = NormalizeStrings(GetCurentDocumentPath());
-			bool flag = _lastScenePath != null && _lastScenePath.StartsWith(text);
+			bool lastPathStartsWithCurrent = _lastScenePath != null && _lastScenePath.StartsWith(text);
 			_lastScenePath = text;
-			if (!flag && _whitelist.AllowedPaths.Contains(text))
+			if (!lastPathStartsWithCurrent && _whitelist.AllowedPaths.Contains(text))
 			{
 				string title = NormalizeStrings(GetSceneTitle(SceneStackInst.CurrentSceneData));
 				UpdateSceneName(title, _defaultLocation, text);
@@ -100,30 +100,30 @@ namespace NordaVan.Albevex.Tracking
 				return;
 			}
 			string text = null;
-			TrackingId componentFromRaycast = GetComponentFromRaycast<TrackingId>(list);
-			if (componentFromRaycast != null)
+			TrackingId trackingId = GetComponentFromRaycast<TrackingId>(list);
+			if (trackingId != null)
 			{
-				text = componentFromRaycast.Id;
+				text = trackingId.Id;
 			}
 			else
 			{
-				ArgumentButton componentFromRaycast2 = GetComponentFromRaycast<ArgumentButton>(list);
-				if (componentFromRaycast2)
+				ArgumentButton argumentButton = GetComponentFromRaycast<ArgumentButton>(list);
+				if (argumentButton)
 				{
-					text = componentFromRaycast2.Text.ID;
+					text = argumentButton.Text.ID;
 				}
 				else
 				{
-					Button componentFromRaycast3 = GetComponentFromRaycast<Button>(list);
-					if (componentFromRaycast3)
+					Button button = GetComponentFromRaycast<Button>(list);
+					if (button)
 					{
-						text = componentFromRaycast3.gameObject.name;
+						text = button.gameObject.name;
 						if (staticButtons.Contains(text))
 						{
-							UILocalisedText componentInChildren = componentFromRaycast3.gameObject.GetComponentInChildren<UILocalisedText>();
-							if (componentInChildren)
+							UILocalisedText localisedText = button.gameObject.GetComponentInChildren<UILocalisedText>();
+							if (localisedText)
 							{
-								text = componentInChildren.ID;
+								text = localisedText.ID;
 							}
 						}
 					}
