@@ -67,9 +67,9 @@ namespace NordaVan.Albevex.Tracking
 
 		private string UpdateProperty(string currentValue, string requestedValue, ref bool updatedHappened)
 		{
-			bool num = requestedValue != string.Empty && requestedValue != currentValue;
-			updatedHappened = updatedHappened || num;
-			if (!num)
+			bool changed = requestedValue != string.Empty && requestedValue != currentValue;
+			updatedHappened = updatedHappened || changed;
+			if (!changed)
 			{
 				return currentValue;
 			}
