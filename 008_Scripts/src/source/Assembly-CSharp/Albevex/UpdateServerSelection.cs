@@ -276,8 +276,7 @@ namespace NordaVan.Albevex
 				{
 					_text.text = "";
 				}
-				Text text = _text;
-				text.text = text.text + ((s.Length < 256) ? s : (s.Substring(0, 256) + "...")) + "\n\n";
+				_text.text += ((s.Length < 256) ? s : (s.Substring(0, 256) + "...")) + "\n\n";
 			}
 		}
 
