@@ -73,7 +73,7 @@ namespace NordaVan.Albevex
 
 		public void ApplyOfficial()
 		{
-			string[] array = new string[2]
+			string[] urls = new string[2]
 			{
 				_uriOfficial.URI,
 				_uriOfficial2.URI
@@ -83,19 +83,19 @@ namespace NordaVan.Albevex
 				string value = null;
 				if (CmdLineHelper.GetStringArgument("-updateurl", out value))
 				{
-					array = new string[1]
+					urls = new string[1]
 					{
 						value
 					};
 				}
 			}
-			URLs = array;
+			URLs = urls;
 			SetAuth(_httpAuthOfficial);
 		}
 
 		public void ApplyOfficialTest()
 		{
-			string[] array = new string[2]
+			string[] urls = new string[2]
 			{
 				_uriOfficialTest.URI,
 				_uriOfficialTest2.URI
@@ -105,13 +105,13 @@ namespace NordaVan.Albevex
 				string value = null;
 				if (CmdLineHelper.GetStringArgument("-updateurl1", out value))
 				{
-					array = new string[1]
+					urls = new string[1]
 					{
 						value
 					};
 				}
 			}
-			URLs = array;
+			URLs = urls;
 			SetAuth(_httpAuthOfficialTest);
 		}
 
@@ -163,16 +163,16 @@ namespace NordaVan.Albevex
 				break;
 			case Mode.Custom:
 			{
-				string value2 = "43";
+				string customValue = "43";
 				if (CmdLineHelper.HasArgument("-updateurl2"))
 				{
-					string value3 = null;
-					if (CmdLineHelper.GetStringArgument("-updateurl2", out value3))
+					string argumentValue = null;
+					if (CmdLineHelper.GetStringArgument("-updateurl2", out argumentValue))
 					{
-						value2 = value3;
+						customValue = argumentValue;
 					}
 				}
-				ApplyCustom(value2);
+				ApplyCustom(customValue);
 				break;
 			}
 			}
