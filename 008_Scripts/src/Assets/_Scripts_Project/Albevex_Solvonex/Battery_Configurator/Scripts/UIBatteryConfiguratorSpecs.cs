@@ -201,12 +201,12 @@ public class UIBatteryConfiguratorSpecs : MonoBehaviour
 
 	private void Set(int n, int m)
 	{
-		int num = n * m;
-		SetTextFormated(_power, PowerPerModule * PowerPerModuleMultiplier * (float)num, _formatPower);
-		SetTextFormated(_yield, PowerPerModule * PowerPerModuleMultiplier * (float)num * InsolationValue * InsolationValueMultiplier, _formatYield);
+		int moduleQty = n * m;
+		SetTextFormated(_power, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty, _formatPower);
+		SetTextFormated(_yield, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty * InsolationValue * InsolationValueMultiplier, _formatYield);
 		SetTextFormated(_dimensionsX, ModuleDimension.x * (float)n + ModuleGapDimension.x * (float)(n - 1), _formatDimension);
 		SetTextFormated(_dimensionsY, ModuleDimension.y * (float)m + ModuleGapDimension.y * (float)(m - 1), _formatDimension);
-		SetTextFormated(_yield30years, PowerPerModule * PowerPerModuleMultiplier * (float)num * InsolationValue * InsolationValueMultiplier * 30f * 0.92f, _formatYield);
+		SetTextFormated(_yield30years, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty * InsolationValue * InsolationValueMultiplier * 30f * 0.92f, _formatYield);
 	}
 
 	private void SetTextFormated(Text text, float value, string format)
