@@ -202,11 +202,11 @@ public class UIBatteryConfiguratorSpecs : MonoBehaviour
 	private void Set(int n, int m)
 	{
 		int moduleQty = n * m;
-		SetTextFormated(_power, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty, _formatPower);
-		SetTextFormated(_yield, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty * InsolationValue * InsolationValueMultiplier, _formatYield);
-		SetTextFormated(_dimensionsX, ModuleDimension.x * (float)n + ModuleGapDimension.x * (float)(n - 1), _formatDimension);
-		SetTextFormated(_dimensionsY, ModuleDimension.y * (float)m + ModuleGapDimension.y * (float)(m - 1), _formatDimension);
-		SetTextFormated(_yield30years, PowerPerModule * PowerPerModuleMultiplier * (float)moduleQty * InsolationValue * InsolationValueMultiplier * 30f * 0.92f, _formatYield);
+		SetTextFormated(_power, PowerPerModule * PowerPerModuleMultiplier * moduleQty, _formatPower);
+		SetTextFormated(_yield, PowerPerModule * PowerPerModuleMultiplier * moduleQty * InsolationValue * InsolationValueMultiplier, _formatYield);
+		SetTextFormated(_dimensionsX, ModuleDimension.x * n + ModuleGapDimension.x * (n - 1), _formatDimension);
+		SetTextFormated(_dimensionsY, ModuleDimension.y * m + ModuleGapDimension.y * (m - 1), _formatDimension);
+		SetTextFormated(_yield30years, PowerPerModule * PowerPerModuleMultiplier * moduleQty * InsolationValue * InsolationValueMultiplier * 30f * 0.92f, _formatYield);
 	}
 
 	private void SetTextFormated(Text text, float value, string format)
