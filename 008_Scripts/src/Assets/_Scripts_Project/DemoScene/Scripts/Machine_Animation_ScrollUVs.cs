@@ -92,7 +92,7 @@ public class Machine_Animation_ScrollUVs : MonoBehaviour
 
 	private void Start()
 	{
-		if ((int)Active == -1)
+		if (Active == BoolEnum.Unset)
 		{
 			Active = BoolEnum.True;
 		}
