@@ -106,33 +106,33 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		{
 			return;
 		}
-		Canvas componentInParent = GetComponentInParent<Canvas>();
-		if (componentInParent == null)
+		Canvas canvas = GetComponentInParent<Canvas>();
+		if (canvas == null)
 		{
 			return;
 		}
-		RectTransform component = GetComponent<RectTransform>();
-		if (component == null)
+		RectTransform rectTransform = GetComponent<RectTransform>();
+		if (rectTransform == null)
 		{
 			return;
 		}
-		Rect rect = RectTransformUtility.PixelAdjustRect(component, componentInParent);
-		Vector3[] array = new Vector3[4];
-		GetRectPoints(rect, array);
-		MultiplyPoints(transform.localToWorldMatrix, array);
-		Rect pointsRect = GetPointsRect(array);
+		Rect rect = RectTransformUtility.PixelAdjustRect(rectTransform, canvas);
+		Vector3[] corners = new Vector3[4];
+		GetRectPoints(rect, corners);
+		MultiplyPoints(transform.localToWorldMatrix, corners);
+		Rect pointsRect = GetPointsRect(corners);
 		if (pointsRect.width <= 0f || pointsRect.height <= 0f)
 		{
 			return;
 		}
 		Sprite sprite = VectorUtils.BuildSprite(geometries, _sceneInfo.SceneViewport, 100f, VectorUtils.Alignment.BottomLeft, Vector2.zero, 128, true);
-		Sprite sprite2 = Unmultiply(sprite, pointsRect);
-		if (sprite2 != null)
+		Sprite unmultipliedSprite = Unmultiply(sprite, pointsRect);
+		if (unmultipliedSprite != null)
 		{
 			DestroySprite(sprite);
 		}
 		Sprite previous = _builtSprite;
-		_builtSprite = sprite2 ?? sprite;
+		_builtSprite = unmultipliedSprite ?? sprite;
 		SvgImage.sprite = _builtSprite;
 		DestroySprite(previous);
 	}
@@ -165,13 +165,13 @@ public class ResolutionIdependentSVG : MonoBehaviour
 	private Sprite Unmultiply(Sprite sprite, Rect rect)
 	{
 		Shader shader = Shader.Find("Unlit/Vector");
-		Shader shader2 = Shader.Find("Hidden/UnmuliplyAlpha");
-		if (shader == null || shader2 == null)
+		Shader unmultiplyAlphaShader = Shader.Find("Hidden/UnmuliplyAlpha");
+		if (shader == null || unmultiplyAlphaShader == null)
 		{
 			return null;
 		}
 		Material material = new Material(shader);
-		Material unmultiplyAlphaMat = new Material(shader2);
+		Material unmultiplyAlphaMat = new Material(unmultiplyAlphaShader);
 		if (material == null || unmultiplyAlphaMat == null)
 		{
 			return null;
@@ -185,9 +185,9 @@ public class ResolutionIdependentSVG : MonoBehaviour
 
 	private static Rect GetScreenCoordinates(RectTransform uiElement)
 	{
-		Vector3[] array = new Vector3[4];
-		uiElement.GetWorldCorners(array);
-		return new Rect(array[0].x, array[0].y, array[2].x - array[0].x, array[2].y - array[0].y);
+		Vector3[] corners = new Vector3[4];
+		uiElement.GetWorldCorners(corners);
+		return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
 	}
 
 	private static void GetRectPoints(Rect rect, Vector3[] inArray)
@@ -225,16 +225,16 @@ public class ResolutionIdependentSVG : MonoBehaviour
 		VectorUtils.RenderSprite(sprite, mat);
 		Graphics.Blit(rt, renderTexture, unmultiplyAlphaMat);
 		RenderTexture.active = renderTexture;
-		Texture2D val = new Texture2D(width, height, TextureFormat.RGBA32, false)
+		Texture2D texture = new Texture2D(width, height, TextureFormat.RGBA32, false)
 		{
 			hideFlags = HideFlags.HideAndDontSave
 		};
-		val.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
-		val.Apply();
+		texture.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
+		texture.Apply();
 		RenderTexture.active = active;
 		rt.Release();
 		Object.DestroyImmediate(rt);
 		Object.DestroyImmediate(renderTexture);
-		return val;
+		return texture;
 	}
 }
