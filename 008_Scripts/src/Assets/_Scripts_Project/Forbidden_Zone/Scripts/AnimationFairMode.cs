@@ -144,8 +144,8 @@ public class AnimationFairMode : MonoBehaviour
 		{
 			deltaTime += Time.deltaTime;
 			t = _curve.Evaluate(deltaTime);
-			Vector2 vector = (transformWorldToUI ? _camera.WorldToScreenPoint(target.position) : target.position);
-			_handParent.position = Vector2.Lerp(startPosition, vector, t);
+			Vector2 targetPosition = (transformWorldToUI ? _camera.WorldToScreenPoint(target.position) : target.position);
+			_handParent.position = Vector2.Lerp(startPosition, targetPosition, t);
 			yield return null;
 		}
 		_handParent.position = (transformWorldToUI ? _camera.WorldToScreenPoint(target.position) : target.position);
@@ -176,8 +176,8 @@ public class AnimationFairMode : MonoBehaviour
 		while (deltaTime < maxTime)
 		{
 			deltaTime += Time.deltaTime;
-			Quaternion localRotation2 = Quaternion.Euler(Mathf.Lerp(20f, 0f, deltaTime * lerpTimeScaler), rotation.y, rotation.z);
-			_handParent.localRotation = localRotation2;
+			Quaternion localRotation = Quaternion.Euler(Mathf.Lerp(20f, 0f, deltaTime * lerpTimeScaler), rotation.y, rotation.z);
+			_handParent.localRotation = localRotation;
 			yield return null;
 		}
 		_coroutineQueueItem = null;
