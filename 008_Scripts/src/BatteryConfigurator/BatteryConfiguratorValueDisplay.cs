@@ -72,9 +72,9 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 			if (_textPacks != null)
 				_textPacks.text = LocalisationHelper.FormatValue<int>(model.BatterySystemRows * model.BatterySystemColumns, IntFormat);
 			if (_textWidth != null)
-				_textWidth.text = LocalisationHelper.FormatValue<float>(model.BatterySystemWidth * 0.001f, Float2Format);
+				_textWidth.text = LocalisationHelper.FormatValue<float>(model.BatterySystemWidth * BatteryMatrix.MillimeterToMeter, Float2Format);
 			if (_textHeight != null)
-				_textHeight.text = LocalisationHelper.FormatValue<float>(model.BatterySystemHeight * 0.001f, Float2Format);
+				_textHeight.text = LocalisationHelper.FormatValue<float>(model.BatterySystemHeight * BatteryMatrix.MillimeterToMeter, Float2Format);
 			if (_textCapacity != null)
 				_textCapacity.text = model.BatterySystemCapacity > 0 ? LocalisationHelper.FormatValue<float>(model.BatterySystemCapacity * 0.001f, Float1Format) : "-";
 			if (_textPerformance != null)
