@@ -15,7 +15,7 @@ public class UpdateFairModeBlock : MonoBehaviour
 
 		// Do not start when there is work to do
 
-		var fairModeActive = true;
+		var canTrigger = true;
 
 		switch (stepResult.Result)
 		{
@@ -24,10 +24,10 @@ public class UpdateFairModeBlock : MonoBehaviour
 			case UpdateLogicResult.UpdateLanguage:
 			case UpdateLogicResult.UpdateContentToDisk:
 			case UpdateLogicResult.UpdateContentCheck:
-				fairModeActive = false;
+				canTrigger = false;
 				break;
 		}
 
-		_fairMode.CanTrigger = fairModeActive;
+		_fairMode.CanTrigger = canTrigger;
 	}
 }
