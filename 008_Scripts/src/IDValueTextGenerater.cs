@@ -57,10 +57,9 @@ public class IDValueTextGenerater : MonoBehaviour
         string text = "";
 
         bool hasValue = !string.IsNullOrEmpty(value);
-        string text2 = title;
-        if (text2 != null)
+        if (title != null)
         {
-            text = text2;
+            text = title;
             if (hasValue)
             {
                 text += "\n";
