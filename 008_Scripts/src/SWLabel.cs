@@ -75,9 +75,9 @@ public class SWLabel : MonoBehaviour
     public void SetText(string text)
     {
         SWLabelElement[] typeGameObjects = _typeGameObjects;
-        foreach (SWLabelElement sWLabelElement in typeGameObjects)
+        foreach (SWLabelElement labelElement in typeGameObjects)
         {
-            sWLabelElement.SetText(text);
+            labelElement.SetText(text);
         }
     }
 
@@ -88,43 +88,43 @@ public class SWLabel : MonoBehaviour
             return;
         }
         string text = "";
-        bool flag = !string.IsNullOrEmpty(language.GetText(_id2));
+        bool hasSecondText = !string.IsNullOrEmpty(language.GetText(_id2));
         if (!string.IsNullOrEmpty(_id1))
         {
             text += language.GetText(_id1);
-            if (flag)
+            if (hasSecondText)
             {
                 text += "\n";
             }
         }
-        if (flag)
+        if (hasSecondText)
         {
             text += language.GetText(_id2);
         }
         SWLabelElement[] typeGameObjects = _typeGameObjects;
-        foreach (SWLabelElement sWLabelElement in typeGameObjects)
+        foreach (SWLabelElement labelElement in typeGameObjects)
         {
-            sWLabelElement.SetText(text);
+            labelElement.SetText(text);
         }
     }
 
     private void SetActive(Type type, SWLabelElement[] gos, UIAlphaCalculatorCanvasGroupBind uiAlphaCalculatorCanvasGroupBind, int offset, int length)
     {
         SWLabelElement[] array = gos;
-        foreach (SWLabelElement sWLabelElement in array)
+        foreach (SWLabelElement labelElement in array)
         {
-            if (!(sWLabelElement == null))
+            if (!(labelElement == null))
             {
-                bool flag = sWLabelElement.Type == type;
-                sWLabelElement.gameObject.SetActive(flag);
-                if (flag)
+                bool matchesType = labelElement.Type == type;
+                labelElement.gameObject.SetActive(matchesType);
+                if (matchesType)
                 {
                     if (uiAlphaCalculatorCanvasGroupBind != null)
                     {
-                        uiAlphaCalculatorCanvasGroupBind._uiCanvasGroup = sWLabelElement.CanvasGroup;
+                        uiAlphaCalculatorCanvasGroupBind._uiCanvasGroup = labelElement.CanvasGroup;
                     }
-                    sWLabelElement.AddOffset(offset);
-                    sWLabelElement.SetLineLength(length);
+                    labelElement.AddOffset(offset);
+                    labelElement.SetLineLength(length);
                 }
             }
         }
@@ -132,8 +132,8 @@ public class SWLabel : MonoBehaviour
 
     private int GetLineLength()
     {
-        float num = (float)Screen.width / (float)Screen.height;
-        float t = Mathf.Clamp01(MathHelper.InverseLerp(1.334f, 1.778f, num));
+        float aspectRatio = (float)Screen.width / (float)Screen.height;
+        float t = Mathf.Clamp01(MathHelper.InverseLerp(1.334f, 1.778f, aspectRatio));
         return (int)Mathf.Lerp(_lineLength4by3, _lineLength, t);
     }
 }
