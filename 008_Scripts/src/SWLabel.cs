@@ -74,8 +74,7 @@ public class SWLabel : MonoBehaviour
 
     public void SetText(string text)
     {
-        SWLabelElement[] typeGameObjects = _typeGameObjects;
-        foreach (SWLabelElement labelElement in typeGameObjects)
+        foreach (SWLabelElement labelElement in _typeGameObjects)
         {
             labelElement.SetText(text);
         }
@@ -101,8 +100,7 @@ public class SWLabel : MonoBehaviour
         {
             text += language.GetText(_id2);
         }
-        SWLabelElement[] typeGameObjects = _typeGameObjects;
-        foreach (SWLabelElement labelElement in typeGameObjects)
+        foreach (SWLabelElement labelElement in _typeGameObjects)
         {
             labelElement.SetText(text);
         }
@@ -110,8 +108,7 @@ public class SWLabel : MonoBehaviour
 
     private void SetActive(Type type, SWLabelElement[] gos, UIAlphaCalculatorCanvasGroupBind uiAlphaCalculatorCanvasGroupBind, int offset, int length)
     {
-        SWLabelElement[] array = gos;
-        foreach (SWLabelElement labelElement in array)
+        foreach (SWLabelElement labelElement in gos)
         {
             if (!(labelElement == null))
             {
