@@ -16,7 +16,7 @@ namespace NordaVan.Albevex.Tracking.Eula
 
         public void Verify()
         {
-            var resources = GameObject.FindObjectOfType<ChapterMainResources>() as ChapterMainResources;
+            var resources = GameObject.FindObjectOfType<ChapterMainResources>();
 
             if (!DebugHelper.AssertNonNull(resources, "[EULACheck.Verify] ChapterMainResources not found"))
             {
