@@ -66,9 +66,9 @@ public class TimeOfDayPlayer : MonoBehaviour
         }
         else if (_time > _secondsPerMinute)
         {
-            int num = Mathf.Max(1, (int) (_time / _secondsPerMinute));
-            _time -= num * _secondsPerMinute;
-            int time = _timeOfDay.Time + num;
+            int minutes = Mathf.Max(1, (int) (_time / _secondsPerMinute));
+            _time -= minutes * _secondsPerMinute;
+            int time = _timeOfDay.Time + minutes;
             if (_timeOfDay.Time < _startTime && time >= _startTime)
             {
                 _timeOfDay.Time = _startTime;
