@@ -75,8 +75,8 @@ public class StromleitungAnimation : MonoBehaviour
     {
         if (_material == null)
             return;
-        float compress1 = _splineLength / ReferenceLength * compress;
-        _material.SetFloat("_Compress", compress1);
+        float compressScaled = _splineLength / ReferenceLength * compress;
+        _material.SetFloat("_Compress", compressScaled);
         _material.SetFloat("_Speed", invert ? -_speed : _speed);
     }
 
