@@ -321,22 +321,22 @@ public class SVGGraphBuilder : MonoBehaviour
     public string CreateGraphSVG()
     {
         _doc = new XmlDocument();
-        XmlDeclaration newChild = _doc.CreateXmlDeclaration("1.0", "ISO-8859-1", "yes");
+        XmlDeclaration declaration = _doc.CreateXmlDeclaration("1.0", "ISO-8859-1", "yes");
         System.Globalization.CultureInfo iFormat = System.Globalization.CultureInfo.InvariantCulture;
         string xmlns = "http://www.w3.org/2000/svg";
-        XmlElement xmlElement = (XmlElement)_doc.AppendChild(_doc.CreateElement("svg", "http://www.w3.org/2000/svg"));
+        XmlElement svgElement = (XmlElement)_doc.AppendChild(_doc.CreateElement("svg", "http://www.w3.org/2000/svg"));
         _doc.DocumentElement.SetAttribute("xmlns", "http://www.w3.org/2000/svg");
         _doc.DocumentElement.SetAttribute("xmlns:xlink", "http://www.w3.org/1999/xlink");
-        _doc.InsertBefore(newChild, xmlElement);
-        SetRectAttributes(xmlElement, _viewportRect, iFormat);
-        XmlElement xmlElement2 = (XmlElement)((XmlElement)xmlElement.AppendChild(_doc.CreateElement("defs", xmlns))).AppendChild(_doc.CreateElement("rect", xmlns));
-        xmlElement2.SetAttribute("id", "SVGID_1_");
-        SetRectAttributes(xmlElement2, _clipRect, iFormat);
-        XmlElement xmlElement3 = (XmlElement)xmlElement.AppendChild(_doc.CreateElement("clipPath", xmlns));
-        xmlElement3.SetAttribute("id", "SVGID_2_");
-        XmlElement xmlElement4 = (XmlElement)xmlElement3.AppendChild(_doc.CreateElement("use", xmlns));
-        xmlElement4.SetAttribute("href", "http://www.w3.org/1999/xlink", "#SVGID_1_");
-        xmlElement4.SetAttribute("overflow", "visible");
+        _doc.InsertBefore(declaration, svgElement);
+        SetRectAttributes(svgElement, _viewportRect, iFormat);
+        XmlElement clipRectElement = (XmlElement)((XmlElement)svgElement.AppendChild(_doc.CreateElement("defs", xmlns))).AppendChild(_doc.CreateElement("rect", xmlns));
+        clipRectElement.SetAttribute("id", "SVGID_1_");
+        SetRectAttributes(clipRectElement, _clipRect, iFormat);
+        XmlElement clipPathElement = (XmlElement)svgElement.AppendChild(_doc.CreateElement("clipPath", xmlns));
+        clipPathElement.SetAttribute("id", "SVGID_2_");
+        XmlElement useElement = (XmlElement)clipPathElement.AppendChild(_doc.CreateElement("use", xmlns));
+        useElement.SetAttribute("href", "http://www.w3.org/1999/xlink", "#SVGID_1_");
+        useElement.SetAttribute("overflow", "visible");
 
         Graph[] graphs = Graphs;
         for (int i = 0; i < graphs.Length; i++)
@@ -346,42 +346,42 @@ public class SVGGraphBuilder : MonoBehaviour
             {
                 continue;
             }
-            XmlElement xmlElement5 = (XmlElement)xmlElement.AppendChild(_doc.CreateElement("path", xmlns));
-            xmlElement5.SetAttribute("fill", "none");
-            xmlElement5.SetAttribute("clip-path", "url(#SVGID_2_)");
+            XmlElement pathElement = (XmlElement)svgElement.AppendChild(_doc.CreateElement("path", xmlns));
+            pathElement.SetAttribute("fill", "none");
+            pathElement.SetAttribute("clip-path", "url(#SVGID_2_)");
             if (graph.Stroke.IsEnabled)
             {
-                xmlElement5.SetAttribute("stroke", "#" + ColorUtility.ToHtmlStringRGB(graph.Stroke.Color));
-                xmlElement5.SetAttribute("stroke-width", (graph.Stroke.HalfThickness * 2f).ToString(iFormat));
+                pathElement.SetAttribute("stroke", "#" + ColorUtility.ToHtmlStringRGB(graph.Stroke.Color));
+                pathElement.SetAttribute("stroke-width", (graph.Stroke.HalfThickness * 2f).ToString(iFormat));
             }
             if (graph.Fill.IsEnabled)
             {
-                xmlElement5.SetAttribute("fill", "#" + ColorUtility.ToHtmlStringRGB(graph.Fill.Color));
+                pathElement.SetAttribute("fill", "#" + ColorUtility.ToHtmlStringRGB(graph.Fill.Color));
             }
             Rect definitionArea = graph.DefinitionArea;
-            StringBuilder stringBuilder = new StringBuilder();
-            bool flag = true;
+            StringBuilder pathData = new StringBuilder();
+            bool isFirstPoint = true;
             if (graph.GraphType == GraphType.InequationY_ge_0)
             {
-                Vector2 vector = mapGraphToSVG(new Sample(graph.Samples[0].X, 0f), definitionArea);
-                stringBuilder.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { flag ? "M" : "L", vector.x, vector.y });
-                flag = false;
+                Vector2 point = mapGraphToSVG(new Sample(graph.Samples[0].X, 0f), definitionArea);
+                pathData.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { isFirstPoint ? "M" : "L", point.x, point.y });
+                isFirstPoint = false;
             }
             for (int j = 0; j < graph.Samples.Length; j++)
             {
-                Vector2 vector2 = mapGraphToSVG(graph.Samples[j], definitionArea);
-                stringBuilder.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { flag ? "M" : "L", vector2.x, vector2.y });
-                flag = false;
+                Vector2 point = mapGraphToSVG(graph.Samples[j], definitionArea);
+                pathData.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { isFirstPoint ? "M" : "L", point.x, point.y });
+                isFirstPoint = false;
             }
             if (graph.GraphType == GraphType.InequationY_ge_0)
             {
-                Vector2 vector3 = mapGraphToSVG(new Sample(graph.Samples[graph.Samples.Length - 1].X, 0f), definitionArea);
-                stringBuilder.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { flag ? "M" : "L", vector3.x, vector3.y });
-                flag = false;
+                Vector2 point = mapGraphToSVG(new Sample(graph.Samples[graph.Samples.Length - 1].X, 0f), definitionArea);
+                pathData.AppendFormat(iFormat, "{0}{1},{2}", new object[3] { isFirstPoint ? "M" : "L", point.x, point.y });
+                isFirstPoint = false;
             }
-            xmlElement5.SetAttribute("d", stringBuilder.ToString());
+            pathElement.SetAttribute("d", pathData.ToString());
         }
-        StringBuilder stringBuilder2 = new StringBuilder();
+        StringBuilder svgBuilder = new StringBuilder();
         XmlWriterSettings settings = new XmlWriterSettings
         {
             OmitXmlDeclaration = true,
@@ -389,19 +389,19 @@ public class SVGGraphBuilder : MonoBehaviour
             NewLineOnAttributes = true
         };
        
-        using (XmlWriter w = XmlWriter.Create(stringBuilder2, settings))
+        using (XmlWriter w = XmlWriter.Create(svgBuilder, settings))
         {
             _doc.Save(w);
         }
-        return stringBuilder2.ToString();
+        return svgBuilder.ToString();
     }
 
     private Vector2 mapGraphToSVG(Sample sample, Rect definitionArea)
     {
         float t = (sample.X - definitionArea.xMin) / definitionArea.width;
-        float num = (sample.Y - definitionArea.yMin) / definitionArea.height;
+        float normalizedY = (sample.Y - definitionArea.yMin) / definitionArea.height;
         float x = _graphRect.width * t + _graphRect.xMin;
-        float y = _graphRect.height - _graphRect.height * num + _graphRect.yMin;
+        float y = _graphRect.height - _graphRect.height * normalizedY + _graphRect.yMin;
         return new Vector2(x, y);
     }
 
