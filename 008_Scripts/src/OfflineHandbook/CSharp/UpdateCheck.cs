@@ -343,7 +343,7 @@ namespace NordaVan.Albevex
             UpdateCheckMessage message = JsonHelper.Deserialize<UpdateCheckMessage>(data);
             if (message == null || message.Status < 0)
             {
-                response.ReturnCode = returnCode < 0 ? returnCode : -6000;
+                response.ReturnCode = returnCode < 0 ? returnCode : UpdateReturnCodes.UpdateCheckInvalidStatus;
                 return;
             }
             response.AppVersionAvailable = message.Version;
