@@ -188,9 +188,9 @@ namespace NordaVan.Albevex.TBatteryConfigurator
 
             Array.Sort(_items, new ItemComparer());
 
-            Item item2 = _items[0];
+            Item itemFirst = _items[0];
 
-            _batteryMatrixControl.SetBatterySystemMatrix(item2.Indices.x + 1, item2.Indices.y + 1);
+            _batteryMatrixControl.SetBatterySystemMatrix(itemFirst.Indices.x + 1, itemFirst.Indices.y + 1);
         }
 
         #endregion
