@@ -98,7 +98,7 @@ public class PSPostAO : MonoBehaviour
 
     public static bool IsRuntimeInstance(Object o)
     {
-        return (o != null && (o.hideFlags & (HideFlags.DontSave)) == (HideFlags.DontSave));
+        return (o != null && (o.hideFlags & ObjectInstanceFlags) == ObjectInstanceFlags);
     }
 
     public static void FlagAsRuntimeInstance(Object o)
@@ -107,6 +107,6 @@ public class PSPostAO : MonoBehaviour
         {
             return;
         }
-        o.hideFlags = o.hideFlags | (HideFlags.DontSave);
+        o.hideFlags = o.hideFlags | ObjectInstanceFlags;
     }
 }
