@@ -80,14 +80,14 @@ namespace NordaVan.Albevex.Tracking
 
         private void TryToSetUserLanguage(TrackingData model, LocalisationManager localisationManager)
         {
-            LocalisationLanguage lAC = localisationManager.Language;
-            if (null == lAC)
+            LocalisationLanguage language = localisationManager.Language;
+            if (null == language)
             {
                 model.UserLanguage = "Unknown ISO";
             }
             else
             {
-                model.UserLanguage = lAC.Name;
+                model.UserLanguage = language.Name;
             }
         }
 
