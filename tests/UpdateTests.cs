@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-    // 008 content update (issue 9): J4 the update from the update server stand-in, J5 server choice, HTTP auth and
+    // 008 content update: J4 the update from the update server stand-in, J5 server choice, HTTP auth and
     // proxies (J2 app side). The app reads and writes beside Player_Data (content/, download/, temp/, db/): each test
     // gives the app a data folder of its own (a copy of the tests' Player_Data and Tools) and starts its own server.
     public class UpdateTests : IDisposable
