@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Sprite (Unity engine): a sprite asset type; no members are called by this part yet.
+// Stand-in for UnityEngine.Sprite (Unity engine): a sprite asset type.
 namespace UnityEngine
 {
     public partial class Sprite : Object
