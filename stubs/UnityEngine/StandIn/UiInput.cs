@@ -96,7 +96,7 @@ namespace UnityEngine.StandIn
                 position = point,
                 pressPosition = point,
                 button = PointerEventData.InputButton.Left,
-                pointerId = -1,
+                pointerId = PointerInputModule.kMouseLeftId,
                 eligibleForClick = true,
                 clickCount = 1,
                 clickTime = Time.unscaledTime,
