@@ -30,10 +30,6 @@ namespace NordaVan.AssetBundles
                     Finish(CodeNoURL);
                     return;
                 }
-                if (url.StartsWith("file://", System.StringComparison.OrdinalIgnoreCase))
-                {
-                    url = new System.Uri(url).LocalPath;
-                }
                 _bundleRequest = AssetBundle.LoadFromFileAsync(url);
             }
 

@@ -64,7 +64,12 @@ namespace NordaVan.AssetBundles
 #region Method - C#
         internal string GetAssetBundleURL(string assetBundleName)
         {
-            return string.IsNullOrEmpty(_baseDownloadingURL) ? null : _baseDownloadingURL.TrimEnd('/', '\\') + "/" + assetBundleName;
+            if (string.IsNullOrEmpty(_baseDownloadingURL))
+            {
+                return null;
+            }
+            string url = _baseDownloadingURL.TrimEnd('/', '\\') + "/" + assetBundleName;
+            return url.StartsWith("file://", System.StringComparison.OrdinalIgnoreCase) ? new System.Uri(url).LocalPath : url;
         }
 
         /// <summary>Loads the manifest (again: a loaded one is released first).</summary>
@@ -178,12 +183,7 @@ namespace NordaVan.AssetBundles
             {
                 return;
             }
-            string url = GetAssetBundleURL(assetBundleName);
-            if (url != null && url.StartsWith("file://", System.StringComparison.OrdinalIgnoreCase))
-            {
-                url = new System.Uri(url).LocalPath;
-            }
-            _loadingBundles[assetBundleName] = AssetBundle.LoadFromFileAsync(url);
+            _loadingBundles[assetBundleName] = AssetBundle.LoadFromFileAsync(GetAssetBundleURL(assetBundleName));
         }
 
         private EBundleState GetSingleAssetBundleState(string assetBundleName)
