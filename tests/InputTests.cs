@@ -46,6 +46,22 @@ namespace Tests
             }
         }
 
+        // J12: with the cursor loop on, a drag past the top edge puts the cursor at the bottom, and the processor notes it there.
+        [Fact]
+        public void ADragPastTheTopEdgeLoopsTheCursorToTheBottom()
+        {
+            using (var run = new PlayerRun())
+            {
+                run.Run("new Input InputProcessor", "set Input:InputProcessor._bCursorLoopOnScreenEdgeBETA true", "frames 1",
+                    "mouse 0 down 100 300", "move 100 " + Screen.height);
+                Vector2 noted = (Vector2)typeof(InputProcessor).GetField("_v2InputPositionLast",
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.Get<InputProcessor>("Input"));
+                Assert.True(Input.mousePosition.y < 5f, "cursor at " + Input.mousePosition);
+                Assert.True(Mathf.Abs(noted.y - Input.mousePosition.y) <= 1f, "noted " + noted + ", cursor at " + Input.mousePosition);
+                run.Run("mouse 0 up 100 2");
+            }
+        }
+
         // The rules the pointer callbacks rest on: ascending order, equal orders as registered; a callback that consumes
         // the event blocks the later ones except those registered to receive it Always; unregistering with an order removes
         // that registration only, with 65535 every registration of the callback.

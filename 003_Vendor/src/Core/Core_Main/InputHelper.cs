@@ -261,11 +261,11 @@ namespace NordaVan.TCore.TInput {
             if (ptCursor.y <= 0) {
                 ptCursor.y = screenRes.height - 2;
                 bChanged = true;
-                posScreenOld.y = Screen.height - 2;
+                posScreenOld.y = 1;
             } else if (ptCursor.y >= screenRes.height - 1) {
                 ptCursor.y = 1;
                 bChanged = true;
-                posScreenOld.y = 1;
+                posScreenOld.y = Screen.height - 2;
             }
 
             if (bChanged) {
