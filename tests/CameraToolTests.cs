@@ -102,6 +102,13 @@ namespace Tests
                 run.Run("call " + Sw + ".SetCameraOrbitPresetValues @Preset", "wait 0.5", "scroll 0.1", "wait 1");
                 Near(45f, orbit.Azimut, 2f);
                 Assert.Equal(0, orbit.ValueInterpolationCount);
+
+                // with no transition the chosen values are set at once, the field of view too
+                run.Run("set Far:CameraOrbitPreset._fFOV 30", "set " + Sw + "._presets.0._mode Null",
+                    "set " + Sw + "._presets.0._presetValuesSet Azimut|FieldOfView", "call " + Sw + ".SetPresetActive \"slow\"",
+                    "call " + Sw + ".SetCameraOrbitPresetValues @Far");
+                Near(90f, orbit.Azimut);
+                Near(30f, orbit.FieldOfView);
                 Assert.DoesNotContain("[Exception]", run.Output);
             }
         }

@@ -539,7 +539,10 @@ namespace NordaVan.TCoreContent.TCamera.TCameraOrbit
             break;
         } /* end of switch ( setPreset.Mode ) */
 
-        co.AddValueInterpolation( interpolation, replaceExisting: true );
+        if ( interpolation != null )
+          co.AddValueInterpolation( interpolation, replaceExisting: true );
+        else
+          co.FieldOfView = preset.FOV;
       } /* end if ( (setValues & EOrbitPresetValues.FieldOfView) != 0 ) */
 
       if ( (setValues & EOrbitPresetValues.OrbitPreset) != 0 )
