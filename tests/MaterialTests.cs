@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using NordaVan.TCoreContent.TObject.TMaterial;
+using NordaVan.TCoreContent.TObject.Visibility.PostSetter;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -106,6 +110,34 @@ namespace Tests
                 Assert.Same(original, Mat(run, "Model/B"));
                 run.Run("call Vis:ObjectVisibility2.Hide");
                 Assert.Equal("Transparent", Mat(run, "Model/B").shader.name);
+            }
+        }
+
+        // A post setter match that reads the references: materials that more than one renderer shares.
+        public class MaterialPropertySetterFloatSetupMatchShared : MaterialPropertySetterFloatSetupMatch
+        {
+            public override bool Match(Material material, IEnumerable<MaterialSelection> references, MaterialFloatSetter setter)
+            {
+                return references != null && references.Count() > 1;
+            }
+        }
+
+        [Fact]
+        public void J22_APostSetterMatchedByTheReferencesReachesThem()
+        {
+            using (PlayerRun run = new PlayerRun())
+            {
+                run.Run(Scene);
+                run.Run("add Vis MaterialPropertySetterFloatSetupMatchShared",
+                    "add Vis MaterialPropertySetterFloatSetupSetActiveGameObject",
+                    "set Vis:MaterialPropertySetterFloatSetupSetActiveGameObject._match @Vis:MaterialPropertySetterFloatSetupMatchShared",
+                    "set Vis:ObjectVisibilityConsumerMaterials._postSetterTemplates [@Vis:MaterialPropertySetterFloatSetupSetActiveGameObject]",
+                    "set Vis:ObjectVisibilityConsumerMaterials._materialSelecter @Vis:MaterialSelecterGameObject",
+                    "frames 1",
+                    "call Vis:ObjectVisibility2.Hide");
+                Assert.False(Interpreter.Find("Model/A").activeSelf);
+                Assert.False(Interpreter.Find("Model/B").activeSelf);
+                Assert.True(Interpreter.Find("Model/C").activeSelf);
             }
         }
 

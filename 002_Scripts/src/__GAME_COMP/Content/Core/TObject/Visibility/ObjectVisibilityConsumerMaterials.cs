@@ -135,11 +135,11 @@ namespace NordaVan.TCoreContent.TObject.Visibility
                     }
 
                     lConsumerItemTmp = new ObjectVisibilityConsumerMaterialsItem(materialTmp, null, setter);
-                    AddMaterialPropertySetterFloat(lConsumerItemTmp);
                     items.Add(lConsumerItemTmp);
                 }
 
                 lConsumerItemTmp.AddReference(selection[i]);
+                AddMaterialPropertySetterFloat(lConsumerItemTmp);
             }
 
             AssignMaterials(items);
